@@ -356,12 +356,12 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Reads components 0..2 from the start of the array, with no offset.
         /// </summary>
-        internal override PdfColor CreateColor(double[] addressPosition)
+        internal override PdfColor CreateColor(double[] components)
         {
             PdfCalRgbColor result = new PdfCalRgbColor(this);
-            result.Red = addressPosition[0];
-            result.Green = addressPosition[1];
-            result.Blue = addressPosition[2];
+            result.Red = components[0];
+            result.Green = components[1];
+            result.Blue = components[2];
             return result;
         }
         #endregion

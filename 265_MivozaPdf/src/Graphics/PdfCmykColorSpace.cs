@@ -110,10 +110,10 @@ namespace Mivoza.Pdf.Graphics
             deviceColor[deviceColorOffset + 3] = color[colorOffset + 3];
         }
 
-        internal override PdfColor CreateColor(double[] addressPosition)
+        internal override PdfColor CreateColor(double[] components)
         {
             // Uses the constructor, so the components skip the 0..1 range checks.
-            return new PdfCmykColor(addressPosition[0], addressPosition[1], addressPosition[2], addressPosition[3]);
+            return new PdfCmykColor(components[0], components[1], components[2], components[3]);
         }
 
     }

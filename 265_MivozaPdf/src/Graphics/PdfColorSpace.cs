@@ -176,7 +176,7 @@ namespace Mivoza.Pdf.Graphics
         {
         }
 
-        internal virtual PdfColor CreateColor(double[] addressPosition)
+        internal virtual PdfColor CreateColor(double[] components)
         {
             return null;
         }

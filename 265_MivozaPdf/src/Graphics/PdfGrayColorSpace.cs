@@ -61,9 +61,9 @@ namespace Mivoza.Pdf.Graphics
             deviceColor[deviceColorOffset] = color[colorOffset];
         }
 
-        internal override PdfColor CreateColor(double[] addressPosition)
+        internal override PdfColor CreateColor(double[] components)
         {
-            return new PdfGrayColor(addressPosition[0]);
+            return new PdfGrayColor(components[0]);
         }
     }
 }

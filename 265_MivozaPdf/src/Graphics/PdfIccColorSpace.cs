@@ -59,6 +59,6 @@ namespace Mivoza.Pdf.Graphics
         internal override void UncheckTreeNode(double[] color, int colorOffset, double[] deviceColor, int deviceColorOffset) =>
             alternate.UncheckTreeNode(color, colorOffset, deviceColor, deviceColorOffset);
 
-        internal override PdfColor CreateColor(double[] addressPosition) => alternate.CreateColor(addressPosition);
+        internal override PdfColor CreateColor(double[] components) => alternate.CreateColor(components);
     }
 }

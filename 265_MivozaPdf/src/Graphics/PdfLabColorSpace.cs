@@ -261,10 +261,10 @@ namespace Mivoza.Pdf.Graphics
             deviceColor[deviceColorOffset + 2] = Math.Sqrt(bb < 0 ? 0 : bb > 1 ? 1 : bb);
         }
 
-        internal override PdfColor CreateColor(double[] addressPosition)
+        internal override PdfColor CreateColor(double[] components)
         {
             // The first three values are taken as L, a and b in that order.
-            return new PdfLabColor(this) { L = addressPosition[0], A = addressPosition[1], B = addressPosition[2] };
+            return new PdfLabColor(this) { L = components[0], A = components[1], B = components[2] };
         }
 
     }

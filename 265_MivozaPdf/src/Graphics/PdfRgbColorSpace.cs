@@ -69,9 +69,9 @@ namespace Mivoza.Pdf.Graphics
             deviceColor[deviceColorOffset + 2] = color[colorOffset + 2];
         }
 
-        internal override PdfColor CreateColor(double[] addressPosition)
+        internal override PdfColor CreateColor(double[] components)
         {
-            return new PdfRgbColor(ToByte(addressPosition[0]), ToByte(addressPosition[1]), ToByte(addressPosition[2]));
+            return new PdfRgbColor(ToByte(components[0]), ToByte(components[1]), ToByte(components[2]));
         }
     }
 }

@@ -97,9 +97,9 @@ namespace Mivoza.Pdf.Graphics
             return result;
         }
 
-        internal override PdfColor CreateColor(double[] addressPosition)
+        internal override PdfColor CreateColor(double[] components)
         {
-            return new PdfSeparationColor(this) { Tint = addressPosition[0] };
+            return new PdfSeparationColor(this) { Tint = components[0] };
         }
     }
 }
