@@ -254,7 +254,7 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        internal bool SearchIcon
+        internal bool RichText
         {
             // Bit 26 (0x2000000) in /Ff.
             get { return (this.Flags & 0x2000000) == 0x2000000; }
