@@ -11,27 +11,27 @@ namespace Mivoza.Pdf.Render.NetStandard
         {
         }
 
-        internal override void Blend32BitRow(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte cb, cg, cr, ca, sb, sg, sr, sa;
-            for (int i = 0; i < filterSet; i++)
+            for (int i = 0; i < count; i++)
             {
-                if (childWindow[lineDisposed + i] == 0)
+                if (coverage[coverageOffset + i] == 0)
                 {
                     continue;
                 }
 
-                sa = (byte)((userDataCollection[line + i] >> 24) & 0xFF);
-                sr = (byte)((userDataCollection[line + i] >> 16) & 0xFF);
-                sg = (byte)((userDataCollection[line + i] >> 8) & 0xFF);
-                sb = (byte)((userDataCollection[line + i] >> 0) & 0xFF);
+                sa = (byte)((source[sourceOffset + i] >> 24) & 0xFF);
+                sr = (byte)((source[sourceOffset + i] >> 16) & 0xFF);
+                sg = (byte)((source[sourceOffset + i] >> 8) & 0xFF);
+                sb = (byte)((source[sourceOffset + i] >> 0) & 0xFF);
 
                 // Dividing by 65025 (255 · 255) folds the mask into each channel and maps it to 0
                 // to 1. For example, 255 at mask 255 gives 1.0.
-                double tr = (sr * childWindow[lineDisposed + i]) / 65025.0;
-                double tg = (sg * childWindow[lineDisposed + i]) / 65025.0;
-                double tb = (sb * childWindow[lineDisposed + i]) / 65025.0;
-                double tta = (sa * childWindow[lineDisposed + i]) / 65025.0;
+                double tr = (sr * coverage[coverageOffset + i]) / 65025.0;
+                double tg = (sg * coverage[coverageOffset + i]) / 65025.0;
+                double tb = (sb * coverage[coverageOffset + i]) / 65025.0;
+                double tta = (sa * coverage[coverageOffset + i]) / 65025.0;
 
                 // source color is premultiplied
 
@@ -40,10 +40,10 @@ namespace Mivoza.Pdf.Render.NetStandard
                     continue;
                 }
 
-                ca = (byte)((captionHandle[lastColor + i] >> 24) & 0xFF);
-                cr = (byte)((captionHandle[lastColor + i] >> 16) & 0xFF);
-                cg = (byte)((captionHandle[lastColor + i] >> 8) & 0xFF);
-                cb = (byte)((captionHandle[lastColor + i] >> 0) & 0xFF);
+                ca = (byte)((destination[destinationOffset + i] >> 24) & 0xFF);
+                cr = (byte)((destination[destinationOffset + i] >> 16) & 0xFF);
+                cg = (byte)((destination[destinationOffset + i] >> 8) & 0xFF);
+                cb = (byte)((destination[destinationOffset + i] >> 0) & 0xFF);
 
                 double ctr = cr / 255.0;
                 double ctg = cg / 255.0;
@@ -55,9 +55,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                 // This integer masked alpha is used only for the final alpha union. The branches
                 // use tta.
-                if (childWindow[lineDisposed + i] < 255)
+                if (coverage[coverageOffset + i] < 255)
                 {
-                    sa = (byte)((sa * childWindow[lineDisposed + i] + 255) >> 8);
+                    sa = (byte)((sa * coverage[coverageOffset + i] + 255) >> 8);
                 }
 
                 // The first branch applies when the source is darker than half its alpha.
@@ -105,7 +105,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 cb = (byte)(ctb * 255 + 0.5);
                 ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
 
-                captionHandle[lastColor + i] = (ca << 24) + (cr << 16) + (cg << 8) + cb;
+                destination[destinationOffset + i] = (ca << 24) + (cr << 16) + (cg << 8) + cb;
             }
         }
 
@@ -113,26 +113,26 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Byte form with R, G, B, A per pixel. It uses the same three-branch rule as the packed
         /// form.
         /// </summary>
-        internal override void Blend32BitRow(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte cb, cg, cr, ca, sb, sg, sr, sa;
-            for (int i = 0; i < filterSet; i++)
+            for (int i = 0; i < count; i++)
             {
-                if (childWindow[lineDisposed + i] == 0)
+                if (coverage[coverageOffset + i] == 0)
                 {
                     continue;
                 }
 
-                sr = userDataCollection[line + (4 * i)];
-                sg = userDataCollection[line + (4 * i) + 1];
-                sb = userDataCollection[line + (4 * i) + 2];
-                sa = userDataCollection[line + (4 * i) + 3];
+                sr = source[sourceOffset + (4 * i)];
+                sg = source[sourceOffset + (4 * i) + 1];
+                sb = source[sourceOffset + (4 * i) + 2];
+                sa = source[sourceOffset + (4 * i) + 3];
 
                 // The mask and the 1/255² scale apply as in the packed form.
-                double tr = (sr * childWindow[lineDisposed + i]) / 65025.0;
-                double tg = (sg * childWindow[lineDisposed + i]) / 65025.0;
-                double tb = (sb * childWindow[lineDisposed + i]) / 65025.0;
-                double tta = (sa * childWindow[lineDisposed + i]) / 65025.0;
+                double tr = (sr * coverage[coverageOffset + i]) / 65025.0;
+                double tg = (sg * coverage[coverageOffset + i]) / 65025.0;
+                double tb = (sb * coverage[coverageOffset + i]) / 65025.0;
+                double tta = (sa * coverage[coverageOffset + i]) / 65025.0;
 
                 // source color is premultiplied
 
@@ -141,10 +141,10 @@ namespace Mivoza.Pdf.Render.NetStandard
                     continue;
                 }
 
-                cr = captionHandle[lastColor + (4 * i)];
-                cg = captionHandle[lastColor + (4 * i) + 1];
-                cb = captionHandle[lastColor + (4 * i) + 2];
-                ca = captionHandle[lastColor + (4 * i) + 3];
+                cr = destination[destinationOffset + (4 * i)];
+                cg = destination[destinationOffset + (4 * i) + 1];
+                cb = destination[destinationOffset + (4 * i) + 2];
+                ca = destination[destinationOffset + (4 * i) + 3];
 
                 double ctr = cr / 255.0;
                 double ctg = cg / 255.0;
@@ -154,9 +154,9 @@ namespace Mivoza.Pdf.Render.NetStandard
                 double cta = aca / 255.0;
 
                 // The masked integer alpha feeds only the alpha union below.
-                if (childWindow[lineDisposed + i] < 255)
+                if (coverage[coverageOffset + i] < 255)
                 {
-                    sa = (byte)((sa * childWindow[lineDisposed + i] + 255) >> 8);
+                    sa = (byte)((sa * coverage[coverageOffset + i] + 255) >> 8);
                 }
 
                 if (2 * tr < tta)
@@ -203,10 +203,10 @@ namespace Mivoza.Pdf.Render.NetStandard
                 cb = (byte)(ctb * 255 + 0.5);
                 ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
 
-                captionHandle[lastColor + (4 * i)] = cr;
-                captionHandle[lastColor + (4 * i) + 1] = cg;
-                captionHandle[lastColor + (4 * i) + 2] = cb;
-                captionHandle[lastColor + (4 * i) + 3] = ca;
+                destination[destinationOffset + (4 * i)] = cr;
+                destination[destinationOffset + (4 * i) + 1] = cg;
+                destination[destinationOffset + (4 * i) + 2] = cb;
+                destination[destinationOffset + (4 * i) + 3] = ca;
             }
         }
     }

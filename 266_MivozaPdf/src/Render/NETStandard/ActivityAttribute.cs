@@ -13,35 +13,35 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         /// <summary>
         /// Packed form. Each int is alpha in bits 24-31, then red, green and blue. The destination
-        /// is updated in place from lastColor, the source is read from line, and the mask is read
-        /// from lineDisposed. filterSet is the number of pixels.
+        /// is updated in place from destinationOffset, the source is read from sourceOffset, and the mask is read
+        /// from coverageOffset. count is the number of pixels.
         /// </summary>
-        internal override void Blend32BitRow(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte cb, cg, cr, ca, sb, sg, sr, sa;
-            for (int i = 0; i < filterSet; i++)
+            for (int i = 0; i < count; i++)
             {
                 // A zero mask leaves the destination pixel untouched, so the source is never read
                 // for that pixel.
-                if (childWindow[lineDisposed + i] == 0)
+                if (coverage[coverageOffset + i] == 0)
                 {
                     continue;
                 }
 
-                sa = (byte)((userDataCollection[line + i] >> 24) & 0xFF);
-                sr = (byte)((userDataCollection[line + i] >> 16) & 0xFF);
-                sg = (byte)((userDataCollection[line + i] >> 8) & 0xFF);
-                sb = (byte)(userDataCollection[line + i] & 0xFF);
+                sa = (byte)((source[sourceOffset + i] >> 24) & 0xFF);
+                sr = (byte)((source[sourceOffset + i] >> 16) & 0xFF);
+                sg = (byte)((source[sourceOffset + i] >> 8) & 0xFF);
+                sb = (byte)(source[sourceOffset + i] & 0xFF);
 
                 // Partial coverage scales all four source channels. For example, 200 at mask 128
                 // gives (25600 + 255) >> 8 = 100. A mask of 255 skips this step so full coverage
                 // keeps exact values.
-                if (childWindow[lineDisposed + i] < 255)
+                if (coverage[coverageOffset + i] < 255)
                 {
-                    sr = (byte)((sr * childWindow[lineDisposed + i] + 255) >> 8);
-                    sg = (byte)((sg * childWindow[lineDisposed + i] + 255) >> 8);
-                    sb = (byte)((sb * childWindow[lineDisposed + i] + 255) >> 8);
-                    sa = (byte)((sa * childWindow[lineDisposed + i] + 255) >> 8);
+                    sr = (byte)((sr * coverage[coverageOffset + i] + 255) >> 8);
+                    sg = (byte)((sg * coverage[coverageOffset + i] + 255) >> 8);
+                    sb = (byte)((sb * coverage[coverageOffset + i] + 255) >> 8);
+                    sa = (byte)((sa * coverage[coverageOffset + i] + 255) >> 8);
                 }
 
                 // Fully transparent after masking, so the destination stays as it was.
@@ -50,10 +50,10 @@ namespace Mivoza.Pdf.Render.NetStandard
                     continue;
                 }
 
-                ca = (byte)((captionHandle[lastColor + i] >> 24) & 0xFF);
-                cr = (byte)((captionHandle[lastColor + i] >> 16) & 0xFF);
-                cg = (byte)((captionHandle[lastColor + i] >> 8) & 0xFF);
-                cb = (byte)(captionHandle[lastColor + i] & 0xFF);
+                ca = (byte)((destination[destinationOffset + i] >> 24) & 0xFF);
+                cr = (byte)((destination[destinationOffset + i] >> 16) & 0xFF);
+                cg = (byte)((destination[destinationOffset + i] >> 8) & 0xFF);
+                cb = (byte)(destination[destinationOffset + i] & 0xFF);
 
                 byte bca = (byte)(255 - ca);
                 byte bsa = (byte)(255 - sa);
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                 // An alpha of 128 or more sets the sign bit, so a negative int here is an expected
                 // packed value.
-                captionHandle[lastColor + i] = (ca << 24) + (cr << 16) + (cg << 8) + cb;
+                destination[destinationOffset + i] = (ca << 24) + (cr << 16) + (cg << 8) + cb;
             }
         }
 
@@ -80,28 +80,28 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Byte form with four bytes per pixel in R, G, B, A order. Offsets step by 4 * i, while
         /// the mask still steps by i.
         /// </summary>
-        internal override void Blend32BitRow(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte cb, cg, cr, ca, sb, sg, sr, sa;
-            for (int i = 0; i < filterSet; i++)
+            for (int i = 0; i < count; i++)
             {
-                if (childWindow[lineDisposed + i] == 0)
+                if (coverage[coverageOffset + i] == 0)
                 {
                     continue;
                 }
 
-                sr = userDataCollection[line + (4 * i)];
-                sg = userDataCollection[line + (4 * i) + 1];
-                sb = userDataCollection[line + (4 * i) + 2];
-                sa = userDataCollection[line + (4 * i) + 3];
+                sr = source[sourceOffset + (4 * i)];
+                sg = source[sourceOffset + (4 * i) + 1];
+                sb = source[sourceOffset + (4 * i) + 2];
+                sa = source[sourceOffset + (4 * i) + 3];
 
                 // Same mask scaling as the packed form, applied to all four channels.
-                if (childWindow[lineDisposed + i] < 255)
+                if (coverage[coverageOffset + i] < 255)
                 {
-                    sr = (byte)((sr * childWindow[lineDisposed + i] + 255) >> 8);
-                    sg = (byte)((sg * childWindow[lineDisposed + i] + 255) >> 8);
-                    sb = (byte)((sb * childWindow[lineDisposed + i] + 255) >> 8);
-                    sa = (byte)((sa * childWindow[lineDisposed + i] + 255) >> 8);
+                    sr = (byte)((sr * coverage[coverageOffset + i] + 255) >> 8);
+                    sg = (byte)((sg * coverage[coverageOffset + i] + 255) >> 8);
+                    sb = (byte)((sb * coverage[coverageOffset + i] + 255) >> 8);
+                    sa = (byte)((sa * coverage[coverageOffset + i] + 255) >> 8);
                 }
 
                 if (sa == 0)
@@ -109,10 +109,10 @@ namespace Mivoza.Pdf.Render.NetStandard
                     continue;
                 }
 
-                cr = captionHandle[lastColor + (4 * i)];
-                cg = captionHandle[lastColor + (4 * i) + 1];
-                cb = captionHandle[lastColor + (4 * i) + 2];
-                ca = captionHandle[lastColor + (4 * i) + 3];
+                cr = destination[destinationOffset + (4 * i)];
+                cg = destination[destinationOffset + (4 * i) + 1];
+                cb = destination[destinationOffset + (4 * i) + 2];
+                ca = destination[destinationOffset + (4 * i) + 3];
 
                 byte bca = (byte)(255 - ca);
                 byte bsa = (byte)(255 - sa);
@@ -127,10 +127,10 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                 ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
 
-                captionHandle[lastColor + (4 * i)] = cr;
-                captionHandle[lastColor + (4 * i) + 1] = cg;
-                captionHandle[lastColor + (4 * i) + 2] = cb;
-                captionHandle[lastColor + (4 * i) + 3] = ca;
+                destination[destinationOffset + (4 * i)] = cr;
+                destination[destinationOffset + (4 * i) + 1] = cg;
+                destination[destinationOffset + (4 * i) + 2] = cb;
+                destination[destinationOffset + (4 * i) + 3] = ca;
             }
         }
     }

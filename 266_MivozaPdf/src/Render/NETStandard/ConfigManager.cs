@@ -14,28 +14,28 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Forwards to the overload with the extra flag set to false; a subclass that overrides
         /// only the eight-argument form is still reached through this one.
         /// </summary>
-        internal virtual void Blend32BitRow(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal virtual void Blend32BitRow(int[] destination, int destinationOffset, int count, int[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
-            Blend32BitRow(captionHandle, lastColor, filterSet, userDataCollection, line, childWindow, lineDisposed, false);
+            Blend32BitRow(destination, destinationOffset, count, source, sourceOffset, coverage, coverageOffset, false);
         }
 
-        internal virtual void Blend32BitRow(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed, bool syncObjectMap)
-        {
-        }
-
-        internal virtual void Blend32BitRow(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal virtual void Blend32BitRow(int[] destination, int destinationOffset, int count, int[] source, int sourceOffset, byte[] coverage, int coverageOffset, bool syncObjectMap)
         {
         }
 
-        internal virtual void BlendGray8Row(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal virtual void Blend32BitRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
         }
 
-        internal virtual void BlendGrayAlphaRow(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal virtual void BlendGray8Row(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
         }
 
-        internal virtual void BlendRgb24Row(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal virtual void BlendGrayAlphaRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
+        {
+        }
+
+        internal virtual void BlendRgb24Row(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
         }
     }

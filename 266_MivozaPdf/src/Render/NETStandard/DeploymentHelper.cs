@@ -12,50 +12,50 @@ namespace Mivoza.Pdf.Render.NetStandard
         }
 
         /// <summary>
-        /// Composites filterSet packed ARGB ints (alpha in bits 24-31, then red, green, blue) from
-        /// userDataCollection starting at line onto captionHandle starting at lastColor, using one
-        /// coverage byte per pixel from childWindow starting at lineDisposed.
+        /// Composites count packed ARGB ints (alpha in bits 24-31, then red, green, blue) from
+        /// source starting at sourceOffset onto destination starting at destinationOffset, using one
+        /// coverage byte per pixel from coverage starting at coverageOffset.
         /// </summary>
-        internal override void Blend32BitRow(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte destinationAlpha, sourceRed, sourceGreen, sourceBlue, destinationRed, destinationGreen, destinationBlue;
             byte shapeAlpha;
             double alphaR, backgroundAlpha, unitAlpha;
             int i;
 
-            for (i = 0; i < filterSet; i++)
+            for (i = 0; i < count; i++)
             {
                 #region mask
 
                 // Zero coverage leaves the page pixel untouched, so no read or write of either
                 // colour happens for it.
-                if (childWindow[lineDisposed + i] != 0)
+                if (coverage[coverageOffset + i] != 0)
                 {
                     #endregion
 
                     #region shape
 
-                    shapeAlpha = (byte)((userDataCollection[line + i] >> 24) & 0xff);
+                    shapeAlpha = (byte)((source[sourceOffset + i] >> 24) & 0xff);
                     if (shapeAlpha != 0)
                     {
                         // Scales layer alpha by coverage with a rounding bias, for example 255 *
                         // 128 gives (32640 + 255) >> 8 = 128; full alpha and full coverage stay
                         // 255.
-                        shapeAlpha = (byte)((shapeAlpha * childWindow[lineDisposed + i] + 0xff) >> 8);
+                        shapeAlpha = (byte)((shapeAlpha * coverage[coverageOffset + i] + 0xff) >> 8);
                         // A fully opaque result replaces the page pixel outright, layer alpha
                         // included, and skips the floating-point blend.
                         if (shapeAlpha == 0xff)
-                            captionHandle[lastColor + i] = userDataCollection[line + i];
+                            destination[destinationOffset + i] = source[sourceOffset + i];
                         else
                         {
-                            sourceRed = (byte)((userDataCollection[line + i] >> 16) & 0xff);
-                            sourceGreen = (byte)((userDataCollection[line + i] >> 8) & 0xff);
-                            sourceBlue = (byte)((userDataCollection[line + i]) & 0xff);
+                            sourceRed = (byte)((source[sourceOffset + i] >> 16) & 0xff);
+                            sourceGreen = (byte)((source[sourceOffset + i] >> 8) & 0xff);
+                            sourceBlue = (byte)((source[sourceOffset + i]) & 0xff);
 
-                            destinationAlpha = (byte)((captionHandle[lastColor + i] >> 24) & 0xff);
-                            destinationRed = (byte)((captionHandle[lastColor + i] >> 16) & 0xff);
-                            destinationGreen = (byte)((captionHandle[lastColor + i] >> 8) & 0xff);
-                            destinationBlue = (byte)((captionHandle[lastColor + i]) & 0xff);
+                            destinationAlpha = (byte)((destination[destinationOffset + i] >> 24) & 0xff);
+                            destinationRed = (byte)((destination[destinationOffset + i] >> 16) & 0xff);
+                            destinationGreen = (byte)((destination[destinationOffset + i] >> 8) & 0xff);
+                            destinationBlue = (byte)((destination[destinationOffset + i]) & 0xff);
 
                             backgroundAlpha = shapeAlpha / 255.0;
 
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                             destinationGreen = (byte)(destinationGreen * unitAlpha + sourceGreen * backgroundAlpha);
                             destinationRed = (byte)(destinationRed * unitAlpha + sourceRed * backgroundAlpha);
 
-                            captionHandle[lastColor + i] = (destinationAlpha << 24) + (destinationRed << 16) + (destinationGreen << 8) + destinationBlue;
+                            destination[destinationOffset + i] = (destinationAlpha << 24) + (destinationRed << 16) + (destinationGreen << 8) + destinationBlue;
                         }
                     }
 
@@ -103,38 +103,38 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Byte form of the normal blend: four bytes per pixel in R, G, B, A order, so pixel i
         /// starts at offset i * 4, and one coverage byte per pixel.
         /// </summary>
-        internal override void Blend32BitRow(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte destinationAlpha, sourceRed, sourceGreen, sourceBlue, destinationRed, destinationGreen, destinationBlue;
             byte shapeAlpha;
             double alphaR, backgroundAlpha, unitAlpha;
             int i;
 
-            for (i = 0; i < filterSet; i++)
+            for (i = 0; i < count; i++)
             {
                 #region mask
 
-                if (childWindow[lineDisposed + i] != 0)
+                if (coverage[coverageOffset + i] != 0)
                 {
                     #endregion
 
                     #region shape
 
-                    shapeAlpha = userDataCollection[line + (i << 2) + 3];
+                    shapeAlpha = source[sourceOffset + (i << 2) + 3];
                     if (shapeAlpha != 0)
                     {
-                        sourceRed = userDataCollection[line + (i << 2)];
-                        sourceGreen = userDataCollection[line + (i << 2) + 1];
-                        sourceBlue = userDataCollection[line + (i << 2) + 2];
+                        sourceRed = source[sourceOffset + (i << 2)];
+                        sourceGreen = source[sourceOffset + (i << 2) + 1];
+                        sourceBlue = source[sourceOffset + (i << 2) + 2];
 
-                        destinationRed = captionHandle[lastColor + (i << 2)];
-                        destinationGreen = captionHandle[lastColor + (i << 2) + 1];
-                        destinationBlue = captionHandle[lastColor + (i << 2) + 2];
-                        destinationAlpha = captionHandle[lastColor + (i << 2) + 3];
+                        destinationRed = destination[destinationOffset + (i << 2)];
+                        destinationGreen = destination[destinationOffset + (i << 2) + 1];
+                        destinationBlue = destination[destinationOffset + (i << 2) + 2];
+                        destinationAlpha = destination[destinationOffset + (i << 2) + 3];
 
                         // Coverage and layer alpha are both 0..255, so dividing by 255 twice gives
                         // a weight in 0..1; for example 128 * 255 gives about 0.502.
-                        backgroundAlpha = childWindow[lineDisposed + i] * shapeAlpha / 255.0 / 255.0;
+                        backgroundAlpha = coverage[coverageOffset + i] * shapeAlpha / 255.0 / 255.0;
 
                         // Same alpha union and reweighting as the packed-int form, but with no
                         // shortcut for fully opaque pixels, so every covered pixel goes through
@@ -154,10 +154,10 @@ namespace Mivoza.Pdf.Render.NetStandard
                         destinationBlue = (byte)(destinationBlue * unitAlpha + sourceBlue * backgroundAlpha);
                         destinationGreen = (byte)(destinationGreen * unitAlpha + sourceGreen * backgroundAlpha);
                         destinationRed = (byte)(destinationRed * unitAlpha + sourceRed * backgroundAlpha);
-                        captionHandle[lastColor + (i << 2)] = destinationRed;
-                        captionHandle[lastColor + (i << 2) + 1] = destinationGreen;
-                        captionHandle[lastColor + (i << 2) + 2] = destinationBlue;
-                        captionHandle[lastColor + (i << 2) + 3] = destinationAlpha;
+                        destination[destinationOffset + (i << 2)] = destinationRed;
+                        destination[destinationOffset + (i << 2) + 1] = destinationGreen;
+                        destination[destinationOffset + (i << 2) + 2] = destinationBlue;
+                        destination[destinationOffset + (i << 2) + 3] = destinationAlpha;
                     }
 
                     #endregion
@@ -174,35 +174,35 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// The layer holds two bytes per pixel (value, then alpha) and the page holds one byte per
         /// pixel; only the value is mixed, and the page has no alpha to update.
         /// </summary>
-        internal override void BlendGray8Row(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void BlendGray8Row(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte sourceAlpha, destinationAlpha;
             double backgroundAlpha, unitAlpha;
             int i;
 
-            for (i = 0; i < filterSet; i++)
+            for (i = 0; i < count; i++)
             {
                 #region mask
 
-                if (childWindow[lineDisposed + i] != 0)
+                if (coverage[coverageOffset + i] != 0)
                 {
                     #endregion
 
                     #region shape
 
-                    sourceAlpha = (byte)userDataCollection[line + (i << 1) + 1];
+                    sourceAlpha = (byte)source[sourceOffset + (i << 1) + 1];
                     if (sourceAlpha != 0)
                     {
-                        destinationAlpha = captionHandle[lastColor + i];
+                        destinationAlpha = destination[destinationOffset + i];
 
-                        backgroundAlpha = childWindow[lineDisposed + i] * sourceAlpha / 255.0 / 255.0;
+                        backgroundAlpha = coverage[coverageOffset + i] * sourceAlpha / 255.0 / 255.0;
 
                         unitAlpha = (1 - backgroundAlpha);
 
                         // The layer value comes from the even byte of the pair, i * 2.
-                        destinationAlpha = (byte)(destinationAlpha * unitAlpha + userDataCollection[line + (i << 1)] * backgroundAlpha);
+                        destinationAlpha = (byte)(destinationAlpha * unitAlpha + source[sourceOffset + (i << 1)] * backgroundAlpha);
 
-                        captionHandle[lastColor + i] = destinationAlpha;
+                        destination[destinationOffset + i] = destinationAlpha;
                     }
 
                     #endregion
@@ -219,31 +219,31 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Grey-with-alpha on both sides: two bytes per pixel, grey then alpha, at offset i * 2 in
         /// each buffer.
         /// </summary>
-        internal override void BlendGrayAlphaRow(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void BlendGrayAlphaRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte sourceAlpha, destinationAlpha, sourceGray, destinationGray;
             double alphaR, backgroundAlpha, unitAlpha;
             int i;
 
-            for (i = 0; i < filterSet; i++)
+            for (i = 0; i < count; i++)
             {
                 #region mask
 
-                if (childWindow[lineDisposed + i] != 0)
+                if (coverage[coverageOffset + i] != 0)
                 {
                     #endregion
 
                     #region shape
 
-                    sourceAlpha = (byte)userDataCollection[line + (i << 1) + 1];
+                    sourceAlpha = (byte)source[sourceOffset + (i << 1) + 1];
                     if (sourceAlpha != 0)
                     {
-                        sourceGray = (byte)userDataCollection[line + (i << 1)];
+                        sourceGray = (byte)source[sourceOffset + (i << 1)];
 
-                        destinationGray = captionHandle[lastColor + (i << 1)];
-                        destinationAlpha = captionHandle[lastColor + (i << 1) + 1];
+                        destinationGray = destination[destinationOffset + (i << 1)];
+                        destinationAlpha = destination[destinationOffset + (i << 1) + 1];
 
-                        backgroundAlpha = childWindow[lineDisposed + i] * sourceAlpha / 255.0 / 255.0;
+                        backgroundAlpha = coverage[coverageOffset + i] * sourceAlpha / 255.0 / 255.0;
 
                         // Same alpha union and reweighting as the colour forms, applied to the
                         // single grey channel.
@@ -261,8 +261,8 @@ namespace Mivoza.Pdf.Render.NetStandard
                         unitAlpha = (1 - backgroundAlpha);
                         destinationGray = (byte)(destinationGray * unitAlpha + sourceGray * backgroundAlpha);
 
-                        captionHandle[lastColor + (i << 1)] = destinationGray;
-                        captionHandle[lastColor + (i << 1) + 1] = destinationAlpha;
+                        destination[destinationOffset + (i << 1)] = destinationGray;
+                        destination[destinationOffset + (i << 1) + 1] = destinationAlpha;
                     }
 
                     #endregion
@@ -279,45 +279,45 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// The layer is four bytes per pixel (RGBA) and the page is three bytes per pixel (RGB, no
         /// alpha), so page offsets use 3 * i while layer offsets use i * 4.
         /// </summary>
-        internal override void BlendRgb24Row(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void BlendRgb24Row(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte sourceAlpha, sourceRed, sourceGreen, sourceBlue, destinationRed, destinationGreen, destinationBlue;
             double backgroundAlpha, unitAlpha;
             int i;
 
-            for (i = 0; i < filterSet; i++)
+            for (i = 0; i < count; i++)
             {
                 #region mask
 
-                if (childWindow[lineDisposed + i] != 0)
+                if (coverage[coverageOffset + i] != 0)
                 {
                     #endregion
 
                     #region shape
 
-                    sourceAlpha = userDataCollection[line + (i << 2) + 3];
+                    sourceAlpha = source[sourceOffset + (i << 2) + 3];
                     if (sourceAlpha != 0)
                     {
-                        sourceRed = userDataCollection[line + (i << 2)];
-                        sourceGreen = userDataCollection[line + (i << 2) + 1];
-                        sourceBlue = userDataCollection[line + (i << 2) + 2];
+                        sourceRed = source[sourceOffset + (i << 2)];
+                        sourceGreen = source[sourceOffset + (i << 2) + 1];
+                        sourceBlue = source[sourceOffset + (i << 2) + 2];
 
-                        destinationRed = captionHandle[lastColor + 3 * i];
-                        destinationGreen = captionHandle[lastColor + 3 * i + 1];
-                        destinationBlue = captionHandle[lastColor + 3 * i + 2];
+                        destinationRed = destination[destinationOffset + 3 * i];
+                        destinationGreen = destination[destinationOffset + 3 * i + 1];
+                        destinationBlue = destination[destinationOffset + 3 * i + 2];
 
                         // Because the page has no alpha channel, the weight is used as is, with no
                         // union and no reweighting.
-                        backgroundAlpha = childWindow[lineDisposed + i] * sourceAlpha / 255.0 / 255.0;
+                        backgroundAlpha = coverage[coverageOffset + i] * sourceAlpha / 255.0 / 255.0;
 
                         unitAlpha = (1 - backgroundAlpha);
                         destinationBlue = (byte)(destinationBlue * unitAlpha + sourceBlue * backgroundAlpha);
                         destinationGreen = (byte)(destinationGreen * unitAlpha + sourceGreen * backgroundAlpha);
                         destinationRed = (byte)(destinationRed * unitAlpha + sourceRed * backgroundAlpha);
 
-                        captionHandle[lastColor + 3 * i] = destinationRed;
-                        captionHandle[lastColor + 3 * i + 1] = destinationGreen;
-                        captionHandle[lastColor + 3 * i + 2] = destinationBlue;
+                        destination[destinationOffset + 3 * i] = destinationRed;
+                        destination[destinationOffset + 3 * i + 1] = destinationGreen;
+                        destination[destinationOffset + 3 * i + 2] = destinationBlue;
                     }
 
                     #endregion

@@ -9,30 +9,30 @@ namespace Mivoza.Pdf.Render.NetStandard
         {
         }
 
-        internal override void Blend32BitRow(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte cb, cg, cr, ca, sb, sg, sr, sa;
 
-            for (int i = 0; i < filterSet; i++)
+            for (int i = 0; i < count; i++)
             {
-                if (childWindow[lineDisposed + i] == 0)
+                if (coverage[coverageOffset + i] == 0)
                 {
                     continue;
                 }
 
-                sa = (byte)((userDataCollection[line + i] >> 24) & 0xFF);
-                sr = (byte)((userDataCollection[line + i] >> 16) & 0xFF);
-                sg = (byte)((userDataCollection[line + i] >> 8) & 0xFF);
-                sb = (byte)(userDataCollection[line + i] & 0xFF);
+                sa = (byte)((source[sourceOffset + i] >> 24) & 0xFF);
+                sr = (byte)((source[sourceOffset + i] >> 16) & 0xFF);
+                sg = (byte)((source[sourceOffset + i] >> 8) & 0xFF);
+                sb = (byte)(source[sourceOffset + i] & 0xFF);
 
                 // Partial coverage scales all source channels. The source is then premultiplied by
                 // the masked alpha.
-                if (childWindow[lineDisposed + i] < 255)
+                if (coverage[coverageOffset + i] < 255)
                 {
-                    sr = (byte)((sr * childWindow[lineDisposed + i] + 255) >> 8);
-                    sg = (byte)((sg * childWindow[lineDisposed + i] + 255) >> 8);
-                    sb = (byte)((sb * childWindow[lineDisposed + i] + 255) >> 8);
-                    sa = (byte)((sa * childWindow[lineDisposed + i] + 255) >> 8);
+                    sr = (byte)((sr * coverage[coverageOffset + i] + 255) >> 8);
+                    sg = (byte)((sg * coverage[coverageOffset + i] + 255) >> 8);
+                    sb = (byte)((sb * coverage[coverageOffset + i] + 255) >> 8);
+                    sa = (byte)((sa * coverage[coverageOffset + i] + 255) >> 8);
                 }
 
                 if (sa == 0)
@@ -44,10 +44,10 @@ namespace Mivoza.Pdf.Render.NetStandard
                 byte tg = (byte)((sg * sa + 255) >> 8);
                 byte tb = (byte)((sb * sa + 255) >> 8);
 
-                ca = (byte)((captionHandle[lastColor + i] >> 24) & 0xFF);
-                cr = (byte)((captionHandle[lastColor + i] >> 16) & 0xFF);
-                cg = (byte)((captionHandle[lastColor + i] >> 8) & 0xFF);
-                cb = (byte)(captionHandle[lastColor + i] & 0xFF);
+                ca = (byte)((destination[destinationOffset + i] >> 24) & 0xFF);
+                cr = (byte)((destination[destinationOffset + i] >> 16) & 0xFF);
+                cg = (byte)((destination[destinationOffset + i] >> 8) & 0xFF);
+                cb = (byte)(destination[destinationOffset + i] & 0xFF);
 
                 byte tcr = (byte)((cr * ca + 255) >> 8);
                 byte tcg = (byte)((cg * ca + 255) >> 8);
@@ -65,34 +65,34 @@ namespace Mivoza.Pdf.Render.NetStandard
                 cg = (byte)System.Math.Min(255, (cg * 255 + ca / 2) / ca);
                 cb = (byte)System.Math.Min(255, (cb * 255 + ca / 2) / ca);
 
-                captionHandle[lastColor + i] = (ca << 24) + (cr << 16) + (cg << 8) + cb;
+                destination[destinationOffset + i] = (ca << 24) + (cr << 16) + (cg << 8) + cb;
             }
         }
 
         /// <summary>
         /// Byte form with R, G, B, A per pixel. It follows the same steps as the packed form.
         /// </summary>
-        internal override void Blend32BitRow(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte cb, cg, cr, ca, sb, sg, sr, sa;
-            for (int i = 0; i < filterSet; i++)
+            for (int i = 0; i < count; i++)
             {
-                if (childWindow[lineDisposed + i] == 0)
+                if (coverage[coverageOffset + i] == 0)
                 {
                     continue;
                 }
 
-                sr = userDataCollection[line + (4 * i)];
-                sg = userDataCollection[line + (4 * i) + 1];
-                sb = userDataCollection[line + (4 * i) + 2];
-                sa = userDataCollection[line + (4 * i) + 3];
+                sr = source[sourceOffset + (4 * i)];
+                sg = source[sourceOffset + (4 * i) + 1];
+                sb = source[sourceOffset + (4 * i) + 2];
+                sa = source[sourceOffset + (4 * i) + 3];
 
-                if (childWindow[lineDisposed + i] < 255)
+                if (coverage[coverageOffset + i] < 255)
                 {
-                    sr = (byte)((sr * childWindow[lineDisposed + i] + 255) >> 8);
-                    sg = (byte)((sg * childWindow[lineDisposed + i] + 255) >> 8);
-                    sb = (byte)((sb * childWindow[lineDisposed + i] + 255) >> 8);
-                    sa = (byte)((sa * childWindow[lineDisposed + i] + 255) >> 8);
+                    sr = (byte)((sr * coverage[coverageOffset + i] + 255) >> 8);
+                    sg = (byte)((sg * coverage[coverageOffset + i] + 255) >> 8);
+                    sb = (byte)((sb * coverage[coverageOffset + i] + 255) >> 8);
+                    sa = (byte)((sa * coverage[coverageOffset + i] + 255) >> 8);
                 }
 
                 if (sa == 0)
@@ -104,10 +104,10 @@ namespace Mivoza.Pdf.Render.NetStandard
                 byte tg = (byte)((sg * sa + 255) >> 8);
                 byte tb = (byte)((sb * sa + 255) >> 8);
 
-                cr = captionHandle[lastColor + (4 * i)];
-                cg = captionHandle[lastColor + (4 * i) + 1];
-                cb = captionHandle[lastColor + (4 * i) + 2];
-                ca = captionHandle[lastColor + (4 * i) + 3];
+                cr = destination[destinationOffset + (4 * i)];
+                cg = destination[destinationOffset + (4 * i) + 1];
+                cb = destination[destinationOffset + (4 * i) + 2];
+                ca = destination[destinationOffset + (4 * i) + 3];
 
                 byte tcr = (byte)((cr * ca + 255) >> 8);
                 byte tcg = (byte)((cg * ca + 255) >> 8);
@@ -123,10 +123,10 @@ namespace Mivoza.Pdf.Render.NetStandard
                 cg = (byte)System.Math.Min(255, (cg * 255 + ca / 2) / ca);
                 cb = (byte)System.Math.Min(255, (cb * 255 + ca / 2) / ca);
 
-                captionHandle[lastColor + (4 * i)] = cr;
-                captionHandle[lastColor + (4 * i) + 1] = cg;
-                captionHandle[lastColor + (4 * i) + 2] = cb;
-                captionHandle[lastColor + (4 * i) + 3] = ca;
+                destination[destinationOffset + (4 * i)] = cr;
+                destination[destinationOffset + (4 * i) + 1] = cg;
+                destination[destinationOffset + (4 * i) + 2] = cb;
+                destination[destinationOffset + (4 * i) + 3] = ca;
             }
         }
     }

@@ -9,42 +9,42 @@ namespace Mivoza.Pdf.Render.NetStandard
         {
         }
 
-        internal override void Blend32BitRow(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte sourceAlpha, destinationAlpha, sourceRed, sourceGreen, sourceBlue, destinationRed, destinationGreen, destinationBlue;
             int i;
 
-            for (i = 0; i < filterSet; i++)
+            for (i = 0; i < count; i++)
             {
                 #region mask
 
-                if (childWindow[lineDisposed + i] != 0)
+                if (coverage[coverageOffset + i] != 0)
                 {
                     #endregion
 
                     #region shape
 
-                    sourceAlpha = (byte)((userDataCollection[line + i] >> 24) & 0xff);
-                    sourceRed = (byte)((userDataCollection[line + i] >> 16) & 0xff);
-                    sourceGreen = (byte)((userDataCollection[line + i] >> 8) & 0xff);
-                    sourceBlue = (byte)((userDataCollection[line + i]) & 0xff);
+                    sourceAlpha = (byte)((source[sourceOffset + i] >> 24) & 0xff);
+                    sourceRed = (byte)((source[sourceOffset + i] >> 16) & 0xff);
+                    sourceGreen = (byte)((source[sourceOffset + i] >> 8) & 0xff);
+                    sourceBlue = (byte)((source[sourceOffset + i]) & 0xff);
 
                     // Partial coverage scales every layer channel, colour and alpha alike, so the
                     // colour stays premultiplied; full coverage (255) skips this step.
-                    if (childWindow[lineDisposed + i] < 0xff)
+                    if (coverage[coverageOffset + i] < 0xff)
                     {
-                        sourceRed = (byte)((sourceRed * childWindow[lineDisposed + i] + 0xff) >> 8);
-                        sourceGreen = (byte)((sourceGreen * childWindow[lineDisposed + i] + 0xff) >> 8);
-                        sourceBlue = (byte)((sourceBlue * childWindow[lineDisposed + i] + 0xff) >> 8);
-                        sourceAlpha = (byte)((sourceAlpha * childWindow[lineDisposed + i] + 0xff) >> 8);
+                        sourceRed = (byte)((sourceRed * coverage[coverageOffset + i] + 0xff) >> 8);
+                        sourceGreen = (byte)((sourceGreen * coverage[coverageOffset + i] + 0xff) >> 8);
+                        sourceBlue = (byte)((sourceBlue * coverage[coverageOffset + i] + 0xff) >> 8);
+                        sourceAlpha = (byte)((sourceAlpha * coverage[coverageOffset + i] + 0xff) >> 8);
                     }
 
                     if (sourceAlpha != 0)
                     {
-                        destinationAlpha = (byte)((captionHandle[lastColor + i] >> 24) & 0xff);
-                        destinationRed = (byte)((captionHandle[lastColor + i] >> 16) & 0xff);
-                        destinationGreen = (byte)((captionHandle[lastColor + i] >> 8) & 0xff);
-                        destinationBlue = (byte)((captionHandle[lastColor + i]) & 0xff);
+                        destinationAlpha = (byte)((destination[destinationOffset + i] >> 24) & 0xff);
+                        destinationRed = (byte)((destination[destinationOffset + i] >> 16) & 0xff);
+                        destinationGreen = (byte)((destination[destinationOffset + i] >> 8) & 0xff);
+                        destinationBlue = (byte)((destination[destinationOffset + i]) & 0xff);
 
                         // backdropAlpha and sourceBackdropAlpha are the complements 255 - alpha,
                         // used for the parts of each pixel that only one of the two layers covers.
@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                         // 128 and 128 give 256 - 64 = 192.
                         destinationAlpha = (byte)(sourceAlpha + destinationAlpha - ((sourceAlpha * destinationAlpha + 0xff) >> 8));
 
-                        captionHandle[lastColor + i] = (destinationAlpha << 24) + (destinationRed << 16) + (destinationGreen << 8) + destinationBlue;
+                        destination[destinationOffset + i] = (destinationAlpha << 24) + (destinationRed << 16) + (destinationGreen << 8) + destinationBlue;
                     }
 
                     #endregion
@@ -105,40 +105,40 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// <summary>
         /// Byte RGBA form of the same blend: pixel i starts at offset i * 4.
         /// </summary>
-        internal override void Blend32BitRow(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte sourceAlpha, destinationAlpha, sourceRed, sourceGreen, sourceBlue, destinationRed, destinationGreen, destinationBlue;
             int i;
 
-            for (i = 0; i < filterSet; i++)
+            for (i = 0; i < count; i++)
             {
                 #region mask
 
-                if (childWindow[lineDisposed + i] != 0)
+                if (coverage[coverageOffset + i] != 0)
                 {
                     #endregion
 
                     #region shape
 
-                    sourceAlpha = userDataCollection[line + (i << 2) + 3];
-                    sourceRed = userDataCollection[line + (i << 2)];
-                    sourceGreen = userDataCollection[line + (i << 2) + 1];
-                    sourceBlue = userDataCollection[line + (i << 2) + 2];
+                    sourceAlpha = source[sourceOffset + (i << 2) + 3];
+                    sourceRed = source[sourceOffset + (i << 2)];
+                    sourceGreen = source[sourceOffset + (i << 2) + 1];
+                    sourceBlue = source[sourceOffset + (i << 2) + 2];
 
-                    if (childWindow[lineDisposed + i] < 0xff)
+                    if (coverage[coverageOffset + i] < 0xff)
                     {
-                        sourceRed = (byte)((sourceRed * childWindow[lineDisposed + i] + 0xff) >> 8);
-                        sourceGreen = (byte)((sourceGreen * childWindow[lineDisposed + i] + 0xff) >> 8);
-                        sourceBlue = (byte)((sourceBlue * childWindow[lineDisposed + i] + 0xff) >> 8);
-                        sourceAlpha = (byte)((sourceAlpha * childWindow[lineDisposed + i] + 0xff) >> 8);
+                        sourceRed = (byte)((sourceRed * coverage[coverageOffset + i] + 0xff) >> 8);
+                        sourceGreen = (byte)((sourceGreen * coverage[coverageOffset + i] + 0xff) >> 8);
+                        sourceBlue = (byte)((sourceBlue * coverage[coverageOffset + i] + 0xff) >> 8);
+                        sourceAlpha = (byte)((sourceAlpha * coverage[coverageOffset + i] + 0xff) >> 8);
                     }
 
                     if (sourceAlpha != 0)
                     {
-                        destinationRed = captionHandle[lastColor + (i << 2)];
-                        destinationGreen = captionHandle[lastColor + (i << 2) + 1];
-                        destinationBlue = captionHandle[lastColor + (i << 2) + 2];
-                        destinationAlpha = captionHandle[lastColor + (i << 2) + 3];
+                        destinationRed = destination[destinationOffset + (i << 2)];
+                        destinationGreen = destination[destinationOffset + (i << 2) + 1];
+                        destinationBlue = destination[destinationOffset + (i << 2) + 2];
+                        destinationAlpha = destination[destinationOffset + (i << 2) + 3];
 
                         byte backdropAlpha = (byte)(0xff - destinationAlpha);
                         byte sourceBackdropAlpha = (byte)(0xff - sourceAlpha);
@@ -179,10 +179,10 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                         destinationAlpha = (byte)(sourceAlpha + destinationAlpha - ((sourceAlpha * destinationAlpha + 0xff) >> 8));
 
-                        captionHandle[lastColor + (i << 2)] = destinationRed;
-                        captionHandle[lastColor + (i << 2) + 1] = destinationGreen;
-                        captionHandle[lastColor + (i << 2) + 2] = destinationBlue;
-                        captionHandle[lastColor + (i << 2) + 3] = destinationAlpha;
+                        destination[destinationOffset + (i << 2)] = destinationRed;
+                        destination[destinationOffset + (i << 2) + 1] = destinationGreen;
+                        destination[destinationOffset + (i << 2) + 2] = destinationBlue;
+                        destination[destinationOffset + (i << 2) + 3] = destinationAlpha;
                     }
 
                     #endregion
