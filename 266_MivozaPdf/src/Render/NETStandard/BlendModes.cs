@@ -15,46 +15,46 @@ namespace Mivoza.Pdf.Render.NETStandard
 
         /// <summary>
         /// Normal blend of a packed 0xAARRGGBB source row onto a packed destination row. Each pixel
-        /// is weighted by the coverage mask at outputCache[nextColor + p]. Arguments are (dest,
+        /// is weighted by the coverage mask at coverage[coverageOffset + p]. Arguments are (dest,
         /// destOffset, count, src, srcOffset, mask, maskOffset), and all three arrays must hold
         /// count entries from their offsets. Pixels where the mask or the source alpha is 0 are
         /// left untouched.
         /// </summary>
-        internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte a, b, c, e, f, g, h, i;
             double t, k, l;
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
                 // The mask is tested first, so fully uncovered pixels never read the source.
-                if (outputCache[nextColor + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
-                    f = (byte)((previousValues[handlerLength + p] >> 24) & 0xFF);
+                    f = (byte)((source[sourceOffset + p] >> 24) & 0xFF);
                     if (f != 0)
                     {
                         // Source alpha is scaled by mask coverage with a shift instead of a divide
                         // by 255. The +255 lets a full mask keep full alpha: 255*255+255 = 65280,
                         // and 65280 >> 8 = 255. Because + binds tighter than >>, this is (f*m +
                         // 255) >> 8. With f = 128 and m = 128, (16384 + 255) >> 8 = 64.
-                        f = (byte)(f * outputCache[nextColor + p] + 255 >> 8);
+                        f = (byte)(f * coverage[coverageOffset + p] + 255 >> 8);
 
                         // Fully covered opaque source pixels replace the destination as they are,
                         // skipping the floating-point blend.
                         if (f == 255)
                         {
-                            addressPosition[activeWrapper + p] = previousValues[handlerLength + p];
+                            destination[destinationOffset + p] = source[sourceOffset + p];
                         }
                         else
                         {
-                            g = (byte)((previousValues[handlerLength + p] >> 16) & 0xFF);
-                            h = (byte)((previousValues[handlerLength + p] >> 8) & 0xFF);
-                            i = (byte)(previousValues[handlerLength + p] & 0xFF);
+                            g = (byte)((source[sourceOffset + p] >> 16) & 0xFF);
+                            h = (byte)((source[sourceOffset + p] >> 8) & 0xFF);
+                            i = (byte)(source[sourceOffset + p] & 0xFF);
 
-                            a = (byte)((addressPosition[activeWrapper + p] >> 24) & 0xFF);
-                            b = (byte)((addressPosition[activeWrapper + p] >> 16) & 0xFF);
-                            c = (byte)((addressPosition[activeWrapper + p] >> 8) & 0xFF);
-                            e = (byte)(addressPosition[activeWrapper + p] & 0xFF);
+                            a = (byte)((destination[destinationOffset + p] >> 24) & 0xFF);
+                            b = (byte)((destination[destinationOffset + p] >> 16) & 0xFF);
+                            c = (byte)((destination[destinationOffset + p] >> 8) & 0xFF);
+                            e = (byte)(destination[destinationOffset + p] & 0xFF);
 
                             t = f / 255.0;
 
@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                             // 0..255, so the shifted parts do not overlap. An alpha of 255 sets
                             // the sign bit of the resulting int, and that bit pattern is the
                             // intended packing.
-                            addressPosition[activeWrapper + p] = (a << 24) + (b << 16) + (c << 8) + e;
+                            destination[destinationOffset + p] = (a << 24) + (b << 16) + (c << 8) + e;
                         }
                     }
                 }
@@ -98,39 +98,39 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// mask varies per pixel. The arguments are (dest, destOffset, count, colour, mask,
         /// maskOffset).
         /// </summary>
-        internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
             byte a, b, c, e, f;
-              byte g = (byte)((previousValues >> 16) & 0xFF);
-            byte h = (byte)((previousValues >> 8) & 0xFF);
-            byte i = (byte)(previousValues & 0xFF);
+              byte g = (byte)((color >> 16) & 0xFF);
+            byte h = (byte)((color >> 8) & 0xFF);
+            byte i = (byte)(color & 0xFF);
             double t, k, l;
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (handlerLength[outputCache + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
-                    f = (byte)((previousValues >> 24) & 0xFF);
+                    f = (byte)((color >> 24) & 0xFF);
                     if (f != 0)
                     {
-                        f = (byte)(f * handlerLength[outputCache + p] + 255 >> 8);
+                        f = (byte)(f * coverage[coverageOffset + p] + 255 >> 8);
 
                         if (f == 255)
                         {
                             // Full coverage with an opaque colour writes the packed colour
                             // directly, including its alpha byte.
-                            addressPosition[activeWrapper + p] = previousValues;
+                            destination[destinationOffset + p] = color;
                         }
                         else
                         {
 
-                            a = (byte)((addressPosition[activeWrapper + p] >> 24) & 0xFF);
-                            b = (byte)((addressPosition[activeWrapper + p] >> 16) & 0xFF);
-                            c = (byte)((addressPosition[activeWrapper + p] >> 8) & 0xFF);
+                            a = (byte)((destination[destinationOffset + p] >> 24) & 0xFF);
+                            b = (byte)((destination[destinationOffset + p] >> 16) & 0xFF);
+                            c = (byte)((destination[destinationOffset + p] >> 8) & 0xFF);
                             // Each channel is weighted by the coverage-scaled alpha t (0..1). With
                             // t = 0.5, e = 100 and i = 200, e becomes (byte)(100*0.5 + 200*0.5) =
                             // 150. The cast truncates rather than rounds.
-                            e = (byte)(addressPosition[activeWrapper + p] & 0xFF);
+                            e = (byte)(destination[destinationOffset + p] & 0xFF);
 
                             t = f / 255.0;
 
@@ -146,7 +146,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                             e = (byte)(e * k + i * t);
                             c = (byte)(c * k + h * t);
                             b = (byte)(b * k + g * t);
-                            addressPosition[activeWrapper + p] = (a << 24) + (b << 16) + (c << 8) + e;
+                            destination[destinationOffset + p] = (a << 24) + (b << 16) + (c << 8) + e;
                         }
                     }
                 }
@@ -159,30 +159,30 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// rounding. A fully covered opaque source therefore still passes through the blend, with t
         /// = 1.
         /// </summary>
-        internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte a, b, c, e, f, g, h, i;
             double t, k, l;
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (outputCache[nextColor + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
                     // The source alpha is read before the colour bytes, so fully transparent
                     // source pixels are skipped cheaply.
-                    f = (previousValues[handlerLength + p * 4 + 3]);
+                    f = (source[sourceOffset + p * 4 + 3]);
                     if (f != 0)
                     {
-                        g = (previousValues[handlerLength + p * 4]);
-                        h = (previousValues[handlerLength + p * 4 + 1]);
-                        i = (previousValues[handlerLength + p * 4 + 2]);
+                        g = (source[sourceOffset + p * 4]);
+                        h = (source[sourceOffset + p * 4 + 1]);
+                        i = (source[sourceOffset + p * 4 + 2]);
 
-                        b = addressPosition[activeWrapper + p * 4];
-                        c = addressPosition[activeWrapper + p * 4 + 1];
-                        e = addressPosition[activeWrapper + p * 4 + 2];
-                        a = addressPosition[activeWrapper + p * 4 + 3];
+                        b = destination[destinationOffset + p * 4];
+                        c = destination[destinationOffset + p * 4 + 1];
+                        e = destination[destinationOffset + p * 4 + 2];
+                        a = destination[destinationOffset + p * 4 + 3];
 
-                        t = (outputCache[nextColor + p] * f) / 255.0 / 255.0;
+                        t = (coverage[coverageOffset + p] * f) / 255.0 / 255.0;
 
                         if (a != 255)
                         {
@@ -196,10 +196,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                         e = (byte)(e * k + i * t);
                         c = (byte)(c * k + h * t);
                         b = (byte)(b * k + g * t);
-                        addressPosition[activeWrapper + p * 4] = b;
-                        addressPosition[activeWrapper + p * 4 + 1] = c;
-                        addressPosition[activeWrapper + p * 4 + 2] = e;
-                        addressPosition[activeWrapper + p * 4 + 3] = a;
+                        destination[destinationOffset + p * 4] = b;
+                        destination[destinationOffset + p * 4 + 1] = c;
+                        destination[destinationOffset + p * 4 + 2] = e;
+                        destination[destinationOffset + p * 4 + 3] = a;
                     }
                 }
             }
@@ -210,38 +210,38 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// order that Blend32BitRow(byte[]...) stores it: the &gt;&gt;16 byte at offset 0 and alpha
         /// at offset 3.
         /// </summary>
-        internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
             byte a, b, c, e, f;
-             byte g = (byte)((previousValues >> 16) & 0xFF);
-            byte h = (byte)((previousValues >> 8) & 0xFF);
-            byte i = (byte)(previousValues & 0xFF);
+             byte g = (byte)((color >> 16) & 0xFF);
+            byte h = (byte)((color >> 8) & 0xFF);
+            byte i = (byte)(color & 0xFF);
             double t, k, l;
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (handlerLength[outputCache + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
-                    f = (byte)((previousValues >> 24) & 0xFF);
+                    f = (byte)((color >> 24) & 0xFF);
                     if (f != 0)
                     {
-                        f = (byte)(f * handlerLength[outputCache + p] + 255 >> 8);
+                        f = (byte)(f * coverage[coverageOffset + p] + 255 >> 8);
 
                         if (f == 255)
                         {
-                            addressPosition[activeWrapper + p * 4] = g;
-                            addressPosition[activeWrapper + p * 4 + 1] = h;
-                            addressPosition[activeWrapper + p * 4 + 2] = i;
+                            destination[destinationOffset + p * 4] = g;
+                            destination[destinationOffset + p * 4 + 1] = h;
+                            destination[destinationOffset + p * 4 + 2] = i;
                             // Here f is 255, so the written alpha is fully opaque.
-                            addressPosition[activeWrapper + p * 4 + 3] = f;
+                            destination[destinationOffset + p * 4 + 3] = f;
                         }
                         else
                         {
 
-                            b = addressPosition[activeWrapper + p * 4];
-                            c = addressPosition[activeWrapper + p * 4 + 1];
-                            e = addressPosition[activeWrapper + p * 4 + 2];
-                            a = addressPosition[activeWrapper + p * 4 + 3];
+                            b = destination[destinationOffset + p * 4];
+                            c = destination[destinationOffset + p * 4 + 1];
+                            e = destination[destinationOffset + p * 4 + 2];
+                            a = destination[destinationOffset + p * 4 + 3];
 
                             t = f / 255.0;
 
@@ -257,10 +257,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                             e = (byte)(e * k + i * t);
                             c = (byte)(c * k + h * t);
                             b = (byte)(b * k + g * t);
-                            addressPosition[activeWrapper + p * 4] = b;
-                            addressPosition[activeWrapper + p * 4 + 1] = c;
-                            addressPosition[activeWrapper + p * 4 + 2] = e;
-                            addressPosition[activeWrapper + p * 4 + 3] = a;
+                            destination[destinationOffset + p * 4] = b;
+                            destination[destinationOffset + p * 4 + 1] = c;
+                            destination[destinationOffset + p * 4 + 2] = e;
+                            destination[destinationOffset + p * 4 + 3] = a;
                         }
                     }
                 }
@@ -272,24 +272,24 @@ namespace Mivoza.Pdf.Render.NETStandard
                     /// The destination has no alpha, so it is treated as opaque and only the simple
                     /// lerp is used. The source pixel stride is 2, with alpha at +1.
                     /// </summary>
-                    internal override void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+                    internal override void BlendGray8Row(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte a, b, c;
             double e, f;
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (outputCache[nextColor + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
-                    b = (previousValues[handlerLength + p * 2 + 1]);
+                    b = (source[sourceOffset + p * 2 + 1]);
                     if (b != 0)
                     {
-                        c = (previousValues[handlerLength + p * 2]);
-                        a = addressPosition[activeWrapper + p];
-                        e = (outputCache[nextColor + p] * b) / 255.0 / 255.0;
+                        c = (source[sourceOffset + p * 2]);
+                        a = destination[destinationOffset + p];
+                        e = (coverage[coverageOffset + p] * b) / 255.0 / 255.0;
                         f = 1.0 - e;
                         a = (byte)(a * f + c * e);
-                        addressPosition[activeWrapper + p] = a;
+                        destination[destinationOffset + p] = a;
                     }
                 }
             }
@@ -300,22 +300,22 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// level. Alpha is tested inside the loop, but it is loop-invariant, so a zero alpha leaves
         /// the whole row unchanged.
         /// </summary>
-        internal override void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void BlendGray8Row(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
             byte a;
-             byte b = (byte)((previousValues >> 8) & 0xFF);
-            byte c = (byte)(previousValues & 0xFF);
+             byte b = (byte)((color >> 8) & 0xFF);
+            byte c = (byte)(color & 0xFF);
             double e, f;
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (handlerLength[outputCache + p] != 0 && b != 0)
+                if (coverage[coverageOffset + p] != 0 && b != 0)
                 {
-                    a = addressPosition[activeWrapper + p];
-                    e = (handlerLength[outputCache + p] * b) / 255.0 / 255.0;
+                    a = destination[destinationOffset + p];
+                    e = (coverage[coverageOffset + p] * b) / 255.0 / 255.0;
                     f = 1.0 - e;
                     a = (byte)(a * f + c * e);
-                    addressPosition[activeWrapper + p] = a;
+                    destination[destinationOffset + p] = a;
                 }
             }
         }
@@ -324,24 +324,24 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Grey-with-alpha source onto a grey-with-alpha destination, two bytes per pixel. The
         /// alpha accumulation and renormalisation are the same as in the packed-colour path.
         /// </summary>
-        internal override void BlendGrayAlphaRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void BlendGrayAlphaRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte a, b, c, e;
             double f, g, h;
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (outputCache[nextColor + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
-                    c = (previousValues[handlerLength + p * 2 + 1]);
+                    c = (source[sourceOffset + p * 2 + 1]);
                     if (c != 0)
                     {
-                        e = (previousValues[handlerLength + p * 2]);
+                        e = (source[sourceOffset + p * 2]);
 
-                        b = addressPosition[activeWrapper + p * 2];
-                        a = addressPosition[activeWrapper + p * 2 + 1];
+                        b = destination[destinationOffset + p * 2];
+                        a = destination[destinationOffset + p * 2 + 1];
 
-                        f = (outputCache[nextColor + p] * c) / 255.0 / 255.0;
+                        f = (coverage[coverageOffset + p] * c) / 255.0 / 255.0;
 
                         if (a != 255)
                         {
@@ -356,8 +356,8 @@ namespace Mivoza.Pdf.Render.NETStandard
                         g = 1.0 - f;
                         b = (byte)(b * g + e * f);
 
-                        addressPosition[activeWrapper + p * 2] = b;
-                        addressPosition[activeWrapper + p * 2 + 1] = a;
+                        destination[destinationOffset + p * 2] = b;
+                        destination[destinationOffset + p * 2 + 1] = a;
                     }
                 }
             }
@@ -367,21 +367,21 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Single grey-plus-alpha colour onto grey-with-alpha: the &gt;&gt;8 byte is alpha and the
         /// low byte is grey.
         /// </summary>
-        internal override void BlendGrayAlphaRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void BlendGrayAlphaRow(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
             byte a, b;
-             byte c = (byte)((previousValues >> 8) & 0xFF);
-            byte e = (byte)(previousValues & 0xFF);
+             byte c = (byte)((color >> 8) & 0xFF);
+            byte e = (byte)(color & 0xFF);
             double f, g, h;
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (handlerLength[outputCache + p] != 0 && c != 0)
+                if (coverage[coverageOffset + p] != 0 && c != 0)
                 {
-                    b = addressPosition[activeWrapper + p * 2];
-                    a = addressPosition[activeWrapper + p * 2 + 1];
+                    b = destination[destinationOffset + p * 2];
+                    a = destination[destinationOffset + p * 2 + 1];
 
-                    f = (handlerLength[outputCache + p] * c) / 255.0 / 255.0;
+                    f = (coverage[coverageOffset + p] * c) / 255.0 / 255.0;
 
                     if (a != 255)
                     {
@@ -394,8 +394,8 @@ namespace Mivoza.Pdf.Render.NETStandard
                     g = 1.0 - f;
                     b = (byte)(b * g + e * f);
 
-                    addressPosition[activeWrapper + p * 2] = b;
-                    addressPosition[activeWrapper + p * 2 + 1] = a;
+                    destination[destinationOffset + p * 2] = b;
+                    destination[destinationOffset + p * 2 + 1] = a;
                 }
             }
         }
@@ -405,35 +405,35 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// treated as opaque, and the source alpha at +3 only weights the lerp. The source stride
         /// is 4 and the destination stride is 3.
         /// </summary>
-        internal override void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void BlendRgb24Row(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte a, b, c, e, f, g, h;
             double i, j;
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (outputCache[nextColor + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
-                    e = (previousValues[handlerLength + p * 4 + 3]);
+                    e = (source[sourceOffset + p * 4 + 3]);
                     if (e != 0)
                     {
-                        f = (previousValues[handlerLength + p * 4]);
-                        g = (previousValues[handlerLength + p * 4 + 1]);
-                        h = (previousValues[handlerLength + p * 4 + 2]);
+                        f = (source[sourceOffset + p * 4]);
+                        g = (source[sourceOffset + p * 4 + 1]);
+                        h = (source[sourceOffset + p * 4 + 2]);
 
-                        a = addressPosition[activeWrapper + p * 3];
-                        b = addressPosition[activeWrapper + p * 3 + 1];
-                        c = addressPosition[activeWrapper + p * 3 + 2];
+                        a = destination[destinationOffset + p * 3];
+                        b = destination[destinationOffset + p * 3 + 1];
+                        c = destination[destinationOffset + p * 3 + 2];
 
-                        i = (outputCache[nextColor + p] * e) / 255.0 / 255.0;
+                        i = (coverage[coverageOffset + p] * e) / 255.0 / 255.0;
                         j = 1.0 - i;
 
                         c = (byte)(c * j + h * i);
                         b = (byte)(b * j + g * i);
                         a = (byte)(a * j + f * i);
-                        addressPosition[activeWrapper + p * 3] = a;
-                        addressPosition[activeWrapper + p * 3 + 1] = b;
-                        addressPosition[activeWrapper + p * 3 + 2] = c;
+                        destination[destinationOffset + p * 3] = a;
+                        destination[destinationOffset + p * 3 + 1] = b;
+                        destination[destinationOffset + p * 3 + 2] = c;
                     }
                 }
             }
@@ -443,32 +443,32 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Packed colour onto a three-channel destination. Bytes from &gt;&gt;16 down to the low
         /// byte go to destination offsets 0, 1 and 2, and the top byte is the alpha.
         /// </summary>
-        internal override void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void BlendRgb24Row(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
             byte a, b, c;
-            byte e = (byte)((previousValues >> 24) & 0xFF);
-              byte f = (byte)((previousValues >> 16) & 0xFF);
-            byte g = (byte)((previousValues >> 8) & 0xFF);
-            byte h = (byte)(previousValues & 0xFF);
+            byte e = (byte)((color >> 24) & 0xFF);
+              byte f = (byte)((color >> 16) & 0xFF);
+            byte g = (byte)((color >> 8) & 0xFF);
+            byte h = (byte)(color & 0xFF);
             double i, j;
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (handlerLength[outputCache + p] != 0 && e != 0)
+                if (coverage[coverageOffset + p] != 0 && e != 0)
                 {
-                    a = addressPosition[activeWrapper + p * 3];
-                    b = addressPosition[activeWrapper + p * 3 + 1];
-                    c = addressPosition[activeWrapper + p * 3 + 2];
+                    a = destination[destinationOffset + p * 3];
+                    b = destination[destinationOffset + p * 3 + 1];
+                    c = destination[destinationOffset + p * 3 + 2];
 
-                    i = (handlerLength[outputCache + p] * e) / 255.0 / 255.0;
+                    i = (coverage[coverageOffset + p] * e) / 255.0 / 255.0;
                     j = 1.0 - i;
 
                     c = (byte)(c * j + h * i);
                     b = (byte)(b * j + g * i);
                     a = (byte)(a * j + f * i);
-                    addressPosition[activeWrapper + p * 3] = a;
-                    addressPosition[activeWrapper + p * 3 + 1] = b;
-                    addressPosition[activeWrapper + p * 3 + 2] = c;
+                    destination[destinationOffset + p * 3] = a;
+                    destination[destinationOffset + p * 3 + 1] = b;
+                    destination[destinationOffset + p * 3 + 2] = c;
                 }
             }
         }
@@ -484,47 +484,47 @@ namespace Mivoza.Pdf.Render.NETStandard
         {
         }
 
-        internal virtual void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal virtual void Blend32BitRow(int[] destination, int destinationOffset, int count, int[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             throw new NotSupportedException();
         }
 
-        internal virtual void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal virtual void Blend32BitRow(int[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
             throw new NotSupportedException();
         }
 
-        internal virtual void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal virtual void Blend32BitRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             throw new NotSupportedException();
         }
 
-        internal virtual void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal virtual void Blend32BitRow(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
             throw new NotSupportedException();
         }
 
-        internal virtual void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal virtual void BlendGray8Row(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             throw new NotSupportedException();
         }
 
-        internal virtual void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal virtual void BlendGray8Row(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
             throw new NotSupportedException();
         }
 
-        internal virtual void BlendGrayAlphaRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal virtual void BlendGrayAlphaRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             throw new NotSupportedException();
         }
 
-        internal virtual void BlendGrayAlphaRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal virtual void BlendGrayAlphaRow(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
             throw new NotSupportedException();
         }
 
-        internal virtual void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal virtual void BlendRgb24Row(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             throw new NotSupportedException();
         }
@@ -533,7 +533,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// This overload has an empty body, so a mode that does not override it silently leaves the
         /// destination unchanged.
         /// </summary>
-        internal virtual void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal virtual void BlendRgb24Row(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
         }
 
@@ -548,31 +548,31 @@ namespace Mivoza.Pdf.Render.NETStandard
         {
         }
 
-        internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte a, b, c, e, f, g, h, i;
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (outputCache[nextColor + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
-                    f = (byte)((previousValues[handlerLength + p] >> 24) & 0xFF);
-                    g = (byte)((previousValues[handlerLength + p] >> 16) & 0xFF);
-                    h = (byte)((previousValues[handlerLength + p] >> 8) & 0xFF);
-                    i = (byte)(previousValues[handlerLength + p] & 0xFF);
+                    f = (byte)((source[sourceOffset + p] >> 24) & 0xFF);
+                    g = (byte)((source[sourceOffset + p] >> 16) & 0xFF);
+                    h = (byte)((source[sourceOffset + p] >> 8) & 0xFF);
+                    i = (byte)(source[sourceOffset + p] & 0xFF);
 
                     // Full coverage skips the rescale, so an opaque source stays exactly 255.
-                    if (outputCache[nextColor + p] < 255)
+                    if (coverage[coverageOffset + p] < 255)
                     {
-                        f = (byte)(f * outputCache[nextColor + p] + 255 >> 8);
+                        f = (byte)(f * coverage[coverageOffset + p] + 255 >> 8);
                     }
 
                     if (f != 0)
                     {
-                        a = (byte)((addressPosition[activeWrapper + p] >> 24) & 0xFF);
-                        b = (byte)((addressPosition[activeWrapper + p] >> 16) & 0xFF);
-                        c = (byte)((addressPosition[activeWrapper + p] >> 8) & 0xFF);
-                        e = (byte)(addressPosition[activeWrapper + p] & 0xFF);
+                        a = (byte)((destination[destinationOffset + p] >> 24) & 0xFF);
+                        b = (byte)((destination[destinationOffset + p] >> 16) & 0xFF);
+                        c = (byte)((destination[destinationOffset + p] >> 8) & 0xFF);
+                        e = (byte)(destination[destinationOffset + p] & 0xFF);
 
                         byte iA = (byte)(255 - a);
                         byte iF = (byte)(255 - f);
@@ -599,7 +599,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                         // Alpha union as f + a - f*a/255 with shift rounding. With f = 128 and a =
                         // 128, this gives 256 - 64 = 192.
                         a = (byte)((f + a) - ((f * a + 255) >> 8));
-                        addressPosition[activeWrapper + p] = (a << 24) + (b << 16) + (c << 8) + e;
+                        destination[destinationOffset + p] = (a << 24) + (b << 16) + (c << 8) + e;
                     }
                 }
             }
@@ -609,31 +609,31 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Single packed colour variant. The colour channels are hoisted, but alpha is re-read each
         /// pixel because the coverage scaling overwrites f.
         /// </summary>
-        internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
             byte a, b, c, e, f, g, h, i;
 
-            g = (byte)((previousValues >> 16) & 0xFF);
-            h = (byte)((previousValues >> 8) & 0xFF);
-            i = (byte)(previousValues & 0xFF);
+            g = (byte)((color >> 16) & 0xFF);
+            h = (byte)((color >> 8) & 0xFF);
+            i = (byte)(color & 0xFF);
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (handlerLength[outputCache + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
-                    f = (byte)((previousValues >> 24) & 0xFF);
+                    f = (byte)((color >> 24) & 0xFF);
 
-                    if (handlerLength[outputCache + p] < 255)
+                    if (coverage[coverageOffset + p] < 255)
                     {
-                        f = (byte)(f * handlerLength[outputCache + p] + 255 >> 8);
+                        f = (byte)(f * coverage[coverageOffset + p] + 255 >> 8);
                     }
 
                     if (f != 0)
                     {
-                        a = (byte)((addressPosition[activeWrapper + p] >> 24) & 0xFF);
-                        b = (byte)((addressPosition[activeWrapper + p] >> 16) & 0xFF);
-                        c = (byte)((addressPosition[activeWrapper + p] >> 8) & 0xFF);
-                        e = (byte)(addressPosition[activeWrapper + p] & 0xFF);
+                        a = (byte)((destination[destinationOffset + p] >> 24) & 0xFF);
+                        b = (byte)((destination[destinationOffset + p] >> 16) & 0xFF);
+                        c = (byte)((destination[destinationOffset + p] >> 8) & 0xFF);
+                        e = (byte)(destination[destinationOffset + p] & 0xFF);
 
                         byte iA = (byte)(255 - a);
                         byte iF = (byte)(255 - f);
@@ -652,7 +652,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                         c = (byte)((h == 0 || cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
                         e = (byte)((i == 0 || cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
                         a = (byte)((f + a) - ((f * a + 255) >> 8));
-                        addressPosition[activeWrapper + p] = (a << 24) + (b << 16) + (c << 8) + e;
+                        destination[destinationOffset + p] = (a << 24) + (b << 16) + (c << 8) + e;
                     }
                 }
             }
@@ -662,29 +662,29 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Four-channel byte variant of the dodge blend: destination alpha is at +3, and the result
         /// is written back in the same order.
         /// </summary>
-        internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
 
             byte a, b, c, e, f, g, h, i;
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (outputCache[nextColor + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
-                    g = (previousValues[handlerLength + p * 4]);
-                    h = (previousValues[handlerLength + p * 4 + 1]);
-                    i = (previousValues[handlerLength + p * 4 + 2]);
-                    f = (previousValues[handlerLength + p * 4 + 3]);
-                    if (outputCache[nextColor + p] < 255)
+                    g = (source[sourceOffset + p * 4]);
+                    h = (source[sourceOffset + p * 4 + 1]);
+                    i = (source[sourceOffset + p * 4 + 2]);
+                    f = (source[sourceOffset + p * 4 + 3]);
+                    if (coverage[coverageOffset + p] < 255)
                     {
-                        f = (byte)(f * outputCache[nextColor + p] + 255 >> 8);
+                        f = (byte)(f * coverage[coverageOffset + p] + 255 >> 8);
                     }
                     if (f != 0)
                     {
-                        b = addressPosition[activeWrapper + p * 4];
-                        c = addressPosition[activeWrapper + p * 4 + 1];
-                        e = addressPosition[activeWrapper + p * 4 + 2];
-                        a = addressPosition[activeWrapper + p * 4 + 3];
+                        b = destination[destinationOffset + p * 4];
+                        c = destination[destinationOffset + p * 4 + 1];
+                        e = destination[destinationOffset + p * 4 + 2];
+                        a = destination[destinationOffset + p * 4 + 3];
 
                         byte iA = (byte)(255 - a);
                         byte iF = (byte)(255 - f);
@@ -703,41 +703,41 @@ namespace Mivoza.Pdf.Render.NETStandard
                         c = (byte)((h == 0 || cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
                         e = (byte)((i == 0 || cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
                         a = (byte)((f + a) - ((f * a + 255) >> 8));
-                        addressPosition[activeWrapper + p * 4] = b;
-                        addressPosition[activeWrapper + p * 4 + 1] = c;
-                        addressPosition[activeWrapper + p * 4 + 2] = e;
-                        addressPosition[activeWrapper + p * 4 + 3] = a;
+                        destination[destinationOffset + p * 4] = b;
+                        destination[destinationOffset + p * 4 + 1] = c;
+                        destination[destinationOffset + p * 4 + 2] = e;
+                        destination[destinationOffset + p * 4 + 3] = a;
                     }
                 }
             }
         }
 
-        internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
             byte a, b, c, e, f, g, h, i;
 
-            g = (byte)((previousValues >> 16) & 0xFF);
-            h = (byte)((previousValues >> 8) & 0xFF);
-            i = (byte)(previousValues & 0xFF);
+            g = (byte)((color >> 16) & 0xFF);
+            h = (byte)((color >> 8) & 0xFF);
+            i = (byte)(color & 0xFF);
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (handlerLength[outputCache + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
-                    f = (byte)((previousValues >> 24) & 0xFF);
+                    f = (byte)((color >> 24) & 0xFF);
 
-                    if (handlerLength[outputCache + p] < 255)
+                    if (coverage[coverageOffset + p] < 255)
                     {
-                        f = (byte)(f * handlerLength[outputCache + p] + 255 >> 8);
+                        f = (byte)(f * coverage[coverageOffset + p] + 255 >> 8);
                     }
 
                     if (f != 0)
                     {
-                        b = addressPosition[activeWrapper + p * 4];
-                        c = addressPosition[activeWrapper + p * 4 + 1];
-                        e = addressPosition[activeWrapper + p * 4 + 2];
+                        b = destination[destinationOffset + p * 4];
+                        c = destination[destinationOffset + p * 4 + 1];
+                        e = destination[destinationOffset + p * 4 + 2];
 
-                        a = addressPosition[activeWrapper + p * 4 + 3];
+                        a = destination[destinationOffset + p * 4 + 3];
 
                         byte iA = (byte)(255 - a);
                         byte iF = (byte)(255 - f);
@@ -756,10 +756,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                         c = (byte)((h == 0 || cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
                         e = (byte)((i == 0 || cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
                         a = (byte)((f + a) - ((f * a + 255) >> 8));
-                        addressPosition[activeWrapper + p * 4] = b;
-                        addressPosition[activeWrapper + p * 4 + 1] = c;
-                        addressPosition[activeWrapper + p * 4 + 2] = e;
-                        addressPosition[activeWrapper + p * 4 + 3] = a;
+                        destination[destinationOffset + p * 4] = b;
+                        destination[destinationOffset + p * 4 + 1] = c;
+                        destination[destinationOffset + p * 4 + 2] = e;
+                        destination[destinationOffset + p * 4 + 3] = a;
                     }
                 }
             }
@@ -769,28 +769,28 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Four-channel source onto a three-channel destination. Destination alpha is fixed at 255,
         /// so iA is 0 and the no-excess branch reduces to dst*(255-srcA).
         /// </summary>
-        internal override void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void BlendRgb24Row(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte b, c, e, f, g, h, i;
             byte a = 255;
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (outputCache[nextColor + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
-                    g = (previousValues[handlerLength + p * 4]);
-                    h = (previousValues[handlerLength + p * 4 + 1]);
-                    i = (previousValues[handlerLength + p * 4 + 2]);
-                    f = (previousValues[handlerLength + p * 4 + 3]);
-                    if (outputCache[nextColor + p] < 255)
+                    g = (source[sourceOffset + p * 4]);
+                    h = (source[sourceOffset + p * 4 + 1]);
+                    i = (source[sourceOffset + p * 4 + 2]);
+                    f = (source[sourceOffset + p * 4 + 3]);
+                    if (coverage[coverageOffset + p] < 255)
                     {
-                        f = (byte)(f * outputCache[nextColor + p] + 255 >> 8);
+                        f = (byte)(f * coverage[coverageOffset + p] + 255 >> 8);
                     }
                     if (f != 0)
                     {
-                        b = addressPosition[activeWrapper + p * 3];
-                        c = addressPosition[activeWrapper + p * 3 + 1];
-                        e = addressPosition[activeWrapper + p * 3 + 2];
+                        b = destination[destinationOffset + p * 3];
+                        c = destination[destinationOffset + p * 3 + 1];
+                        e = destination[destinationOffset + p * 3 + 2];
 
                         byte iA = (byte)(255 - a);
                         byte iF = (byte)(255 - f);
@@ -808,9 +808,9 @@ namespace Mivoza.Pdf.Render.NETStandard
                         b = (byte)((g == 0 || cg3 + red <= cg6 ? (g * iA + b * iF) : (f * (cg3 + red - cg6)) / g + (g * iA + b * iF) + 255) >> 8);
                         c = (byte)((h == 0 || cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
                         e = (byte)((i == 0 || cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
-                        addressPosition[activeWrapper + p * 3] = b;
-                        addressPosition[activeWrapper + p * 3 + 1] = c;
-                        addressPosition[activeWrapper + p * 3 + 2] = e;
+                        destination[destinationOffset + p * 3] = b;
+                        destination[destinationOffset + p * 3 + 1] = c;
+                        destination[destinationOffset + p * 3 + 2] = e;
                     }
                 }
             }
@@ -820,40 +820,40 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Single packed colour onto a three-channel destination, with destination alpha fixed
         /// opaque.
         /// </summary>
-        internal override void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void BlendRgb24Row(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
             byte b, c, e, f;
             byte a = 255;
-              byte g = (byte)((previousValues >> 16) & 0xFF);
-            byte h = (byte)((previousValues >> 8) & 0xFF);
-            byte i = (byte)(previousValues & 0xFF);
+              byte g = (byte)((color >> 16) & 0xFF);
+            byte h = (byte)((color >> 8) & 0xFF);
+            byte i = (byte)(color & 0xFF);
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (handlerLength[outputCache + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
-                    f = (byte)((previousValues >> 24) & 0xFF);
-                    g = (byte)((previousValues >> 16) & 0xFF);
-                    h = (byte)((previousValues >> 8) & 0xFF);
-                    i = (byte)(previousValues & 0xFF);
+                    f = (byte)((color >> 24) & 0xFF);
+                    g = (byte)((color >> 16) & 0xFF);
+                    h = (byte)((color >> 8) & 0xFF);
+                    i = (byte)(color & 0xFF);
 
                     // Unlike the other dodge overloads, partial coverage here also scales the
                     // colour channels, not just alpha, so the source is treated as premultiplied
                     // by coverage. g, h and i are re-read each pixel so that this scaling never
                     // compounds across pixels.
-                    if (handlerLength[outputCache + p] < 255)
+                    if (coverage[coverageOffset + p] < 255)
                     {
-                        g = (byte)((g * handlerLength[outputCache + p] + 255) >> 8);
-                        h = (byte)((h * handlerLength[outputCache + p] + 255) >> 8);
-                        i = (byte)((i * handlerLength[outputCache + p] + 255) >> 8);
-                        f = (byte)((f * handlerLength[outputCache + p] + 255) >> 8);
+                        g = (byte)((g * coverage[coverageOffset + p] + 255) >> 8);
+                        h = (byte)((h * coverage[coverageOffset + p] + 255) >> 8);
+                        i = (byte)((i * coverage[coverageOffset + p] + 255) >> 8);
+                        f = (byte)((f * coverage[coverageOffset + p] + 255) >> 8);
                     }
 
                     if (f != 0)
                     {
-                        b = addressPosition[activeWrapper + p * 3];
-                        c = addressPosition[activeWrapper + p * 3 + 1];
-                        e = addressPosition[activeWrapper + p * 3 + 2];
+                        b = destination[destinationOffset + p * 3];
+                        c = destination[destinationOffset + p * 3 + 1];
+                        e = destination[destinationOffset + p * 3 + 2];
 
                         byte iA = (byte)(255 - a);
                         byte iF = (byte)(255 - f);
@@ -871,9 +871,9 @@ namespace Mivoza.Pdf.Render.NETStandard
                         b = (byte)((g == 0 || cg3 + red <= cg6 ? (g * iA + b * iF) : (f * (cg3 + red - cg6)) / g + (g * iA + b * iF) + 255) >> 8);
                         c = (byte)((h == 0 || cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
                         e = (byte)((i == 0 || cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
-                        addressPosition[activeWrapper + p * 3] = b;
-                        addressPosition[activeWrapper + p * 3 + 1] = c;
-                        addressPosition[activeWrapper + p * 3 + 2] = e;
+                        destination[destinationOffset + p * 3] = b;
+                        destination[destinationOffset + p * 3 + 1] = c;
+                        destination[destinationOffset + p * 3 + 2] = e;
                     }
                 }
             }
@@ -883,24 +883,24 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Grey-with-alpha source onto plain grey, with the destination treated as opaque (a =
         /// 255).
         /// </summary>
-        internal override void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void BlendGray8Row(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte a = 255;
             byte b, c, e;
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (outputCache[nextColor + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
-                    e = (previousValues[handlerLength + p * 2]);
-                    c = (previousValues[handlerLength + p * 2 + 1]);
-                    if (outputCache[nextColor + p] < 255)
+                    e = (source[sourceOffset + p * 2]);
+                    c = (source[sourceOffset + p * 2 + 1]);
+                    if (coverage[coverageOffset + p] < 255)
                     {
-                        c = (byte)(c * outputCache[nextColor + p] + 255 >> 8);
+                        c = (byte)(c * coverage[coverageOffset + p] + 255 >> 8);
                     }
                     if (c != 0)
                     {
-                        b = addressPosition[activeWrapper + p];
+                        b = destination[destinationOffset + p];
                         byte iA = (byte)(255 - a);
                         byte iF = (byte)(255 - c);
 
@@ -911,36 +911,36 @@ namespace Mivoza.Pdf.Render.NETStandard
                         // The same two-branch dodge formula, on a single grey channel. e is the
                         // divisor, and it is only reached when e*255 + b*c > c*255.
                         b = (byte)((e == 0 || cg3 + red <= cg6 ? (e * iA + b * iF) : (c * (cg3 + red - cg6)) / e + (e * iA + b * iF) + 255) >> 8);
-                        addressPosition[activeWrapper + p] = b;
+                        destination[destinationOffset + p] = b;
                     }
                 }
             }
         }
 
-        internal override void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void BlendGray8Row(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
             byte a = 255;
             byte b;
-            byte c = (byte)((previousValues >> 8) & 0xFF);
-            byte e = (byte)(previousValues & 0xFF);
+            byte c = (byte)((color >> 8) & 0xFF);
+            byte e = (byte)(color & 0xFF);
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (handlerLength[outputCache + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
                     // c is re-read from the colour each pixel, because the previous pixel's
                     // coverage scaling overwrote it.
-                    c = (byte)((previousValues >> 8) & 0xFF);
+                    c = (byte)((color >> 8) & 0xFF);
 
-                    if (handlerLength[outputCache + p] < 255)
+                    if (coverage[coverageOffset + p] < 255)
                     {
-                        c = (byte)(c * handlerLength[outputCache + p] + 255 >> 8);
+                        c = (byte)(c * coverage[coverageOffset + p] + 255 >> 8);
                     }
 
                     if (c != 0)
                     {
 
-                        b = addressPosition[activeWrapper + p];
+                        b = destination[destinationOffset + p];
                         byte iA = (byte)(255 - a);
                         byte iF = (byte)(255 - c);
 
@@ -949,7 +949,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                         int cg6 = c * a;
 
                         b = (byte)((e == 0 || cg3 + red <= cg6 ? (e * iA + b * iF) : (c * (cg3 + red - cg6)) / e + (e * iA + b * iF) + 255) >> 8);
-                        addressPosition[activeWrapper + p] = b;
+                        destination[destinationOffset + p] = b;
                     }
                 }
             }
@@ -959,25 +959,25 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Grey-with-alpha source onto grey-with-alpha destination. Alpha is accumulated as a
         /// union, the same as in the four-channel path.
         /// </summary>
-        internal override void BlendGrayAlphaRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void BlendGrayAlphaRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             byte a, b, c, e;
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (outputCache[nextColor + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
-                    e = (previousValues[handlerLength + p * 2]);
-                    c = (previousValues[handlerLength + p * 2 + 1]);
-                    if (outputCache[nextColor + p] < 255)
+                    e = (source[sourceOffset + p * 2]);
+                    c = (source[sourceOffset + p * 2 + 1]);
+                    if (coverage[coverageOffset + p] < 255)
                     {
-                        c = (byte)(c * outputCache[nextColor + p] + 255 >> 8);
+                        c = (byte)(c * coverage[coverageOffset + p] + 255 >> 8);
                     }
 
                     if (c != 0)
                     {
-                        b = addressPosition[activeWrapper + p * 2];
-                        a = addressPosition[activeWrapper + p * 2 + 1];
+                        b = destination[destinationOffset + p * 2];
+                        a = destination[destinationOffset + p * 2 + 1];
 
                         byte iA = (byte)(255 - a);
                         byte iF = (byte)(255 - c);
@@ -989,8 +989,8 @@ namespace Mivoza.Pdf.Render.NETStandard
                         b = (byte)((e == 0 || cg3 + red <= cg6 ? (e * iA + b * iF) : (c * (cg3 + red - cg6)) / e + (e * iA + b * iF) + 255) >> 8);
                         a = (byte)((c + a) - ((c * a + 255) >> 8));
 
-                        addressPosition[activeWrapper + p * 2] = b;
-                        addressPosition[activeWrapper + p * 2 + 1] = a;
+                        destination[destinationOffset + p * 2] = b;
+                        destination[destinationOffset + p * 2 + 1] = a;
                     }
                 }
             }
@@ -1000,31 +1000,31 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Single grey-plus-alpha colour onto grey-with-alpha. The initial a = 255 is always
         /// replaced by the destination alpha before use.
         /// </summary>
-        internal override void BlendGrayAlphaRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void BlendGrayAlphaRow(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
             byte a = 255;
             byte b;
-            byte c = (byte)((previousValues >> 8) & 0xFF);
-            byte e = (byte)(previousValues & 0xFF);
+            byte c = (byte)((color >> 8) & 0xFF);
+            byte e = (byte)(color & 0xFF);
 
-            for (int p = 0; p < activeSyncObject; p++)
+            for (int p = 0; p < count; p++)
             {
-                if (handlerLength[outputCache + p] != 0)
+                if (coverage[coverageOffset + p] != 0)
                 {
                     // Alpha is reloaded every pixel so that the coverage scaling from earlier
                     // pixels does not accumulate.
-                    c = (byte)((previousValues >> 8) & 0xFF);
+                    c = (byte)((color >> 8) & 0xFF);
 
-                    if (handlerLength[outputCache + p] < 255)
+                    if (coverage[coverageOffset + p] < 255)
                     {
-                        c = (byte)(c * handlerLength[outputCache + p] + 255 >> 8);
+                        c = (byte)(c * coverage[coverageOffset + p] + 255 >> 8);
                     }
 
                     if (c != 0)
                     {
 
-                        b = addressPosition[activeWrapper + p * 2];
-                        a = addressPosition[activeWrapper + p * 2 + 1];
+                        b = destination[destinationOffset + p * 2];
+                        a = destination[destinationOffset + p * 2 + 1];
 
                         byte iA = (byte)(255 - a);
                         byte iF = (byte)(255 - c);
@@ -1036,8 +1036,8 @@ namespace Mivoza.Pdf.Render.NETStandard
                         b = (byte)((e == 0 || cg3 + red <= cg6 ? (e * iA + b * iF) : (c * (cg3 + red - cg6)) / e + (e * iA + b * iF) + 255) >> 8);
                         a = (byte)((c + a) - ((c * a + 255) >> 8));
 
-                        addressPosition[activeWrapper + p * 2] = b;
-                        addressPosition[activeWrapper + p * 2 + 1] = a;
+                        destination[destinationOffset + p * 2] = b;
+                        destination[destinationOffset + p * 2 + 1] = a;
                     }
                 }
             }

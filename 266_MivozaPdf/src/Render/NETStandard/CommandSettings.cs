@@ -6,33 +6,33 @@ namespace Mivoza.Pdf.Render.NETStandard {
     }
 
     /// <summary>
-    /// Dodge blend of a per-pixel packed ARGB source row onto a packed ARGB destination row of item
-    /// pixels, starting at skipCount, amount and settingName in the destination, source and mask.
+    /// Dodge blend of a per-pixel packed ARGB source row onto a packed ARGB destination row of count
+    /// pixels, starting at destinationOffset, sourceOffset and coverageOffset in the destination, source and mask.
     /// </summary>
-    internal override void Blend32BitRow(int[] fieldString, int skipCount, int item, int[] entryList, int amount, byte[] printNode, int settingName) {
+    internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int[] source, int sourceOffset, byte[] coverage, int coverageOffset) {
       byte a, b, c, e, f, g, h, i;
-      for (int j = 0; j < item; j++) {
+      for (int j = 0; j < count; j++) {
         // Zero mask bytes skip the pixel entirely; the destination is written only where coverage
         // and source alpha are both nonzero.
-        if (printNode[settingName + j] != 0) { 
-          f = (byte)(entryList[amount + j] >> 24 & 0xff); 
-          g = (byte)(entryList[amount + j] >> 16 & 0xff); 
-          h = (byte)(entryList[amount + j] >> 8 & 0xff); 
-          i = (byte)(entryList[amount + j] & 0xff); 
-          if (printNode[settingName + j] < 255) { 
+        if (coverage[coverageOffset + j] != 0) { 
+          f = (byte)(source[sourceOffset + j] >> 24 & 0xff); 
+          g = (byte)(source[sourceOffset + j] >> 16 & 0xff); 
+          h = (byte)(source[sourceOffset + j] >> 8 & 0xff); 
+          i = (byte)(source[sourceOffset + j] & 0xff); 
+          if (coverage[coverageOffset + j] < 255) { 
             // Coverage scales only the source alpha here, not the colour channels, because the
             // dodge terms divide colour by alpha-derived amounts; scaling colour too would change
             // the ratio g/f.
-            f = (byte)(f * printNode[settingName + j] + 255 >> 8);
+            f = (byte)(f * coverage[coverageOffset + j] + 255 >> 8);
           }
 
           // A zero effective alpha leaves the destination pixel untouched, and it also keeps f
           // nonzero for the divisions below.
           if (f != 0) { 
-            a = (byte)(fieldString[skipCount + j] >> 24 & 0xff); 
-            b = (byte)(fieldString[skipCount + j] >> 16 & 0xff); 
-            c = (byte)(fieldString[skipCount + j] >> 8 & 0xff); 
-            e = (byte)(fieldString[skipCount + j] & 0xff); 
+            a = (byte)(destination[destinationOffset + j] >> 24 & 0xff); 
+            b = (byte)(destination[destinationOffset + j] >> 16 & 0xff); 
+            c = (byte)(destination[destinationOffset + j] >> 8 & 0xff); 
+            e = (byte)(destination[destinationOffset + j] & 0xff); 
 
             byte e1 = (byte)(255 - a); 
             byte fa = (byte)(255 - f); 
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
             // gives 128+128-65 = 191.
             a = (byte)(f + a - (f * a + 255 >> 8)); 
 
-            fieldString[skipCount + j] = (a << 24) + (b << 16) + (c << 8) + e; 
+            destination[destinationOffset + j] = (a << 24) + (b << 16) + (c << 8) + e; 
           } 
         } 
       } 
@@ -66,23 +66,23 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// Same dodge blend with one packed ARGB colour applied across the whole run, weighted per
     /// pixel by the mask.
     /// </summary>
-    internal override void Blend32BitRow(int[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
+    internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset) {
       byte a, b, c, e, f, g, h, i;
-      for (int j = 0; j < item; j++) { 
-        if (amount[printNode + j] != 0) { 
-          f = (byte)(entryList >> 24 & 0xff); 
-          g = (byte)(entryList >> 16 & 0xff); 
-          h = (byte)(entryList >> 8 & 0xff); 
-          i = (byte)(entryList & 0xff); 
-          if (amount[printNode + j] < 255) { 
-            f = (byte)(f * amount[printNode + j] + 255 >> 8);
+      for (int j = 0; j < count; j++) { 
+        if (coverage[coverageOffset + j] != 0) { 
+          f = (byte)(color >> 24 & 0xff); 
+          g = (byte)(color >> 16 & 0xff); 
+          h = (byte)(color >> 8 & 0xff); 
+          i = (byte)(color & 0xff); 
+          if (coverage[coverageOffset + j] < 255) { 
+            f = (byte)(f * coverage[coverageOffset + j] + 255 >> 8);
           } 
 
           if (f != 0) { 
-            a = (byte)(fieldString[skipCount + j] >> 24 & 0xff); 
-            b = (byte)(fieldString[skipCount + j] >> 16 & 0xff); 
-            c = (byte)(fieldString[skipCount + j] >> 8 & 0xff); 
-            e = (byte)(fieldString[skipCount + j] & 0xff); 
+            a = (byte)(destination[destinationOffset + j] >> 24 & 0xff); 
+            b = (byte)(destination[destinationOffset + j] >> 16 & 0xff); 
+            c = (byte)(destination[destinationOffset + j] >> 8 & 0xff); 
+            e = (byte)(destination[destinationOffset + j] & 0xff); 
 
             byte e1 = (byte)(255 - a); 
             byte fa = (byte)(255 - f); 
@@ -100,7 +100,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
             e = (byte)(l1 + k1 >= d1 ? d1 + i * e1 + e * fa + 255 >> 8 : k1 / (255 - (i << 8) / f) + (i * e1 + e * fa + 255 >> 8)); 
             a = (byte)(f + a - (f * a + 255 >> 8)); 
 
-            fieldString[skipCount + j] = (a << 24) + (b << 16) + (c << 8) + e; 
+            destination[destinationOffset + j] = (a << 24) + (b << 16) + (c << 8) + e; 
           } 
         } 
       } 
@@ -110,24 +110,24 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// Dodge blend for 4-byte pixels stored as colour bytes followed by alpha at offset 3, both
     /// source and destination.
     /// </summary>
-    internal override void Blend32BitRow(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
+    internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset) {
       byte a, b, c, e, f, g, h, i;
-      for (int j = 0; j < item; j++) { 
-        if (printNode[settingName + j] != 0) { 
-          g = entryList[amount + 4 * j]; 
-          h = entryList[amount + 4 * j + 1]; 
-          i = entryList[amount + 4 * j + 2]; 
-          f = entryList[amount + 4 * j + 3]; 
-          if (printNode[settingName + j] < 255) { 
-            f = (byte)(f * printNode[settingName + j] + 255 >> 8);
+      for (int j = 0; j < count; j++) { 
+        if (coverage[coverageOffset + j] != 0) { 
+          g = source[sourceOffset + 4 * j]; 
+          h = source[sourceOffset + 4 * j + 1]; 
+          i = source[sourceOffset + 4 * j + 2]; 
+          f = source[sourceOffset + 4 * j + 3]; 
+          if (coverage[coverageOffset + j] < 255) { 
+            f = (byte)(f * coverage[coverageOffset + j] + 255 >> 8);
           } 
 
           if (f != 0) { 
             // Destination pixels use the same 4-byte order as the source, with alpha last.
-            b = fieldString[skipCount + 4 * j]; 
-            c = fieldString[skipCount + 4 * j + 1]; 
-            e = fieldString[skipCount + 4 * j + 2]; 
-            a = fieldString[skipCount + 4 * j + 3]; 
+            b = destination[destinationOffset + 4 * j]; 
+            c = destination[destinationOffset + 4 * j + 1]; 
+            e = destination[destinationOffset + 4 * j + 2]; 
+            a = destination[destinationOffset + 4 * j + 3]; 
 
             byte e1 = (byte)(255 - a); 
             byte fa = (byte)(255 - f); 
@@ -145,10 +145,10 @@ namespace Mivoza.Pdf.Render.NETStandard {
             e = (byte)(l1 + k1 >= d1 ? d1 + i * e1 + e * fa + 255 >> 8 : k1 / (255 - (i << 8) / f) + (i * e1 + e * fa + 255 >> 8)); 
             a = (byte)(f + a - (f * a + 255 >> 8)); 
 
-            fieldString[skipCount + 4 * j] = b; 
-            fieldString[skipCount + 4 * j + 1] = c; 
-            fieldString[skipCount + 4 * j + 2] = e; 
-            fieldString[skipCount + 4 * j + 3] = a; 
+            destination[destinationOffset + 4 * j] = b; 
+            destination[destinationOffset + 4 * j + 1] = c; 
+            destination[destinationOffset + 4 * j + 2] = e; 
+            destination[destinationOffset + 4 * j + 3] = a; 
           } 
         } 
       } 
@@ -157,23 +157,23 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// <summary>
     /// Dodge blend of a single packed ARGB colour onto 4-byte destination pixels with alpha last.
     /// </summary>
-    internal override void Blend32BitRow(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
+    internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset) {
       byte a, b, c, e, f, g, h, i;
-      for (int j = 0; j < item; j++) { 
-        if (amount[printNode + j] != 0) { 
-          f = (byte)(entryList >> 24 & 0xff); 
-          g = (byte)(entryList >> 16 & 0xff); 
-          h = (byte)(entryList >> 8 & 0xff); 
-          i = (byte)(entryList & 0xff); 
-          if (amount[printNode + j] < 255) { 
-            f = (byte)(f * amount[printNode + j] + 255 >> 8);
+      for (int j = 0; j < count; j++) { 
+        if (coverage[coverageOffset + j] != 0) { 
+          f = (byte)(color >> 24 & 0xff); 
+          g = (byte)(color >> 16 & 0xff); 
+          h = (byte)(color >> 8 & 0xff); 
+          i = (byte)(color & 0xff); 
+          if (coverage[coverageOffset + j] < 255) { 
+            f = (byte)(f * coverage[coverageOffset + j] + 255 >> 8);
           } 
 
           if (f != 0) { 
-            b = fieldString[skipCount + 4 * j]; 
-            c = fieldString[skipCount + 4 * j + 1]; 
-            e = fieldString[skipCount + 4 * j + 2]; 
-            a = fieldString[skipCount + 4 * j + 3]; 
+            b = destination[destinationOffset + 4 * j]; 
+            c = destination[destinationOffset + 4 * j + 1]; 
+            e = destination[destinationOffset + 4 * j + 2]; 
+            a = destination[destinationOffset + 4 * j + 3]; 
 
             byte e1 = (byte)(255 - a); 
             byte fa = (byte)(255 - f); 
@@ -191,10 +191,10 @@ namespace Mivoza.Pdf.Render.NETStandard {
             e = (byte)(l1 + k1 >= d1 ? d1 + i * e1 + e * fa + 255 >> 8 : k1 / (255 - (i << 8) / f) + (i * e1 + e * fa + 255 >> 8)); 
             a = (byte)(f + a - (f * a + 255 >> 8)); 
 
-            fieldString[skipCount + 4 * j] = b; 
-            fieldString[skipCount + 4 * j + 1] = c; 
-            fieldString[skipCount + 4 * j + 2] = e; 
-            fieldString[skipCount + 4 * j + 3] = a; 
+            destination[destinationOffset + 4 * j] = b; 
+            destination[destinationOffset + 4 * j + 1] = c; 
+            destination[destinationOffset + 4 * j + 2] = e; 
+            destination[destinationOffset + 4 * j + 3] = a; 
           } 
         } 
       } 
@@ -204,25 +204,25 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// Dodge blend onto 3-byte destination pixels that have no alpha channel; the destination is
     /// treated as fully opaque.
     /// </summary>
-    internal override void BlendRgb24Row(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
+    internal override void BlendRgb24Row(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset) {
       // With destination alpha fixed at 255, e1 is always 0, so the backdrop-only term drops out
       // and no alpha is written back.
       byte fa = 0xff; 
       byte b, c, e, f, g, h, i;
-      for (int j = 0; j < item; j++) { 
-        if (printNode[settingName + j] != 0) { 		  
-          g = entryList[amount + 4 * j]; 
-          h = entryList[amount + 4 * j + 1]; 
-          i = entryList[amount + 4 * j + 2]; 
-          f = entryList[amount + 4 * j + 3]; 
-          if (printNode[settingName + j] < 255) {
-            f = (byte)(f * printNode[settingName + j] + 255 >> 8);
+      for (int j = 0; j < count; j++) { 
+        if (coverage[coverageOffset + j] != 0) { 		  
+          g = source[sourceOffset + 4 * j]; 
+          h = source[sourceOffset + 4 * j + 1]; 
+          i = source[sourceOffset + 4 * j + 2]; 
+          f = source[sourceOffset + 4 * j + 3]; 
+          if (coverage[coverageOffset + j] < 255) {
+            f = (byte)(f * coverage[coverageOffset + j] + 255 >> 8);
           } 
 
           if (f != 0) { 
-            b = fieldString[skipCount + 3 * j]; 
-            c = fieldString[skipCount + 3 * j + 1]; 
-            e = fieldString[skipCount + 3 * j + 2]; 
+            b = destination[destinationOffset + 3 * j]; 
+            c = destination[destinationOffset + 3 * j + 1]; 
+            e = destination[destinationOffset + 3 * j + 2]; 
 
             byte e1 = (byte)(255 - fa); 
             byte fb = (byte)(255 - f); 
@@ -239,9 +239,9 @@ namespace Mivoza.Pdf.Render.NETStandard {
             c = (byte)(h1 + j1 >= d1 ? d1 + h * e1 + c * fb + 255 >> 8 : j1 / (255 - (h << 8) / f) + (h * e1 + c * fb + 255 >> 8)); 
             e = (byte)(l1 + k1 >= d1 ? d1 + i * e1 + e * fb + 255 >> 8 : k1 / (255 - (i << 8) / f) + (i * e1 + e * fb + 255 >> 8)); 
 
-            fieldString[skipCount + 3 * j] = b; 
-            fieldString[skipCount + 3 * j + 1] = c; 
-            fieldString[skipCount + 3 * j + 2] = e; 
+            destination[destinationOffset + 3 * j] = b; 
+            destination[destinationOffset + 3 * j + 1] = c; 
+            destination[destinationOffset + 3 * j + 2] = e; 
           } 
         } 
       } 
@@ -250,23 +250,23 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// <summary>
     /// Dodge blend of one packed ARGB colour onto 3-byte opaque destination pixels.
     /// </summary>
-    internal override void BlendRgb24Row(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
+    internal override void BlendRgb24Row(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset) {
       byte fa = 0xff; 
       byte b, c, e, f, g, h, i;
-      for (int j = 0; j < item; j++) { 
-        if (amount[printNode + j] != 0) { 
-          f = (byte)(entryList >> 24 & 0xff); 
-          g = (byte)(entryList >> 16 & 0xff); 
-          h = (byte)(entryList >> 8 & 0xff); 
-          i = (byte)(entryList & 0xff); 
-          if (amount[printNode + j] < 255) { 
-            f = (byte)(f * amount[printNode + j] + 255 >> 8);
+      for (int j = 0; j < count; j++) { 
+        if (coverage[coverageOffset + j] != 0) { 
+          f = (byte)(color >> 24 & 0xff); 
+          g = (byte)(color >> 16 & 0xff); 
+          h = (byte)(color >> 8 & 0xff); 
+          i = (byte)(color & 0xff); 
+          if (coverage[coverageOffset + j] < 255) { 
+            f = (byte)(f * coverage[coverageOffset + j] + 255 >> 8);
           } 
 
           if (f != 0) { 
-            b = fieldString[skipCount + 3 * j]; 
-            c = fieldString[skipCount + 3 * j + 1]; 
-            e = fieldString[skipCount + 3 * j + 2]; 
+            b = destination[destinationOffset + 3 * j]; 
+            c = destination[destinationOffset + 3 * j + 1]; 
+            e = destination[destinationOffset + 3 * j + 2]; 
 
             byte e1 = (byte)(255 - fa); 
             byte fb = (byte)(255 - f); 
@@ -283,9 +283,9 @@ namespace Mivoza.Pdf.Render.NETStandard {
             c = (byte)(h1 + j1 >= d1 ? d1 + h * e1 + c * fb + 255 >> 8 : j1 / (255 - (h << 8) / f) + (h * e1 + c * fb + 255 >> 8)); 
             e = (byte)(l1 + k1 >= d1 ? d1 + i * e1 + e * fb + 255 >> 8 : k1 / (255 - (i << 8) / f) + (i * e1 + e * fb + 255 >> 8)); 
 
-            fieldString[skipCount + 3 * j] = b; 
-            fieldString[skipCount + 3 * j + 1] = c; 
-            fieldString[skipCount + 3 * j + 2] = e; 
+            destination[destinationOffset + 3 * j] = b; 
+            destination[destinationOffset + 3 * j + 1] = c; 
+            destination[destinationOffset + 3 * j + 2] = e; 
           } 
         } 
       } 
@@ -295,19 +295,19 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// Dodge blend for 2-byte grey-plus-alpha source onto a 1-byte opaque grey destination; the
     /// source grey is at offset 0 and its alpha at offset 1.
     /// </summary>
-    internal override void BlendGray8Row(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
+    internal override void BlendGray8Row(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset) {
       byte fa = 0xff; 
       byte b, c, e;
-      for (int f = 0; f < item; f++) { 
-        if (printNode[settingName + f] != 0) { 
-          e = entryList[amount + 2 * f]; 
-          c = entryList[amount + 2 * f + 1]; 
-          if (printNode[settingName + f] < 255) { 
-            c = (byte)(c * printNode[settingName + f] + 255 >> 8);
+      for (int f = 0; f < count; f++) { 
+        if (coverage[coverageOffset + f] != 0) { 
+          e = source[sourceOffset + 2 * f]; 
+          c = source[sourceOffset + 2 * f + 1]; 
+          if (coverage[coverageOffset + f] < 255) { 
+            c = (byte)(c * coverage[coverageOffset + f] + 255 >> 8);
           } 
 
           if (c != 0) { 
-            b = fieldString[skipCount + f]; 
+            b = destination[destinationOffset + f]; 
 
             byte e1 = (byte)(255 - fa); 
             byte fb = (byte)(255 - c); 
@@ -318,7 +318,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
             // Same saturation test as the colour routines, applied to the single grey channel.
             b = (byte)(i + g >= h ? h + e * e1 + b * fb + 255 >> 8 : g / (255 - (e << 8) / c) + (e * e1 + b * fb + 255 >> 8)); 
 
-            fieldString[skipCount + f] = b; 
+            destination[destinationOffset + f] = b; 
           } 
         } 
       } 
@@ -328,19 +328,19 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// Grey dodge with a single source value: bits 8-15 are alpha and bits 0-7 are grey, and the
     /// upper bits are ignored.
     /// </summary>
-    internal override void BlendGray8Row(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
+    internal override void BlendGray8Row(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset) {
       byte fa = 0xff; 
       byte b, c, e;
-      for (int f = 0; f < item; f++) { 
-        if (amount[printNode + f] != 0) { 
-          c = (byte)(entryList >> 8 & 0xff); 
-          e = (byte)(entryList & 0xff); 
-          if (amount[printNode + f] < 255) { 
-            c = (byte)(c * amount[printNode + f] + 255 >> 8);
+      for (int f = 0; f < count; f++) { 
+        if (coverage[coverageOffset + f] != 0) { 
+          c = (byte)(color >> 8 & 0xff); 
+          e = (byte)(color & 0xff); 
+          if (coverage[coverageOffset + f] < 255) { 
+            c = (byte)(c * coverage[coverageOffset + f] + 255 >> 8);
           } 
 
           if (c != 0) { 
-            b = fieldString[skipCount + f]; 
+            b = destination[destinationOffset + f]; 
 
             byte e1 = (byte)(255 - fa); 
             byte fb = (byte)(255 - c); 
@@ -350,7 +350,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
             int h = c * fa; 
             b = (byte)(i + g >= h ? h + e * e1 + b * fb + 255 >> 8 : g / (255 - (e << 8) / c) + (e * e1 + b * fb + 255 >> 8)); 
 
-            fieldString[skipCount + f] = b; 
+            destination[destinationOffset + f] = b; 
           } 
         } 
       } 
@@ -365,28 +365,28 @@ namespace Mivoza.Pdf.Render.NETStandard {
     public SymbolSet() {
     }
 
-    internal override void Blend32BitRow(int[] fieldString, int skipCount, int item, int[] entryList, int amount, byte[] printNode, int settingName) {
+    internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int[] source, int sourceOffset, byte[] coverage, int coverageOffset) {
       byte a, b, c, e, f, g, h, i;
-      for (int j = 0; j < item; j++) {
-        if (printNode[settingName + j] != 0) { 
-          f = (byte)(entryList[amount + j] >> 24 & 0xff); 
-          g = (byte)(entryList[amount + j] >> 16 & 0xff); 
-          h = (byte)(entryList[amount + j] >> 8 & 0xff); 
-          i = (byte)(entryList[amount + j] & 0xff); 
+      for (int j = 0; j < count; j++) {
+        if (coverage[coverageOffset + j] != 0) { 
+          f = (byte)(source[sourceOffset + j] >> 24 & 0xff); 
+          g = (byte)(source[sourceOffset + j] >> 16 & 0xff); 
+          h = (byte)(source[sourceOffset + j] >> 8 & 0xff); 
+          i = (byte)(source[sourceOffset + j] & 0xff); 
           // Unlike the dodge set, coverage scales the colour channels along with alpha, because
           // this formula works on premultiplied-style products and needs them in proportion.
-          if (printNode[settingName + j] < 255) { 
-            g = (byte)(g * printNode[settingName + j] + 255 >> 8); 
-            h = (byte)(h * printNode[settingName + j] + 255 >> 8); 
-            i = (byte)(i * printNode[settingName + j] + 255 >> 8); 
-            f = (byte)(f * printNode[settingName + j] + 255 >> 8); 
+          if (coverage[coverageOffset + j] < 255) { 
+            g = (byte)(g * coverage[coverageOffset + j] + 255 >> 8); 
+            h = (byte)(h * coverage[coverageOffset + j] + 255 >> 8); 
+            i = (byte)(i * coverage[coverageOffset + j] + 255 >> 8); 
+            f = (byte)(f * coverage[coverageOffset + j] + 255 >> 8); 
           } 
 
           if (f != 0) { 
-            a = (byte)(fieldString[skipCount + j] >> 24 & 0xff); 
-            b = (byte)(fieldString[skipCount + j] >> 16 & 0xff); 
-            c = (byte)(fieldString[skipCount + j] >> 8 & 0xff); 
-            e = (byte)(fieldString[skipCount + j] & 0xff); 
+            a = (byte)(destination[destinationOffset + j] >> 24 & 0xff); 
+            b = (byte)(destination[destinationOffset + j] >> 16 & 0xff); 
+            c = (byte)(destination[destinationOffset + j] >> 8 & 0xff); 
+            e = (byte)(destination[destinationOffset + j] & 0xff); 
 
             byte ca = (byte)(255 - a); 
             byte cb = (byte)(255 - f); 
@@ -400,7 +400,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
             // Result alpha uses the same union formula as the dodge routines.
             a = (byte)(f + a - (f * a + 255 >> 8)); 
 
-            fieldString[skipCount + j] = (a << 24) + (b << 16) + (c << 8) + e; 
+            destination[destinationOffset + j] = (a << 24) + (b << 16) + (c << 8) + e; 
           } 
         } 
       } 
@@ -409,26 +409,26 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// <summary>
     /// Darken with one packed ARGB colour across the run, weighted per pixel by the mask.
     /// </summary>
-    internal override void Blend32BitRow(int[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
+    internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset) {
       byte a, b, c, e, f, g, h, i;
-      for (int j = 0; j < item; j++) { 
-        if (amount[printNode + j] != 0) { 
-          f = (byte)(entryList >> 24 & 0xff); 
-          g = (byte)(entryList >> 16 & 0xff); 
-          h = (byte)(entryList >> 8 & 0xff); 
-          i = (byte)(entryList & 0xff); 
-          if (amount[printNode + j] < 255) { 
-            g = (byte)(g * amount[printNode + j] + 255 >> 8); 
-            h = (byte)(h * amount[printNode + j] + 255 >> 8); 
-            i = (byte)(i * amount[printNode + j] + 255 >> 8); 
-            f = (byte)(f * amount[printNode + j] + 255 >> 8); 
+      for (int j = 0; j < count; j++) { 
+        if (coverage[coverageOffset + j] != 0) { 
+          f = (byte)(color >> 24 & 0xff); 
+          g = (byte)(color >> 16 & 0xff); 
+          h = (byte)(color >> 8 & 0xff); 
+          i = (byte)(color & 0xff); 
+          if (coverage[coverageOffset + j] < 255) { 
+            g = (byte)(g * coverage[coverageOffset + j] + 255 >> 8); 
+            h = (byte)(h * coverage[coverageOffset + j] + 255 >> 8); 
+            i = (byte)(i * coverage[coverageOffset + j] + 255 >> 8); 
+            f = (byte)(f * coverage[coverageOffset + j] + 255 >> 8); 
           } 
 
           if (f != 0) { 
-            a = (byte)(fieldString[skipCount + j] >> 24 & 0xff); 
-            b = (byte)(fieldString[skipCount + j] >> 16 & 0xff); 
-            c = (byte)(fieldString[skipCount + j] >> 8 & 0xff); 
-            e = (byte)(fieldString[skipCount + j] & 0xff); 
+            a = (byte)(destination[destinationOffset + j] >> 24 & 0xff); 
+            b = (byte)(destination[destinationOffset + j] >> 16 & 0xff); 
+            c = (byte)(destination[destinationOffset + j] >> 8 & 0xff); 
+            e = (byte)(destination[destinationOffset + j] & 0xff); 
 
             byte ca = (byte)(255 - a); 
             byte cb = (byte)(255 - f); 
@@ -438,7 +438,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
             e = (byte)(Math.Min(i * a, e * f) + i * ca + e * cb + 255 >> 8); 
             a = (byte)(f + a - (f * a + 255 >> 8)); 
 
-            fieldString[skipCount + j] = (a << 24) + (b << 16) + (c << 8) + e; 
+            destination[destinationOffset + j] = (a << 24) + (b << 16) + (c << 8) + e; 
           } 
         } 
       } 
@@ -447,26 +447,26 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// <summary>
     /// Darken for 4-byte pixels with alpha at offset 3 in both source and destination.
     /// </summary>
-    internal override void Blend32BitRow(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
+    internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset) {
       byte a, b, c, e, f, g, h, i;
-      for (int j = 0; j < item; j++) { 
-        if (printNode[settingName + j] != 0) { 
-          g = entryList[amount + 4 * j]; 
-          h = entryList[amount + 4 * j + 1]; 
-          i = entryList[amount + 4 * j + 2]; 
-          f = entryList[amount + 4 * j + 3]; 
-          if (printNode[settingName + j] < 255) { 
-            g = (byte)(g * printNode[settingName + j] + 255 >> 8); 
-            h = (byte)(h * printNode[settingName + j] + 255 >> 8); 
-            i = (byte)(i * printNode[settingName + j] + 255 >> 8); 
-            f = (byte)(f * printNode[settingName + j] + 255 >> 8); 
+      for (int j = 0; j < count; j++) { 
+        if (coverage[coverageOffset + j] != 0) { 
+          g = source[sourceOffset + 4 * j]; 
+          h = source[sourceOffset + 4 * j + 1]; 
+          i = source[sourceOffset + 4 * j + 2]; 
+          f = source[sourceOffset + 4 * j + 3]; 
+          if (coverage[coverageOffset + j] < 255) { 
+            g = (byte)(g * coverage[coverageOffset + j] + 255 >> 8); 
+            h = (byte)(h * coverage[coverageOffset + j] + 255 >> 8); 
+            i = (byte)(i * coverage[coverageOffset + j] + 255 >> 8); 
+            f = (byte)(f * coverage[coverageOffset + j] + 255 >> 8); 
           } 
 
           if (f != 0) { 
-            b = fieldString[skipCount + 4 * j]; 
-            c = fieldString[skipCount + 4 * j + 1]; 
-            e = fieldString[skipCount + 4 * j + 2]; 
-            a = fieldString[skipCount + 4 * j + 3]; 
+            b = destination[destinationOffset + 4 * j]; 
+            c = destination[destinationOffset + 4 * j + 1]; 
+            e = destination[destinationOffset + 4 * j + 2]; 
+            a = destination[destinationOffset + 4 * j + 3]; 
 
             byte ca = (byte)(255 - a); 
             byte cb = (byte)(255 - f); 
@@ -476,10 +476,10 @@ namespace Mivoza.Pdf.Render.NETStandard {
             e = (byte)(Math.Min(i * a, e * f) + i * ca + e * cb + 255 >> 8); 
             a = (byte)(f + a - (f * a + 255 >> 8)); 
 
-            fieldString[skipCount + 4 * j] = b; 
-            fieldString[skipCount + 4 * j + 1] = c; 
-            fieldString[skipCount + 4 * j + 2] = e; 
-            fieldString[skipCount + 4 * j + 3] = a; 
+            destination[destinationOffset + 4 * j] = b; 
+            destination[destinationOffset + 4 * j + 1] = c; 
+            destination[destinationOffset + 4 * j + 2] = e; 
+            destination[destinationOffset + 4 * j + 3] = a; 
           } 
         } 
       } 
@@ -488,26 +488,26 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// <summary>
     /// Darken of a single packed ARGB colour onto 4-byte destination pixels with alpha last.
     /// </summary>
-    internal override void Blend32BitRow(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
+    internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset) {
       byte a, b, c, e, f, g, h, i;
-      for (int j = 0; j < item; j++) { 
-        if (amount[printNode + j] != 0) { 
-          f = (byte)(entryList >> 24 & 0xff); 
-          g = (byte)(entryList >> 16 & 0xff); 
-          h = (byte)(entryList >> 8 & 0xff); 
-          i = (byte)(entryList & 0xff); 
-          if (amount[printNode + j] < 255) { 
-            g = (byte)(g * amount[printNode + j] + 255 >> 8); 
-            h = (byte)(h * amount[printNode + j] + 255 >> 8); 
-            i = (byte)(i * amount[printNode + j] + 255 >> 8); 
-            f = (byte)(f * amount[printNode + j] + 255 >> 8); 
+      for (int j = 0; j < count; j++) { 
+        if (coverage[coverageOffset + j] != 0) { 
+          f = (byte)(color >> 24 & 0xff); 
+          g = (byte)(color >> 16 & 0xff); 
+          h = (byte)(color >> 8 & 0xff); 
+          i = (byte)(color & 0xff); 
+          if (coverage[coverageOffset + j] < 255) { 
+            g = (byte)(g * coverage[coverageOffset + j] + 255 >> 8); 
+            h = (byte)(h * coverage[coverageOffset + j] + 255 >> 8); 
+            i = (byte)(i * coverage[coverageOffset + j] + 255 >> 8); 
+            f = (byte)(f * coverage[coverageOffset + j] + 255 >> 8); 
           } 
 
           if (f != 0) { 
-            b = fieldString[skipCount + 4 * j]; 
-            c = fieldString[skipCount + 4 * j + 1]; 
-            e = fieldString[skipCount + 4 * j + 2]; 
-            a = fieldString[skipCount + 4 * j + 3]; 
+            b = destination[destinationOffset + 4 * j]; 
+            c = destination[destinationOffset + 4 * j + 1]; 
+            e = destination[destinationOffset + 4 * j + 2]; 
+            a = destination[destinationOffset + 4 * j + 3]; 
 
             byte ca = (byte)(255 - a); 
             byte cb = (byte)(255 - f); 
@@ -517,10 +517,10 @@ namespace Mivoza.Pdf.Render.NETStandard {
             e = (byte)(Math.Min(i * a, e * f) + i * ca + e * cb + 255 >> 8); 
             a = (byte)(f + a - (f * a + 255 >> 8)); 
 
-            fieldString[skipCount + 4 * j] = b; 
-            fieldString[skipCount + 4 * j + 1] = c; 
-            fieldString[skipCount + 4 * j + 2] = e; 
-            fieldString[skipCount + 4 * j + 3] = a; 
+            destination[destinationOffset + 4 * j] = b; 
+            destination[destinationOffset + 4 * j + 1] = c; 
+            destination[destinationOffset + 4 * j + 2] = e; 
+            destination[destinationOffset + 4 * j + 3] = a; 
           } 
         } 
       } 
@@ -530,25 +530,25 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// Darken onto 3-byte opaque destination pixels; alpha is fixed at 255 so ca is 0 and only the
     /// overlap and source-free backdrop terms remain.
     /// </summary>
-    internal override void BlendRgb24Row(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
+    internal override void BlendRgb24Row(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset) {
       byte a, b, c, e, f, g, h, i;
-      for (int j = 0; j < item; j++) { 
-        if (printNode[settingName + j] != 0) { 
-          g = entryList[amount + 4 * j]; 
-          h = entryList[amount + 4 * j + 1]; 
-          i = entryList[amount + 4 * j + 2]; 
-          f = entryList[amount + 4 * j + 3]; 
-          if (printNode[settingName + j] < 255) { 
-            g = (byte)(g * printNode[settingName + j] + 255 >> 8); 
-            h = (byte)(h * printNode[settingName + j] + 255 >> 8); 
-            i = (byte)(i * printNode[settingName + j] + 255 >> 8); 
-            f = (byte)(f * printNode[settingName + j] + 255 >> 8); 
+      for (int j = 0; j < count; j++) { 
+        if (coverage[coverageOffset + j] != 0) { 
+          g = source[sourceOffset + 4 * j]; 
+          h = source[sourceOffset + 4 * j + 1]; 
+          i = source[sourceOffset + 4 * j + 2]; 
+          f = source[sourceOffset + 4 * j + 3]; 
+          if (coverage[coverageOffset + j] < 255) { 
+            g = (byte)(g * coverage[coverageOffset + j] + 255 >> 8); 
+            h = (byte)(h * coverage[coverageOffset + j] + 255 >> 8); 
+            i = (byte)(i * coverage[coverageOffset + j] + 255 >> 8); 
+            f = (byte)(f * coverage[coverageOffset + j] + 255 >> 8); 
           } 
 
           if (f != 0) { 
-            b = fieldString[skipCount + 3 * j]; 
-            c = fieldString[skipCount + 3 * j + 1]; 
-            e = fieldString[skipCount + 3 * j + 2]; 
+            b = destination[destinationOffset + 3 * j]; 
+            c = destination[destinationOffset + 3 * j + 1]; 
+            e = destination[destinationOffset + 3 * j + 2]; 
             a = 0xff; 
 
             byte ca = (byte)(255 - a); 
@@ -558,9 +558,9 @@ namespace Mivoza.Pdf.Render.NETStandard {
             c = (byte)(Math.Min(h * a, c * f) + h * ca + c * cb + 255 >> 8); 
             e = (byte)(Math.Min(i * a, e * f) + i * ca + e * cb + 255 >> 8); 
 
-            fieldString[skipCount + 3 * j] = b; 
-            fieldString[skipCount + 3 * j + 1] = c; 
-            fieldString[skipCount + 3 * j + 2] = e; 
+            destination[destinationOffset + 3 * j] = b; 
+            destination[destinationOffset + 3 * j + 1] = c; 
+            destination[destinationOffset + 3 * j + 2] = e; 
           } 
         } 
       } 
@@ -569,25 +569,25 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// <summary>
     /// Darken of one packed ARGB colour onto 3-byte opaque destination pixels.
     /// </summary>
-    internal override void BlendRgb24Row(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
+    internal override void BlendRgb24Row(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset) {
       byte a, b, c, e, f, g, h, i;
-      for (int j = 0; j < item; j++) { 
-        if (amount[printNode + j] != 0) { 
-          f = (byte)(entryList >> 24 & 0xff); 
-          g = (byte)(entryList >> 16 & 0xff); 
-          h = (byte)(entryList >> 8 & 0xff); 
-          i = (byte)(entryList & 0xff); 
-          if (amount[printNode + j] < 255) { 
-            g = (byte)(g * amount[printNode + j] + 255 >> 8); 
-            h = (byte)(h * amount[printNode + j] + 255 >> 8); 
-            i = (byte)(i * amount[printNode + j] + 255 >> 8); 
-            f = (byte)(f * amount[printNode + j] + 255 >> 8); 
+      for (int j = 0; j < count; j++) { 
+        if (coverage[coverageOffset + j] != 0) { 
+          f = (byte)(color >> 24 & 0xff); 
+          g = (byte)(color >> 16 & 0xff); 
+          h = (byte)(color >> 8 & 0xff); 
+          i = (byte)(color & 0xff); 
+          if (coverage[coverageOffset + j] < 255) { 
+            g = (byte)(g * coverage[coverageOffset + j] + 255 >> 8); 
+            h = (byte)(h * coverage[coverageOffset + j] + 255 >> 8); 
+            i = (byte)(i * coverage[coverageOffset + j] + 255 >> 8); 
+            f = (byte)(f * coverage[coverageOffset + j] + 255 >> 8); 
           } 
 
           if (f != 0) { 
-            b = fieldString[skipCount + 3 * j]; 
-            c = fieldString[skipCount + 3 * j + 1]; 
-            e = fieldString[skipCount + 3 * j + 2]; 
+            b = destination[destinationOffset + 3 * j]; 
+            c = destination[destinationOffset + 3 * j + 1]; 
+            e = destination[destinationOffset + 3 * j + 2]; 
             a = 0xff; 
 
             byte ca = (byte)(255 - a); 
@@ -597,9 +597,9 @@ namespace Mivoza.Pdf.Render.NETStandard {
             c = (byte)(Math.Min(h * a, c * f) + h * ca + c * cb + 255 >> 8); 
             e = (byte)(Math.Min(i * a, e * f) + i * ca + e * cb + 255 >> 8); 
 
-            fieldString[skipCount + 3 * j] = b; 
-            fieldString[skipCount + 3 * j + 1] = c; 
-            fieldString[skipCount + 3 * j + 2] = e; 
+            destination[destinationOffset + 3 * j] = b; 
+            destination[destinationOffset + 3 * j + 1] = c; 
+            destination[destinationOffset + 3 * j + 2] = e; 
           } 
         } 
       } 
@@ -609,25 +609,25 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// Grey darken from a 2-byte grey-plus-alpha source onto a 1-byte opaque grey destination;
     /// coverage scales only the alpha byte here.
     /// </summary>
-    internal override void BlendGray8Row(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
+    internal override void BlendGray8Row(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset) {
       byte fa = 0xff; 
       byte b, c, e;
-      for (int f = 0; f < item; f++) { 
-        if (printNode[settingName + f] != 0) { 
-          e = entryList[amount + 2 * f]; 
-          c = entryList[amount + 2 * f + 1]; 
-          if (printNode[settingName + f] < 255) { 
-            c = (byte)(c * printNode[settingName + f] + 255 >> 8); 
+      for (int f = 0; f < count; f++) { 
+        if (coverage[coverageOffset + f] != 0) { 
+          e = source[sourceOffset + 2 * f]; 
+          c = source[sourceOffset + 2 * f + 1]; 
+          if (coverage[coverageOffset + f] < 255) { 
+            c = (byte)(c * coverage[coverageOffset + f] + 255 >> 8); 
           } 
 
           if (c != 0) { 
-            b = fieldString[skipCount + f]; 
+            b = destination[destinationOffset + f]; 
 
             byte e1 = (byte)(255 - fa); 
             byte fb = (byte)(255 - c); 
             b = (byte)(Math.Min(e * fa, b * c) + e * e1 + b * fb + 255 >> 8); 
 
-            fieldString[skipCount + f] = b; 
+            destination[destinationOffset + f] = b; 
           } 
         } 
       } 
@@ -636,25 +636,25 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// <summary>
     /// Grey darken with a single source value whose bits 8-15 are alpha and bits 0-7 are grey.
     /// </summary>
-    internal override void BlendGray8Row(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
+    internal override void BlendGray8Row(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset) {
       byte fa = 0xff; 
       byte b, c, e;
-      for (int f = 0; f < item; f++) { 
-        if (amount[printNode + f] != 0) { 
-          c = (byte)(entryList >> 8 & 0xff); 
-          e = (byte)(entryList & 0xff); 
-          if (amount[printNode + f] < 255) { 
-            c = (byte)(c * amount[printNode + f] + 255 >> 8); 
+      for (int f = 0; f < count; f++) { 
+        if (coverage[coverageOffset + f] != 0) { 
+          c = (byte)(color >> 8 & 0xff); 
+          e = (byte)(color & 0xff); 
+          if (coverage[coverageOffset + f] < 255) { 
+            c = (byte)(c * coverage[coverageOffset + f] + 255 >> 8); 
           } 
 
           if (c != 0) { 
-            b = fieldString[skipCount + f]; 
+            b = destination[destinationOffset + f]; 
 
             byte e1 = (byte)(255 - fa); 
             byte fb = (byte)(255 - c); 
             b = (byte)(Math.Min(e * fa, b * c) + e * e1 + b * fb + 255 >> 8); 
 
-            fieldString[skipCount + f] = b; 
+            destination[destinationOffset + f] = b; 
           } 
         } 
       } 

@@ -12,17 +12,17 @@ namespace Mivoza.Pdf.Render.NETStandard
 
         /// <summary>
         /// Source and destination are packed ints with alpha in bits 24-31, then channels in bits
-        /// 16-23, 8-15 and 0-7. Only pixels saveIndex 0 to activeSyncObject-1 are touched, starting
+        /// 16-23, 8-15 and 0-7. Only pixels saveIndex 0 to count-1 are touched, starting
         /// at the given offsets into the destination, source and coverage arrays.
         /// </summary>
         internal override void Blend32BitRow(
-            int[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            int[] previousValues,
-            int handlerLength,
-            byte[] outputCache,
-            int nextColor)
+            int[] destination,
+            int destinationOffset,
+            int count,
+            int[] source,
+            int sourceOffset,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte galleryValue;
             byte allocateValue;
@@ -42,26 +42,26 @@ namespace Mivoza.Pdf.Render.NETStandard
 
             int saveIndex;
 
-            // The loop assumes every array holds at least offset + activeSyncObject entries. A
+            // The loop assumes every array holds at least offset + count entries. A
             // count of zero or less writes nothing.
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (outputCache[nextColor + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
                     // Alpha comes out of the top byte. Masking with 0xFF after the shift removes
                     // the sign extension that a set high bit would otherwise bring in.
-                    relayInstance = (byte)((previousValues[handlerLength + saveIndex] >> 24) & 0xFF);
-                    playPart = (byte)((previousValues[handlerLength + saveIndex] >> 16) & 0xFF);
-                    delayMark = (byte)((previousValues[handlerLength + saveIndex] >> 8) & 0xFF);
-                    syncOutcome = (byte)(previousValues[handlerLength + saveIndex] & 0xFF);
+                    relayInstance = (byte)((source[sourceOffset + saveIndex] >> 24) & 0xFF);
+                    playPart = (byte)((source[sourceOffset + saveIndex] >> 16) & 0xFF);
+                    delayMark = (byte)((source[sourceOffset + saveIndex] >> 8) & 0xFF);
+                    syncOutcome = (byte)(source[sourceOffset + saveIndex] & 0xFF);
 
                     // Full coverage (255) skips the scaling, so an opaque source pixel keeps its
                     // exact alpha.
-                    if (outputCache[nextColor + saveIndex] < 255)
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
                         // (x * m + 255) >> 8 stands in for x * m / 255 and rounds up. For example,
                         // alpha 200 at coverage 128 gives (25600 + 255) >> 8 = 100.
-                        relayInstance = (byte)((relayInstance * outputCache[nextColor + saveIndex] + 0xFF) >> 8);
+                        relayInstance = (byte)((relayInstance * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     // If the source alpha ends up at zero after coverage scaling, the destination
@@ -74,10 +74,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                         queryConflict = (byte)((delayMark * relayInstance + 0xFF) >> 8);
                         dataSync = (byte)((syncOutcome * relayInstance + 0xFF) >> 8);
 
-                        allocateValue = (byte)((addressPosition[activeWrapper + saveIndex] >> 24) & 0xFF);
-                        pairIdentity = (byte)((addressPosition[activeWrapper + saveIndex] >> 16) & 0xFF);
-                        viewContainerValue = (byte)((addressPosition[activeWrapper + saveIndex] >> 8) & 0xFF);
-                        galleryValue = (byte)(addressPosition[activeWrapper + saveIndex] & 0xFF);
+                        allocateValue = (byte)((destination[destinationOffset + saveIndex] >> 24) & 0xFF);
+                        pairIdentity = (byte)((destination[destinationOffset + saveIndex] >> 16) & 0xFF);
+                        viewContainerValue = (byte)((destination[destinationOffset + saveIndex] >> 8) & 0xFF);
+                        galleryValue = (byte)(destination[destinationOffset + saveIndex] & 0xFF);
 
                         // A fully transparent destination cannot be multiplied against. In that
                         // case the unpremultiplied source colour and its effective alpha are
@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         // The result is repacked with alpha on top. Each part is a byte, so the
                         // sum cannot carry into a neighbouring field.
-                        addressPosition[activeWrapper + saveIndex] = (allocateValue << 24) + (pairIdentity << 16) + (viewContainerValue << 8) + galleryValue;
+                        destination[destinationOffset + saveIndex] = (allocateValue << 24) + (pairIdentity << 16) + (viewContainerValue << 8) + galleryValue;
                     }
                 }
             }
@@ -130,12 +130,12 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// per pixel by coverage.
         /// </summary>
         internal override void Blend32BitRow(
-            int[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            int previousValues,
-            byte[] handlerLength,
-            int outputCache)
+            int[] destination,
+            int destinationOffset,
+            int count,
+            int color,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte galleryValue;
             byte allocateValue;
@@ -150,22 +150,22 @@ namespace Mivoza.Pdf.Render.NETStandard
             byte dataSync;
             byte syncOutcome;
 
-            byte playPart = (byte)((previousValues >> 16) & 0xFF);
-            byte delayMark = (byte)((previousValues >> 8) & 0xFF);
-            byte relayInstance = (byte)(previousValues & 0xFF);
+            byte playPart = (byte)((color >> 16) & 0xFF);
+            byte delayMark = (byte)((color >> 8) & 0xFF);
+            byte relayInstance = (byte)(color & 0xFF);
             int saveIndex;
 
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (handlerLength[outputCache + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
                     // The source alpha is taken fresh from the colour on every pixel because the
                     // previous pixel's coverage scaling overwrote it.
-                    syncOutcome = (byte)((previousValues >> 24) & 0xFF);
+                    syncOutcome = (byte)((color >> 24) & 0xFF);
 
-                    if (handlerLength[outputCache + saveIndex] < 255)
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        syncOutcome = (byte)((syncOutcome * handlerLength[outputCache + saveIndex] + 0xFF) >> 8);
+                        syncOutcome = (byte)((syncOutcome * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (syncOutcome != 0)
@@ -176,10 +176,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                         queryConflict = (byte)(delayMark * syncOutcome + (0xFF) >> 8);
                         dataSync = (byte)(relayInstance * syncOutcome + (0xFF) >> 8);
 
-                        allocateValue = (byte)((addressPosition[activeWrapper + saveIndex] >> 24) & 0xFF);
-                        pairIdentity = (byte)((addressPosition[activeWrapper + saveIndex] >> 16) & 0xFF);
-                        viewContainerValue = (byte)((addressPosition[activeWrapper + saveIndex] >> 8) & 0xFF);
-                        galleryValue = (byte)(addressPosition[activeWrapper + saveIndex] & 0xFF);
+                        allocateValue = (byte)((destination[destinationOffset + saveIndex] >> 24) & 0xFF);
+                        pairIdentity = (byte)((destination[destinationOffset + saveIndex] >> 16) & 0xFF);
+                        viewContainerValue = (byte)((destination[destinationOffset + saveIndex] >> 8) & 0xFF);
+                        galleryValue = (byte)(destination[destinationOffset + saveIndex] & 0xFF);
 
                         if (allocateValue != 0)
                         {
@@ -208,7 +208,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                             allocateValue = syncOutcome;
                         }
 
-                        addressPosition[activeWrapper + saveIndex] = (allocateValue << 24) + (pairIdentity << 16) + (viewContainerValue << 8) + galleryValue;
+                        destination[destinationOffset + saveIndex] = (allocateValue << 24) + (pairIdentity << 16) + (viewContainerValue << 8) + galleryValue;
                     }
                 }
             }
@@ -219,13 +219,13 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// +3, in both the destination and the source row. Coverage stays one byte per pixel.
         /// </summary>
         internal override void Blend32BitRow(
-            byte[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            byte[] previousValues,
-            int handlerLength,
-            byte[] outputCache,
-            int nextColor)
+            byte[] destination,
+            int destinationOffset,
+            int count,
+            byte[] source,
+            int sourceOffset,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte galleryValue;
             byte allocateValue;
@@ -245,20 +245,20 @@ namespace Mivoza.Pdf.Render.NETStandard
 
             int saveIndex;
 
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (outputCache[nextColor + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
-                    // The source pixel is read at handlerLength + 4*i, so handlerLength is a byte
+                    // The source pixel is read at sourceOffset + 4*i, so sourceOffset is a byte
                     // offset and not a pixel offset.
-                    playPart = previousValues[handlerLength + 4 * saveIndex];
-                    delayMark = previousValues[handlerLength + 4 * saveIndex + 1];
-                    relayInstance = previousValues[handlerLength + 4 * saveIndex + 2];
-                    syncOutcome = previousValues[handlerLength + 4 * saveIndex + 3];
+                    playPart = source[sourceOffset + 4 * saveIndex];
+                    delayMark = source[sourceOffset + 4 * saveIndex + 1];
+                    relayInstance = source[sourceOffset + 4 * saveIndex + 2];
+                    syncOutcome = source[sourceOffset + 4 * saveIndex + 3];
 
-                    if (outputCache[nextColor + saveIndex] < 255)
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        syncOutcome = (byte)((syncOutcome * outputCache[nextColor + saveIndex] + 0xFF) >> 8);
+                        syncOutcome = (byte)((syncOutcome * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (syncOutcome != 0)
@@ -269,10 +269,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         // The three colour bytes are read in memory order, and the alpha at +3 is
                         // read last.
-                        viewContainerValue = addressPosition[activeWrapper + 4 * saveIndex];
-                        exitStatus = addressPosition[activeWrapper + 4 * saveIndex + 1];
-                        galleryValue = addressPosition[activeWrapper + 4 * saveIndex + 2];
-                        allocateValue = addressPosition[activeWrapper + 4 * saveIndex + 3];
+                        viewContainerValue = destination[destinationOffset + 4 * saveIndex];
+                        exitStatus = destination[destinationOffset + 4 * saveIndex + 1];
+                        galleryValue = destination[destinationOffset + 4 * saveIndex + 2];
+                        allocateValue = destination[destinationOffset + 4 * saveIndex + 3];
 
                         if (allocateValue != 0)
                         {
@@ -302,10 +302,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         // All four bytes are written back in the order they were read, so the
                         // channel order in memory never changes.
-                        addressPosition[activeWrapper + 4 * saveIndex] = viewContainerValue;
-                        addressPosition[activeWrapper + 4 * saveIndex + 1] = exitStatus;
-                        addressPosition[activeWrapper + 4 * saveIndex + 2] = galleryValue;
-                        addressPosition[activeWrapper + 4 * saveIndex + 3] = allocateValue;
+                        destination[destinationOffset + 4 * saveIndex] = viewContainerValue;
+                        destination[destinationOffset + 4 * saveIndex + 1] = exitStatus;
+                        destination[destinationOffset + 4 * saveIndex + 2] = galleryValue;
+                        destination[destinationOffset + 4 * saveIndex + 3] = allocateValue;
                     }
                 }
             }
@@ -317,12 +317,12 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// 8-15 and 0-7 respectively.
         /// </summary>
         internal override void Blend32BitRow(
-            byte[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            int previousValues,
-            byte[] handlerLength,
-            int outputCache)
+            byte[] destination,
+            int destinationOffset,
+            int count,
+            int color,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte galleryValue;
             byte allocateValue;
@@ -337,19 +337,19 @@ namespace Mivoza.Pdf.Render.NETStandard
             byte dataSync;
             byte syncOutcome;
 
-            byte playPart = (byte)((previousValues >> 16) & 0xFF);
-            byte delayMark = (byte)((previousValues >> 8) & 0xFF);
-            byte relayInstance = (byte)(previousValues & 0xFF);
+            byte playPart = (byte)((color >> 16) & 0xFF);
+            byte delayMark = (byte)((color >> 8) & 0xFF);
+            byte relayInstance = (byte)(color & 0xFF);
             int saveIndex;
 
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (handlerLength[outputCache + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
-                    syncOutcome = (byte)((previousValues >> 24) & 0xFF);
-                    if (handlerLength[outputCache + saveIndex] < 255)
+                    syncOutcome = (byte)((color >> 24) & 0xFF);
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        syncOutcome = (byte)((syncOutcome * handlerLength[outputCache + saveIndex] + 0xFF) >> 8);
+                        syncOutcome = (byte)((syncOutcome * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (syncOutcome != 0)
@@ -358,10 +358,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                         queryConflict = (byte)((delayMark * syncOutcome + 0xFF) >> 8);
                         dataSync = (byte)((relayInstance * syncOutcome + 0xFF) >> 8);
 
-                        viewContainerValue = addressPosition[activeWrapper + 4 * saveIndex];
-                        exitStatus = addressPosition[activeWrapper + 4 * saveIndex + 1];
-                        galleryValue = addressPosition[activeWrapper + 4 * saveIndex + 2];
-                        allocateValue = addressPosition[activeWrapper + 4 * saveIndex + 3];
+                        viewContainerValue = destination[destinationOffset + 4 * saveIndex];
+                        exitStatus = destination[destinationOffset + 4 * saveIndex + 1];
+                        galleryValue = destination[destinationOffset + 4 * saveIndex + 2];
+                        allocateValue = destination[destinationOffset + 4 * saveIndex + 3];
 
                         if (allocateValue != 0)
                         {
@@ -386,10 +386,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                             allocateValue = syncOutcome;
                         }
 
-                        addressPosition[activeWrapper + 4 * saveIndex] = viewContainerValue;
-                        addressPosition[activeWrapper + 4 * saveIndex + 1] = exitStatus;
-                        addressPosition[activeWrapper + 4 * saveIndex + 2] = galleryValue;
-                        addressPosition[activeWrapper + 4 * saveIndex + 3] = allocateValue;
+                        destination[destinationOffset + 4 * saveIndex] = viewContainerValue;
+                        destination[destinationOffset + 4 * saveIndex + 1] = exitStatus;
+                        destination[destinationOffset + 4 * saveIndex + 2] = galleryValue;
+                        destination[destinationOffset + 4 * saveIndex + 3] = allocateValue;
                     }
                 }
             }
@@ -400,13 +400,13 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// treated as opaque (alpha fixed at 255), so the result alpha is not computed or stored.
         /// </summary>
         internal override void BlendRgb24Row(
-            byte[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            byte[] previousValues,
-            int handlerLength,
-            byte[] outputCache,
-            int nextColor)
+            byte[] destination,
+            int destinationOffset,
+            int count,
+            byte[] source,
+            int sourceOffset,
+            byte[] coverage,
+            int coverageOffset)
         {
             // A fixed 255 makes oppositeDest zero, which drops the Cs*(1-ab) term. The destination
             // channels are then used as-is, because premultiplying by 255 leaves them unchanged.
@@ -427,20 +427,20 @@ namespace Mivoza.Pdf.Render.NETStandard
             byte procLoad;
             int saveIndex;
 
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (outputCache[nextColor + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
-                    playPart = previousValues[handlerLength + 4 * saveIndex];
-                    delayMark = previousValues[handlerLength + 4 * saveIndex + 1];
-                    relayInstance = previousValues[handlerLength + 4 * saveIndex + 2];
+                    playPart = source[sourceOffset + 4 * saveIndex];
+                    delayMark = source[sourceOffset + 4 * saveIndex + 1];
+                    relayInstance = source[sourceOffset + 4 * saveIndex + 2];
                     // The source row still has 4 bytes per pixel with alpha at +3, even though the
                     // destination has 3.
-                    procLoad = previousValues[handlerLength + 4 * saveIndex + 3];
+                    procLoad = source[sourceOffset + 4 * saveIndex + 3];
 
-                    if (outputCache[nextColor + saveIndex] < 255)
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        procLoad = (byte)((procLoad * outputCache[nextColor + saveIndex] + 0xFF) >> 8);
+                        procLoad = (byte)((procLoad * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (procLoad != 0)
@@ -451,9 +451,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         // The destination is indexed with a stride of 3, and the source with a
                         // stride of 4.
-                        exitStatus = addressPosition[activeWrapper + 3 * saveIndex];
-                        viewContainerValue = addressPosition[activeWrapper + 3 * saveIndex + 1];
-                        galleryValue = addressPosition[activeWrapper + 3 * saveIndex + 2];
+                        exitStatus = destination[destinationOffset + 3 * saveIndex];
+                        viewContainerValue = destination[destinationOffset + 3 * saveIndex + 1];
+                        galleryValue = destination[destinationOffset + 3 * saveIndex + 2];
 
                         pairIdentity = exitStatus;
                         destGreen = viewContainerValue;
@@ -469,9 +469,9 @@ namespace Mivoza.Pdf.Render.NETStandard
                         viewContainerValue = (byte)(((queryConflict * destGreen) + queryConflict * oppositeDest + destGreen * opposite + 0xFF) >> 8);
                         galleryValue = (byte)(((dataSync * destBlue) + dataSync * oppositeDest + destBlue * opposite + 0xFF) >> 8);
 
-                        addressPosition[activeWrapper + 3 * saveIndex] = exitStatus;
-                        addressPosition[activeWrapper + 3 * saveIndex + 1] = viewContainerValue;
-                        addressPosition[activeWrapper + 3 * saveIndex + 2] = galleryValue;
+                        destination[destinationOffset + 3 * saveIndex] = exitStatus;
+                        destination[destinationOffset + 3 * saveIndex + 1] = viewContainerValue;
+                        destination[destinationOffset + 3 * saveIndex + 2] = galleryValue;
                     }
                 }
             }
@@ -482,12 +482,12 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// alpha from bits 24-31 is scaled by each pixel's coverage.
         /// </summary>
         internal override void BlendRgb24Row(
-            byte[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            int previousValues,
-            byte[] handlerLength,
-            int outputCache)
+            byte[] destination,
+            int destinationOffset,
+            int count,
+            int color,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte allocateValue = 0xFF;
             byte exitStatus;
@@ -505,18 +505,18 @@ namespace Mivoza.Pdf.Render.NETStandard
             byte relayInstance;
             int saveIndex;
 
-            playPart = (byte)((previousValues >> 16) & 0xFF);
-            delayMark = (byte)((previousValues >> 8) & 0xFF);
-            relayInstance = (byte)(previousValues & 0xFF);
+            playPart = (byte)((color >> 16) & 0xFF);
+            delayMark = (byte)((color >> 8) & 0xFF);
+            relayInstance = (byte)(color & 0xFF);
 
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (handlerLength[outputCache + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
-                    syncOutcome = (byte)((previousValues >> 24) & 0xFF);
-                    if (handlerLength[outputCache + saveIndex] < 255)
+                    syncOutcome = (byte)((color >> 24) & 0xFF);
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        syncOutcome = (byte)((syncOutcome * handlerLength[outputCache + saveIndex] + 0xFF) >> 8);
+                        syncOutcome = (byte)((syncOutcome * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (syncOutcome != 0)
@@ -525,9 +525,9 @@ namespace Mivoza.Pdf.Render.NETStandard
                         queryConflict = (byte)((delayMark * syncOutcome + 0xFF) >> 8);
                         dataSync = (byte)((relayInstance * syncOutcome + 0xFF) >> 8);
 
-                        exitStatus = addressPosition[activeWrapper + 3 * saveIndex];
-                        viewContainerValue = addressPosition[activeWrapper + 3 * saveIndex + 1];
-                        galleryValue = addressPosition[activeWrapper + 3 * saveIndex + 2];
+                        exitStatus = destination[destinationOffset + 3 * saveIndex];
+                        viewContainerValue = destination[destinationOffset + 3 * saveIndex + 1];
+                        galleryValue = destination[destinationOffset + 3 * saveIndex + 2];
 
                         pairIdentity = exitStatus;
                         destGreen = viewContainerValue;
@@ -540,9 +540,9 @@ namespace Mivoza.Pdf.Render.NETStandard
                         viewContainerValue = (byte)(((queryConflict * destGreen) + queryConflict * oppositeDest + destGreen * opposite + 0xFF) >> 8);
                         galleryValue = (byte)(((dataSync * destBlue) + dataSync * oppositeDest + destBlue * opposite + 0xFF) >> 8);
 
-                        addressPosition[activeWrapper + 3 * saveIndex] = exitStatus;
-                        addressPosition[activeWrapper + 3 * saveIndex + 1] = viewContainerValue;
-                        addressPosition[activeWrapper + 3 * saveIndex + 2] = galleryValue;
+                        destination[destinationOffset + 3 * saveIndex] = exitStatus;
+                        destination[destinationOffset + 3 * saveIndex + 1] = viewContainerValue;
+                        destination[destinationOffset + 3 * saveIndex + 2] = galleryValue;
                     }
                 }
             }
@@ -553,13 +553,13 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// 2-byte source whose value is at +0 and alpha at +1.
         /// </summary>
         internal override void BlendGray8Row(
-            byte[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            byte[] previousValues,
-            int handlerLength,
-            byte[] outputCache,
-            int nextColor)
+            byte[] destination,
+            int destinationOffset,
+            int count,
+            byte[] source,
+            int sourceOffset,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte allocateValue = 0xFF;
             byte exitStatus;
@@ -569,22 +569,22 @@ namespace Mivoza.Pdf.Render.NETStandard
             byte syncValue;
             int saveIndex;
 
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (outputCache[nextColor + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
                     // The source stride is 2 bytes per pixel, while the destination stride is 1.
-                    originUpper = previousValues[handlerLength + 2 * saveIndex];
-                    syncValue = previousValues[handlerLength + 2 * saveIndex + 1];
-                    if (outputCache[nextColor + saveIndex] < 255)
+                    originUpper = source[sourceOffset + 2 * saveIndex];
+                    syncValue = source[sourceOffset + 2 * saveIndex + 1];
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        syncValue = (byte)((syncValue * outputCache[nextColor + saveIndex] + 0xFF) >> 8);
+                        syncValue = (byte)((syncValue * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (syncValue != 0)
                     {
                         viewContainerValue = (byte)((originUpper * syncValue + 0xFF) >> 8);
-                        exitStatus = addressPosition[activeWrapper + saveIndex];
+                        exitStatus = destination[destinationOffset + saveIndex];
 
                         // originUpper is reused to hold the destination grey, since the source
                         // grey has already been folded into viewContainerValue.
@@ -597,7 +597,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                         // 255, the same as the colour case applied to a single channel.
                         exitStatus = (byte)(((viewContainerValue * originUpper) + viewContainerValue * oppositeDest + originUpper * opposite + 0xFF) >> 8);
 
-                        addressPosition[activeWrapper + saveIndex] = exitStatus;
+                        destination[destinationOffset + saveIndex] = exitStatus;
                     }
                 }
             }
@@ -608,38 +608,38 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// 0-7 and alpha in bits 8-15.
         /// </summary>
         internal override void BlendGray8Row(
-            byte[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            int previousValues,
-            byte[] handlerLength,
-            int outputCache)
+            byte[] destination,
+            int destinationOffset,
+            int count,
+            int color,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte allocateValue = 0xFF;
             byte exitStatus;
 
             byte viewContainerValue;
-            byte viewUpper = (byte)(previousValues & 0xFF);
+            byte viewUpper = (byte)(color & 0xFF);
 
             byte originUpper;
             byte syncValue;
             int saveIndex;
 
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (handlerLength[outputCache + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
                     // Alpha is re-read every pixel because coverage scaling overwrites it.
-                    syncValue = (byte)((previousValues >> 8) & 0xFF);
-                    if (handlerLength[outputCache + saveIndex] < 255)
+                    syncValue = (byte)((color >> 8) & 0xFF);
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        syncValue = (byte)((syncValue * handlerLength[outputCache + saveIndex] + 0xFF) >> 8);
+                        syncValue = (byte)((syncValue * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (syncValue != 0)
                     {
                         viewContainerValue = (byte)((viewUpper * syncValue + 0xFF) >> 8);
-                        exitStatus = addressPosition[activeWrapper + saveIndex];
+                        exitStatus = destination[destinationOffset + saveIndex];
 
                         originUpper = exitStatus;
 
@@ -648,7 +648,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         exitStatus = (byte)(((viewContainerValue * originUpper) + viewContainerValue * oppositeDest + originUpper * opposite + 0xFF) >> 8);
 
-                        addressPosition[activeWrapper + saveIndex] = exitStatus;
+                        destination[destinationOffset + saveIndex] = exitStatus;
                     }
                 }
             }
@@ -659,13 +659,13 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// 2-byte grey-with-alpha source.
         /// </summary>
         internal override void BlendGrayAlphaRow(
-            byte[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            byte[] previousValues,
-            int handlerLength,
-            byte[] outputCache,
-            int nextColor)
+            byte[] destination,
+            int destinationOffset,
+            int count,
+            byte[] source,
+            int sourceOffset,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte allocateValue;
             byte viewContainerValue;
@@ -675,22 +675,22 @@ namespace Mivoza.Pdf.Render.NETStandard
             byte syncValue;
             int saveIndex;
 
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (outputCache[nextColor + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
-                    originUpper = previousValues[handlerLength + 2 * saveIndex];
-                    syncValue = previousValues[handlerLength + 2 * saveIndex + 1];
-                    if (outputCache[nextColor + saveIndex] < 255)
+                    originUpper = source[sourceOffset + 2 * saveIndex];
+                    syncValue = source[sourceOffset + 2 * saveIndex + 1];
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        syncValue = (byte)((syncValue * outputCache[nextColor + saveIndex] + 0xFF) >> 8);
+                        syncValue = (byte)((syncValue * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (syncValue != 0)
                     {
                         exitStatus = (byte)((originUpper * syncValue + 0xFF) >> 8);
-                        allocateValue = addressPosition[activeWrapper + 2 * saveIndex];
-                        viewContainerValue = addressPosition[activeWrapper + 2 * saveIndex + 1];
+                        allocateValue = destination[destinationOffset + 2 * saveIndex];
+                        viewContainerValue = destination[destinationOffset + 2 * saveIndex + 1];
                         // The destination grey is premultiplied by its alpha before blending, as
                         // the source value is. For a destination with alpha 0, oppositeDest is 255
                         // and the premultiplied destination value is 0, so the Cb*(1-as) term
@@ -702,8 +702,8 @@ namespace Mivoza.Pdf.Render.NETStandard
                         // The result alpha is the union of source and destination alpha, stored at
                         // +1.
                         viewContainerValue = (byte)(syncValue + viewContainerValue - ((syncValue * viewContainerValue + 0xFF) >> 8));
-                        addressPosition[activeWrapper + 2 * saveIndex] = allocateValue;
-                        addressPosition[activeWrapper + 2 * saveIndex + 1] = viewContainerValue;
+                        destination[destinationOffset + 2 * saveIndex] = allocateValue;
+                        destination[destinationOffset + 2 * saveIndex + 1] = viewContainerValue;
                     }
                 }
             }
@@ -714,45 +714,45 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// onto a 2-byte grey-with-alpha destination.
         /// </summary>
         internal override void BlendGrayAlphaRow(
-            byte[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            int previousValues,
-            byte[] handlerLength,
-            int outputCache)
+            byte[] destination,
+            int destinationOffset,
+            int count,
+            int color,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte allocateValue;
             byte viewContainerValue;
             byte exitStatus;
 
-            byte viewUpper = (byte)(previousValues & 0xFF);
+            byte viewUpper = (byte)(color & 0xFF);
 
             byte originUpper;
             byte syncValue;
             int saveIndex;
 
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (handlerLength[outputCache + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
-                    syncValue = (byte)((previousValues >> 8) & 0xFF);
-                    if (handlerLength[outputCache + saveIndex] < 255)
+                    syncValue = (byte)((color >> 8) & 0xFF);
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        syncValue = (byte)((syncValue * handlerLength[outputCache + saveIndex] + 0xFF) >> 8);
+                        syncValue = (byte)((syncValue * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (syncValue != 0)
                     {
                         exitStatus = (byte)((viewUpper * syncValue + 0xFF) >> 8);
-                        allocateValue = addressPosition[activeWrapper + 2 * saveIndex];
-                        viewContainerValue = addressPosition[activeWrapper + 2 * saveIndex + 1];
+                        allocateValue = destination[destinationOffset + 2 * saveIndex];
+                        viewContainerValue = destination[destinationOffset + 2 * saveIndex + 1];
                         originUpper = (byte)((allocateValue * viewContainerValue + 0xFF) >> 8);
                         byte opposite = (byte)(255 - syncValue);
                         byte oppositeDest = (byte)(255 - viewContainerValue);
                         allocateValue = (byte)(((exitStatus * originUpper) + exitStatus * oppositeDest + originUpper * opposite + 0xFF) >> 8);
                         viewContainerValue = (byte)(syncValue + viewContainerValue - ((syncValue * viewContainerValue + 0xFF) >> 8));
-                        addressPosition[activeWrapper + 2 * saveIndex] = allocateValue;
-                        addressPosition[activeWrapper + 2 * saveIndex + 1] = viewContainerValue;
+                        destination[destinationOffset + 2 * saveIndex] = allocateValue;
+                        destination[destinationOffset + 2 * saveIndex + 1] = viewContainerValue;
                     }
                 }
             }

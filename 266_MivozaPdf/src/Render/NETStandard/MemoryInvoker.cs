@@ -12,13 +12,13 @@ namespace Mivoza.Pdf.Render.NETStandard
         }
 
         internal override void Blend32BitRow(
-            int[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            int[] previousValues,
-            int handlerLength,
-            byte[] outputCache,
-            int nextColor)
+            int[] destination,
+            int destinationOffset,
+            int count,
+            int[] source,
+            int sourceOffset,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte galleryValue;
             byte allocateValue;
@@ -37,18 +37,18 @@ namespace Mivoza.Pdf.Render.NETStandard
             byte relayInstance;
 
             int saveIndex;
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (outputCache[nextColor + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
-                    relayInstance = (byte)((previousValues[handlerLength + saveIndex] >> 24) & 0xFF);
-                    playPart = (byte)((previousValues[handlerLength + saveIndex] >> 16) & 0xFF);
-                    delayMark = (byte)((previousValues[handlerLength + saveIndex] >> 8) & 0xFF);
-                    syncOutcome = (byte)(previousValues[handlerLength + saveIndex] & 0xFF);
+                    relayInstance = (byte)((source[sourceOffset + saveIndex] >> 24) & 0xFF);
+                    playPart = (byte)((source[sourceOffset + saveIndex] >> 16) & 0xFF);
+                    delayMark = (byte)((source[sourceOffset + saveIndex] >> 8) & 0xFF);
+                    syncOutcome = (byte)(source[sourceOffset + saveIndex] & 0xFF);
 
-                    if (outputCache[nextColor + saveIndex] < 255)
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        relayInstance = (byte)((relayInstance * outputCache[nextColor + saveIndex] + 0xFF) >> 8);
+                        relayInstance = (byte)((relayInstance * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (relayInstance != 0)
@@ -57,10 +57,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                         queryConflict = (byte)((delayMark * relayInstance + 0xFF) >> 8);
                         dataSync = (byte)((syncOutcome * relayInstance + 0xFF) >> 8);
 
-                        allocateValue = (byte)((addressPosition[activeWrapper + saveIndex] >> 24) & 0xFF);
-                        pairIdentity = (byte)((addressPosition[activeWrapper + saveIndex] >> 16) & 0xFF);
-                        viewContainerValue = (byte)((addressPosition[activeWrapper + saveIndex] >> 8) & 0xFF);
-                        galleryValue = (byte)(addressPosition[activeWrapper + saveIndex] & 0xFF);
+                        allocateValue = (byte)((destination[destinationOffset + saveIndex] >> 24) & 0xFF);
+                        pairIdentity = (byte)((destination[destinationOffset + saveIndex] >> 16) & 0xFF);
+                        viewContainerValue = (byte)((destination[destinationOffset + saveIndex] >> 8) & 0xFF);
+                        galleryValue = (byte)(destination[destinationOffset + saveIndex] & 0xFF);
 
                         // Unlike the multiply class, this code has no branch for a zero
                         // destination alpha. When ab is 0, the premultiplied destination is 0 and
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                         // Result alpha is as + ab - as*ab, the same as in multiply.
                         allocateValue = (byte)(relayInstance + allocateValue - ((relayInstance * allocateValue + 0xFF) >> 8));
 
-                        addressPosition[activeWrapper + saveIndex] = (allocateValue << 24) + (pairIdentity << 16) + (viewContainerValue << 8) + galleryValue;
+                        destination[destinationOffset + saveIndex] = (allocateValue << 24) + (pairIdentity << 16) + (viewContainerValue << 8) + galleryValue;
                     }
                 }
             }
@@ -102,12 +102,12 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// channels are unpacked once and the source alpha is rescaled by each pixel's coverage.
         /// </summary>
         internal override void Blend32BitRow(
-            int[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            int previousValues,
-            byte[] handlerLength,
-            int outputCache)
+            int[] destination,
+            int destinationOffset,
+            int count,
+            int color,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte galleryValue;
             byte allocateValue;
@@ -122,20 +122,20 @@ namespace Mivoza.Pdf.Render.NETStandard
             byte dataSync;
             byte syncOutcome;
 
-            byte playPart = (byte)((previousValues >> 16) & 0xFF);
-            byte delayMark = (byte)((previousValues >> 8) & 0xFF);
-            byte relayInstance = (byte)(previousValues & 0xFF);
+            byte playPart = (byte)((color >> 16) & 0xFF);
+            byte delayMark = (byte)((color >> 8) & 0xFF);
+            byte relayInstance = (byte)(color & 0xFF);
             int saveIndex;
 
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (handlerLength[outputCache + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
-                    syncOutcome = (byte)((previousValues >> 24) & 0xFF);
+                    syncOutcome = (byte)((color >> 24) & 0xFF);
 
-                    if (handlerLength[outputCache + saveIndex] < 255)
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        syncOutcome = (byte)((syncOutcome * handlerLength[outputCache + saveIndex] + 0xFF) >> 8);
+                        syncOutcome = (byte)((syncOutcome * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (syncOutcome != 0)
@@ -144,10 +144,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                         queryConflict = (byte)((delayMark * syncOutcome + 0xFF) >> 8);
                         dataSync = (byte)((relayInstance * syncOutcome + 0xFF) >> 8);
 
-                        allocateValue = (byte)((addressPosition[activeWrapper + saveIndex] >> 24) & 0xFF);
-                        pairIdentity = (byte)((addressPosition[activeWrapper + saveIndex] >> 16) & 0xFF);
-                        viewContainerValue = (byte)((addressPosition[activeWrapper + saveIndex] >> 8) & 0xFF);
-                        galleryValue = (byte)(addressPosition[activeWrapper + saveIndex] & 0xFF);
+                        allocateValue = (byte)((destination[destinationOffset + saveIndex] >> 24) & 0xFF);
+                        pairIdentity = (byte)((destination[destinationOffset + saveIndex] >> 16) & 0xFF);
+                        viewContainerValue = (byte)((destination[destinationOffset + saveIndex] >> 8) & 0xFF);
+                        galleryValue = (byte)(destination[destinationOffset + saveIndex] & 0xFF);
 
                         exitStatus = (byte)((pairIdentity * allocateValue + 0xFF) >> 8);
                         destGreen = (byte)((viewContainerValue * allocateValue + 0xFF) >> 8);
@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         allocateValue = (byte)(syncOutcome + allocateValue - ((syncOutcome * allocateValue + 0xFF) >> 8));
 
-                        addressPosition[activeWrapper + saveIndex] = (allocateValue << 24) + (pairIdentity << 16) + (viewContainerValue << 8) + galleryValue;
+                        destination[destinationOffset + saveIndex] = (allocateValue << 24) + (pairIdentity << 16) + (viewContainerValue << 8) + galleryValue;
                     }
                 }
             }
@@ -181,13 +181,13 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// 4-byte source row.
         /// </summary>
         internal override void Blend32BitRow(
-            byte[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            byte[] previousValues,
-            int handlerLength,
-            byte[] outputCache,
-            int nextColor)
+            byte[] destination,
+            int destinationOffset,
+            int count,
+            byte[] source,
+            int sourceOffset,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte galleryValue;
             byte allocateValue;
@@ -206,18 +206,18 @@ namespace Mivoza.Pdf.Render.NETStandard
             byte relayInstance;
 
             int saveIndex;
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (outputCache[nextColor + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
-                    playPart = previousValues[handlerLength + 4 * saveIndex];
-                    delayMark = previousValues[handlerLength + 4 * saveIndex + 1];
-                    relayInstance = previousValues[handlerLength + 4 * saveIndex + 2];
-                    syncOutcome = previousValues[handlerLength + 4 * saveIndex + 3];
+                    playPart = source[sourceOffset + 4 * saveIndex];
+                    delayMark = source[sourceOffset + 4 * saveIndex + 1];
+                    relayInstance = source[sourceOffset + 4 * saveIndex + 2];
+                    syncOutcome = source[sourceOffset + 4 * saveIndex + 3];
 
-                    if (outputCache[nextColor + saveIndex] < 255)
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        syncOutcome = (byte)((syncOutcome * outputCache[nextColor + saveIndex] + 0xFF) >> 8);
+                        syncOutcome = (byte)((syncOutcome * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (syncOutcome != 0)
@@ -226,10 +226,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                         queryConflict = (byte)((delayMark * syncOutcome + 0xFF) >> 8);
                         dataSync = (byte)((relayInstance * syncOutcome + 0xFF) >> 8);
 
-                        viewContainerValue = addressPosition[activeWrapper + 4 * saveIndex];
-                        exitStatus = addressPosition[activeWrapper + 4 * saveIndex + 1];
-                        galleryValue = addressPosition[activeWrapper + 4 * saveIndex + 2];
-                        allocateValue = addressPosition[activeWrapper + 4 * saveIndex + 3];
+                        viewContainerValue = destination[destinationOffset + 4 * saveIndex];
+                        exitStatus = destination[destinationOffset + 4 * saveIndex + 1];
+                        galleryValue = destination[destinationOffset + 4 * saveIndex + 2];
+                        allocateValue = destination[destinationOffset + 4 * saveIndex + 3];
 
                         pairIdentity = (byte)((viewContainerValue * allocateValue + 0xFF) >> 8);
                         destGreen = (byte)((exitStatus * allocateValue + 0xFF) >> 8);
@@ -254,10 +254,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         allocateValue = (byte)(syncOutcome + allocateValue - ((syncOutcome * allocateValue + 0xFF) >> 8));
 
-                        addressPosition[activeWrapper + 4 * saveIndex] = viewContainerValue;
-                        addressPosition[activeWrapper + 4 * saveIndex + 1] = exitStatus;
-                        addressPosition[activeWrapper + 4 * saveIndex + 2] = galleryValue;
-                        addressPosition[activeWrapper + 4 * saveIndex + 3] = allocateValue;
+                        destination[destinationOffset + 4 * saveIndex] = viewContainerValue;
+                        destination[destinationOffset + 4 * saveIndex + 1] = exitStatus;
+                        destination[destinationOffset + 4 * saveIndex + 2] = galleryValue;
+                        destination[destinationOffset + 4 * saveIndex + 3] = allocateValue;
                     }
                 }
             }
@@ -267,12 +267,12 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Overlay of a single packed colour onto a 4-byte-per-pixel destination.
         /// </summary>
         internal override void Blend32BitRow(
-            byte[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            int previousValues,
-            byte[] handlerLength,
-            int outputCache)
+            byte[] destination,
+            int destinationOffset,
+            int count,
+            int color,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte galleryValue;
             byte allocateValue;
@@ -287,19 +287,19 @@ namespace Mivoza.Pdf.Render.NETStandard
             byte dataSync;
             byte syncOutcome;
 
-            byte playPart = (byte)((previousValues >> 16) & 0xFF);
-            byte delayMark = (byte)((previousValues >> 8) & 0xFF);
-            byte relayInstance = (byte)(previousValues & 0xFF);
+            byte playPart = (byte)((color >> 16) & 0xFF);
+            byte delayMark = (byte)((color >> 8) & 0xFF);
+            byte relayInstance = (byte)(color & 0xFF);
             int saveIndex;
 
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (handlerLength[outputCache + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
-                    syncOutcome = (byte)((previousValues >> 24) & 0xFF);
-                    if (handlerLength[outputCache + saveIndex] < 255)
+                    syncOutcome = (byte)((color >> 24) & 0xFF);
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        syncOutcome = (byte)((syncOutcome * handlerLength[outputCache + saveIndex] + 0xFF) >> 8);
+                        syncOutcome = (byte)((syncOutcome * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (syncOutcome != 0)
@@ -308,10 +308,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                         queryConflict = (byte)((delayMark * syncOutcome + 0xFF) >> 8);
                         dataSync = (byte)((relayInstance * syncOutcome + 0xFF) >> 8);
 
-                        viewContainerValue = addressPosition[activeWrapper + 4 * saveIndex];
-                        exitStatus = addressPosition[activeWrapper + 4 * saveIndex + 1];
-                        galleryValue = addressPosition[activeWrapper + 4 * saveIndex + 2];
-                        allocateValue = addressPosition[activeWrapper + 4 * saveIndex + 3];
+                        viewContainerValue = destination[destinationOffset + 4 * saveIndex];
+                        exitStatus = destination[destinationOffset + 4 * saveIndex + 1];
+                        galleryValue = destination[destinationOffset + 4 * saveIndex + 2];
+                        allocateValue = destination[destinationOffset + 4 * saveIndex + 3];
 
                         pairIdentity = (byte)((viewContainerValue * allocateValue + 0xFF) >> 8);
                         destGreen = (byte)((exitStatus * allocateValue + 0xFF) >> 8);
@@ -334,10 +334,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         allocateValue = (byte)(syncOutcome + allocateValue - ((syncOutcome * allocateValue + 0xFF) >> 8));
 
-                        addressPosition[activeWrapper + 4 * saveIndex] = viewContainerValue;
-                        addressPosition[activeWrapper + 4 * saveIndex + 1] = exitStatus;
-                        addressPosition[activeWrapper + 4 * saveIndex + 2] = galleryValue;
-                        addressPosition[activeWrapper + 4 * saveIndex + 3] = allocateValue;
+                        destination[destinationOffset + 4 * saveIndex] = viewContainerValue;
+                        destination[destinationOffset + 4 * saveIndex + 1] = exitStatus;
+                        destination[destinationOffset + 4 * saveIndex + 2] = galleryValue;
+                        destination[destinationOffset + 4 * saveIndex + 3] = allocateValue;
                     }
                 }
             }
@@ -349,13 +349,13 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// multiplied by alpha again.
         /// </summary>
         internal override void BlendRgb24Row(
-            byte[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            byte[] previousValues,
-            int handlerLength,
-            byte[] outputCache,
-            int nextColor)
+            byte[] destination,
+            int destinationOffset,
+            int count,
+            byte[] source,
+            int sourceOffset,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte allocateValue = 0xFF;
             byte exitStatus;
@@ -368,31 +368,31 @@ namespace Mivoza.Pdf.Render.NETStandard
             byte delayMark;
             byte relayInstance;
 
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (outputCache[nextColor + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
-                    playPart = previousValues[handlerLength + 4 * saveIndex];
-                    delayMark = previousValues[handlerLength + 4 * saveIndex + 1];
-                    relayInstance = previousValues[handlerLength + 4 * saveIndex + 2];
-                    syncOutcome = previousValues[handlerLength + 4 * saveIndex + 3];
+                    playPart = source[sourceOffset + 4 * saveIndex];
+                    delayMark = source[sourceOffset + 4 * saveIndex + 1];
+                    relayInstance = source[sourceOffset + 4 * saveIndex + 2];
+                    syncOutcome = source[sourceOffset + 4 * saveIndex + 3];
 
                     // Scaling colour and alpha by the same coverage keeps a premultiplied source
                     // consistent. For example, channel 200 and alpha 200 at coverage 128 both
                     // become 100.
-                    if (outputCache[nextColor + saveIndex] < 255)
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        playPart = (byte)((playPart * outputCache[nextColor + saveIndex] + 0xFF) >> 8);
-                        delayMark = (byte)((delayMark * outputCache[nextColor + saveIndex] + 0xFF) >> 8);
-                        relayInstance = (byte)((relayInstance * outputCache[nextColor + saveIndex] + 0xFF) >> 8);
-                        syncOutcome = (byte)((syncOutcome * outputCache[nextColor + saveIndex] + 0xFF) >> 8);
+                        playPart = (byte)((playPart * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
+                        delayMark = (byte)((delayMark * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
+                        relayInstance = (byte)((relayInstance * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
+                        syncOutcome = (byte)((syncOutcome * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (syncOutcome != 0)
                     {
-                        exitStatus = addressPosition[activeWrapper + 3 * saveIndex];
-                        viewContainerValue = addressPosition[activeWrapper + 3 * saveIndex + 1];
-                        galleryValue = addressPosition[activeWrapper + 3 * saveIndex + 2];
+                        exitStatus = destination[destinationOffset + 3 * saveIndex];
+                        viewContainerValue = destination[destinationOffset + 3 * saveIndex + 1];
+                        galleryValue = destination[destinationOffset + 3 * saveIndex + 2];
 
                         // With destination alpha fixed at 255, oppositeDest is 0 and the Cs*(1-ab)
                         // terms drop out. alphaProduct is as*255.
@@ -414,9 +414,9 @@ namespace Mivoza.Pdf.Render.NETStandard
                             ? 2 * relayInstance * galleryValue + relayInstance * oppositeDest + galleryValue * opposite
                             : alphaProduct - 2 * (allocateValue - galleryValue) * (syncOutcome - relayInstance) + relayInstance * oppositeDest + galleryValue * opposite + 255) >> 8);
 
-                        addressPosition[activeWrapper + 3 * saveIndex] = exitStatus;
-                        addressPosition[activeWrapper + 3 * saveIndex + 1] = viewContainerValue;
-                        addressPosition[activeWrapper + 3 * saveIndex + 2] = galleryValue;
+                        destination[destinationOffset + 3 * saveIndex] = exitStatus;
+                        destination[destinationOffset + 3 * saveIndex + 1] = viewContainerValue;
+                        destination[destinationOffset + 3 * saveIndex + 2] = galleryValue;
                     }
                 }
             }
@@ -427,12 +427,12 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// source values are scaled by coverage, as in the row overload.
         /// </summary>
         internal override void BlendRgb24Row(
-            byte[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            int previousValues,
-            byte[] handlerLength,
-            int outputCache)
+            byte[] destination,
+            int destinationOffset,
+            int count,
+            int color,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte allocateValue = 0xFF;
             byte exitStatus;
@@ -446,29 +446,29 @@ namespace Mivoza.Pdf.Render.NETStandard
 
             int saveIndex;
 
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (handlerLength[outputCache + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
                     // All four source values are re-unpacked per pixel because coverage scaling
                     // overwrites them in place.
-                    syncOutcome = (byte)((previousValues >> 24) & 0xFF);
-                    playPart = (byte)((previousValues >> 16) & 0xFF);
-                    delayMark = (byte)((previousValues >> 8) & 0xFF);
-                    relayInstance = (byte)(previousValues & 0xFF);
-                    if (handlerLength[outputCache + saveIndex] < 255)
+                    syncOutcome = (byte)((color >> 24) & 0xFF);
+                    playPart = (byte)((color >> 16) & 0xFF);
+                    delayMark = (byte)((color >> 8) & 0xFF);
+                    relayInstance = (byte)(color & 0xFF);
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        playPart = (byte)((playPart * handlerLength[outputCache + saveIndex] + 0xFF) >> 8);
-                        delayMark = (byte)((delayMark * handlerLength[outputCache + saveIndex] + 0xFF) >> 8);
-                        relayInstance = (byte)((relayInstance * handlerLength[outputCache + saveIndex] + 0xFF) >> 8);
-                        syncOutcome = (byte)((syncOutcome * handlerLength[outputCache + saveIndex] + 0xFF) >> 8);
+                        playPart = (byte)((playPart * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
+                        delayMark = (byte)((delayMark * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
+                        relayInstance = (byte)((relayInstance * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
+                        syncOutcome = (byte)((syncOutcome * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (syncOutcome != 0)
                     {
-                        exitStatus = addressPosition[activeWrapper + 3 * saveIndex];
-                        viewContainerValue = addressPosition[activeWrapper + 3 * saveIndex + 1];
-                        galleryValue = addressPosition[activeWrapper + 3 * saveIndex + 2];
+                        exitStatus = destination[destinationOffset + 3 * saveIndex];
+                        viewContainerValue = destination[destinationOffset + 3 * saveIndex + 1];
+                        galleryValue = destination[destinationOffset + 3 * saveIndex + 2];
 
                         byte oppositeDest = (byte)(255 - allocateValue);
                         byte opposite = (byte)(255 - syncOutcome);
@@ -486,9 +486,9 @@ namespace Mivoza.Pdf.Render.NETStandard
                             ? 2 * relayInstance * galleryValue + relayInstance * oppositeDest + galleryValue * opposite
                             : alphaProduct - 2 * (allocateValue - galleryValue) * (syncOutcome - relayInstance) + relayInstance * oppositeDest + galleryValue * opposite + 255) >> 8);
 
-                        addressPosition[activeWrapper + 3 * saveIndex] = exitStatus;
-                        addressPosition[activeWrapper + 3 * saveIndex + 1] = viewContainerValue;
-                        addressPosition[activeWrapper + 3 * saveIndex + 2] = galleryValue;
+                        destination[destinationOffset + 3 * saveIndex] = exitStatus;
+                        destination[destinationOffset + 3 * saveIndex + 1] = viewContainerValue;
+                        destination[destinationOffset + 3 * saveIndex + 2] = galleryValue;
                     }
                 }
             }
@@ -499,13 +499,13 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// scales both the grey value and the alpha.
         /// </summary>
         internal override void BlendGray8Row(
-            byte[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            byte[] previousValues,
-            int handlerLength,
-            byte[] outputCache,
-            int nextColor)
+            byte[] destination,
+            int destinationOffset,
+            int count,
+            byte[] source,
+            int sourceOffset,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte allocateValue = 0xFF;
             byte exitStatus;
@@ -514,21 +514,21 @@ namespace Mivoza.Pdf.Render.NETStandard
             byte originUpper;
             byte syncValue;
 
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (outputCache[nextColor + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
-                    originUpper = previousValues[handlerLength + 2 * saveIndex];
-                    syncValue = previousValues[handlerLength + 2 * saveIndex + 1];
-                    if (outputCache[nextColor + saveIndex] < 255)
+                    originUpper = source[sourceOffset + 2 * saveIndex];
+                    syncValue = source[sourceOffset + 2 * saveIndex + 1];
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        originUpper = (byte)((originUpper * outputCache[nextColor + saveIndex] + 0xFF) >> 8);
-                        syncValue = (byte)((syncValue * outputCache[nextColor + saveIndex] + 0xFF) >> 8);
+                        originUpper = (byte)((originUpper * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
+                        syncValue = (byte)((syncValue * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (syncValue != 0)
                     {
-                        exitStatus = addressPosition[activeWrapper + saveIndex];
+                        exitStatus = destination[destinationOffset + saveIndex];
 
                         byte oppositeDest = (byte)(255 - allocateValue);
                         byte opposite = (byte)(255 - syncValue);
@@ -540,7 +540,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                             ? 2 * originUpper * exitStatus + originUpper * oppositeDest + exitStatus * opposite
                             : alphaProduct - 2 * (allocateValue - exitStatus) * (syncValue - originUpper) + originUpper * oppositeDest + exitStatus * opposite + 255) >> 8);
 
-                        addressPosition[activeWrapper + saveIndex] = exitStatus;
+                        destination[destinationOffset + saveIndex] = exitStatus;
                     }
                 }
             }
@@ -551,12 +551,12 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// onto a 1-byte grey destination.
         /// </summary>
         internal override void BlendGray8Row(
-            byte[] addressPosition,
-            int activeWrapper,
-            int activeSyncObject,
-            int previousValues,
-            byte[] handlerLength,
-            int outputCache)
+            byte[] destination,
+            int destinationOffset,
+            int count,
+            int color,
+            byte[] coverage,
+            int coverageOffset)
         {
             byte allocateValue = 0xFF;
             byte exitStatus;
@@ -565,23 +565,23 @@ namespace Mivoza.Pdf.Render.NETStandard
             byte syncValue;
 
             int saveIndex;
-            for (saveIndex = 0; saveIndex < activeSyncObject; saveIndex++)
+            for (saveIndex = 0; saveIndex < count; saveIndex++)
             {
-                if (handlerLength[outputCache + saveIndex] != 0)
+                if (coverage[coverageOffset + saveIndex] != 0)
                 {
                     // Both grey and alpha are re-read per pixel because coverage scaling
                     // overwrites them.
-                    syncValue = (byte)((previousValues >> 8) & 0xFF);
-                    viewUpper = (byte)(previousValues & 0xFF);
-                    if (handlerLength[outputCache + saveIndex] < 255)
+                    syncValue = (byte)((color >> 8) & 0xFF);
+                    viewUpper = (byte)(color & 0xFF);
+                    if (coverage[coverageOffset + saveIndex] < 255)
                     {
-                        viewUpper = (byte)((viewUpper * handlerLength[outputCache + saveIndex] + 0xFF) >> 8);
-                        syncValue = (byte)((syncValue * handlerLength[outputCache + saveIndex] + 0xFF) >> 8);
+                        viewUpper = (byte)((viewUpper * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
+                        syncValue = (byte)((syncValue * coverage[coverageOffset + saveIndex] + 0xFF) >> 8);
                     }
 
                     if (syncValue != 0)
                     {
-                        exitStatus = addressPosition[activeWrapper + saveIndex];
+                        exitStatus = destination[destinationOffset + saveIndex];
 
                         byte oppositeDest = (byte)(255 - allocateValue);
                         byte opposite = (byte)(255 - syncValue);
@@ -591,7 +591,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                             ? 2 * viewUpper * exitStatus + viewUpper * oppositeDest + exitStatus * opposite
                             : alphaProduct - 2 * (allocateValue - exitStatus) * (syncValue - viewUpper) + viewUpper * oppositeDest + exitStatus * opposite + 255) >> 8);
 
-                        addressPosition[activeWrapper + saveIndex] = exitStatus;
+                        destination[destinationOffset + saveIndex] = exitStatus;
                     }
                 }
             }

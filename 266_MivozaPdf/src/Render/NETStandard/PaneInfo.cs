@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
 	/// <summary>
 	/// Blend rule where each channel keeps the larger of the two premultiplied products, with the
-	/// parts each side covers alone added on top. Every overload walks activeSyncObject pixels and
+	/// parts each side covers alone added on top. Every overload walks count pixels and
 	/// skips any pixel whose mask byte is zero, so a zero count or an all-zero mask leaves the
 	/// destination untouched.
 	/// </summary>
@@ -18,28 +18,28 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 		/// <summary>
 		/// Packed 32-bit pixels with alpha in bits 24-31, then red, green and blue. The source is
-		/// per-pixel from previousValues at offset handlerLength, the mask is outputCache at offset
-		/// nextColor, and the destination is addressPosition at offset activeWrapper.
+		/// per-pixel from source at offset sourceOffset, the mask is coverage at offset
+		/// coverageOffset, and the destination is destination at offset destinationOffset.
 		/// </summary>
-		internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+		internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int[] source, int sourceOffset, byte[] coverage, int coverageOffset)
 		{
 			byte dstAlpha, dstRed, dstGreen, dstBlue, dstPremulRed, dstPremulGreen, dstPremulBlue;
 			byte srcAlpha, srcRed, srcGreen, srcBlue, srcPremulRed, srcPremulGreen, srcPremulBlue;
-			for (int i = 0; i < activeSyncObject; i++)
+			for (int i = 0; i < count; i++)
 			{
-				if (outputCache[nextColor + i] != 0)
+				if (coverage[coverageOffset + i] != 0)
 				{
-					srcAlpha = (byte)((previousValues[handlerLength + i] >> 24) & 0xFF);
-					srcRed = (byte)((previousValues[handlerLength + i] >> 16) & 0xFF);
-					srcGreen = (byte)((previousValues[handlerLength + i] >> 8) & 0xFF);
-					srcBlue = (byte)((previousValues[handlerLength + i]) & 0xFF);
+					srcAlpha = (byte)((source[sourceOffset + i] >> 24) & 0xFF);
+					srcRed = (byte)((source[sourceOffset + i] >> 16) & 0xFF);
+					srcGreen = (byte)((source[sourceOffset + i] >> 8) & 0xFF);
+					srcBlue = (byte)((source[sourceOffset + i]) & 0xFF);
 
-					if (outputCache[nextColor + i] < 0xFF)
+					if (coverage[coverageOffset + i] < 0xFF)
 					{
 						// The mask scales the source alpha with (a*m + 255) >> 8 as a cheap divide
 						// by 255. With a = 255 and m = 128 that is 32895 >> 8 = 128; a mask of
 						// exactly 255 skips the multiply and keeps alpha unchanged.
-						srcAlpha = (byte)((srcAlpha * outputCache[nextColor + i] + 0xFF) >> 8);
+						srcAlpha = (byte)((srcAlpha * coverage[coverageOffset + i] + 0xFF) >> 8);
 					}
 
 					// A fully transparent source would leave the destination as it was, so the
@@ -51,10 +51,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 						srcPremulBlue = (byte)((srcBlue * srcAlpha + 0xFF) >> 8);
 
 
-						dstAlpha = (byte)((addressPosition[activeWrapper + i] >> 24) & 0xFF);
-						dstRed = (byte)((addressPosition[activeWrapper + i] >> 16) & 0xFF);
-						dstGreen = (byte)((addressPosition[activeWrapper + i] >> 8) & 0xFF);
-						dstBlue = (byte)((addressPosition[activeWrapper + i]) & 0xFF);
+						dstAlpha = (byte)((destination[destinationOffset + i] >> 24) & 0xFF);
+						dstRed = (byte)((destination[destinationOffset + i] >> 16) & 0xFF);
+						dstGreen = (byte)((destination[destinationOffset + i] >> 8) & 0xFF);
+						dstBlue = (byte)((destination[destinationOffset + i]) & 0xFF);
 
 						dstPremulRed = (byte)((dstRed * dstAlpha + 0xFF) >> 8);
 						dstPremulGreen = (byte)((dstGreen * dstAlpha + 0xFF) >> 8);
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 						// Alpha is written into the top byte, so for alpha 128 or more the int
 						// comes out negative. That is expected, since reads mask each byte with &
 						// 0xFF.
-						addressPosition[activeWrapper + i] = (dstAlpha << 24) + (dstRed << 16) + (dstGreen << 8) + (dstBlue);
+						destination[destinationOffset + i] = (dstAlpha << 24) + (dstRed << 16) + (dstGreen << 8) + (dstBlue);
 					}
 				}
 			}
@@ -87,28 +87,28 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 
 		/// <summary>
-		/// The same blend with one solid source colour. The packed colour is previousValues,
-		/// handlerLength is the mask and outputCache is the mask offset. Red, green and blue are
+		/// The same blend with one solid source colour. The packed colour is color,
+		/// coverage is the mask and coverageOffset is the mask offset. Red, green and blue are
 		/// unpacked once outside the loop because they never change.
 		/// </summary>
-		internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+		internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
 		{
 			byte dstAlpha, dstRed, dstGreen, dstBlue, dstPremulRed, dstPremulGreen, dstPremulBlue;
 			byte srcAlpha, srcPremulRed, srcPremulGreen, srcPremulBlue;
-			byte srcRed = (byte)((previousValues >> 16) & 0xFF);
-			byte srcGreen = (byte)((previousValues >> 8) & 0xFF);
-			byte srcBlue = (byte)((previousValues) & 0xFF);
-			for (int i = 0; i < activeSyncObject; i++)
+			byte srcRed = (byte)((color >> 16) & 0xFF);
+			byte srcGreen = (byte)((color >> 8) & 0xFF);
+			byte srcBlue = (byte)((color) & 0xFF);
+			for (int i = 0; i < count; i++)
 			{
-				if (handlerLength[outputCache + i] != 0)
+				if (coverage[coverageOffset + i] != 0)
 				{
 					// Alpha is re-read for every pixel because the mask scaling below overwrites
 					// srcAlpha.
-					srcAlpha = (byte)((previousValues >> 24) & 0xFF);
+					srcAlpha = (byte)((color >> 24) & 0xFF);
 
-					if (handlerLength[outputCache + i] < 0xFF)
+					if (coverage[coverageOffset + i] < 0xFF)
 					{
-						srcAlpha = (byte)((srcAlpha * handlerLength[outputCache + i] + 0xFF) >> 8);
+						srcAlpha = (byte)((srcAlpha * coverage[coverageOffset + i] + 0xFF) >> 8);
 					}
 
 					if (srcAlpha != 0)
@@ -118,10 +118,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 						srcPremulBlue = (byte)((srcBlue * srcAlpha + 0xFF) >> 8);
 
 
-						dstAlpha = (byte)((addressPosition[activeWrapper + i] >> 24) & 0xFF);
-						dstRed = (byte)((addressPosition[activeWrapper + i] >> 16) & 0xFF);
-						dstGreen = (byte)((addressPosition[activeWrapper + i] >> 8) & 0xFF);
-						dstBlue = (byte)((addressPosition[activeWrapper + i]) & 0xFF);
+						dstAlpha = (byte)((destination[destinationOffset + i] >> 24) & 0xFF);
+						dstRed = (byte)((destination[destinationOffset + i] >> 16) & 0xFF);
+						dstGreen = (byte)((destination[destinationOffset + i] >> 8) & 0xFF);
+						dstBlue = (byte)((destination[destinationOffset + i]) & 0xFF);
 
 						dstPremulRed = (byte)((dstRed * dstAlpha + 0xFF) >> 8);
 						dstPremulGreen = (byte)((dstGreen * dstAlpha + 0xFF) >> 8);
@@ -135,7 +135,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         
 						dstAlpha = (byte)(srcAlpha + dstAlpha - ((srcAlpha * dstAlpha + 0xFF) >> 8));
 
-						addressPosition[activeWrapper + i] = (dstAlpha << 24) + (dstRed << 16) + (dstGreen << 8) + (dstBlue);
+						destination[destinationOffset + i] = (dstAlpha << 24) + (dstRed << 16) + (dstGreen << 8) + (dstBlue);
 					}
 				}
 			}
@@ -147,23 +147,23 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Byte layout with four bytes per pixel in the order red, green, blue, alpha for both
 		/// source and destination, so each offset advances by 4*i.
 		/// </summary>
-		internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+		internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
 		{
 			byte dstAlpha, dstRed, dstGreen, dstBlue, dstPremulRed, dstPremulGreen, dstPremulBlue;
 			byte srcAlpha, srcRed, srcGreen, srcBlue, srcPremulRed, srcPremulGreen, srcPremulBlue;
-			for (int i = 0; i < activeSyncObject; i++)
+			for (int i = 0; i < count; i++)
 			{
-				if (outputCache[nextColor + i] != 0)
+				if (coverage[coverageOffset + i] != 0)
 				{
-					srcRed = (byte)previousValues[handlerLength + 4 * i];
-					srcGreen = (byte)previousValues[handlerLength + 4 * i + 1];
-					srcBlue = (byte)previousValues[handlerLength + 4 * i + 2];
-					srcAlpha = (byte)previousValues[handlerLength + 4 * i + 3];
+					srcRed = (byte)source[sourceOffset + 4 * i];
+					srcGreen = (byte)source[sourceOffset + 4 * i + 1];
+					srcBlue = (byte)source[sourceOffset + 4 * i + 2];
+					srcAlpha = (byte)source[sourceOffset + 4 * i + 3];
 
 
-					if (outputCache[nextColor + i] < 0xFF)
+					if (coverage[coverageOffset + i] < 0xFF)
 					{
-						srcAlpha = (byte)((srcAlpha * outputCache[nextColor + i] + 0xFF) >> 8);
+						srcAlpha = (byte)((srcAlpha * coverage[coverageOffset + i] + 0xFF) >> 8);
 					}
 
 					if (srcAlpha != 0)
@@ -172,10 +172,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 						srcPremulGreen = (byte)((srcGreen * srcAlpha + 0xFF) >> 8);
 						srcPremulBlue = (byte)((srcBlue * srcAlpha + 0xFF) >> 8);
 
-						dstRed = (byte)addressPosition[activeWrapper + 4 * i];
-						dstGreen = (byte)addressPosition[activeWrapper + 4 * i + 1];
-						dstBlue = (byte)addressPosition[activeWrapper + 4 * i + 2];
-						dstAlpha = (byte)addressPosition[activeWrapper + 4 * i + 3];
+						dstRed = (byte)destination[destinationOffset + 4 * i];
+						dstGreen = (byte)destination[destinationOffset + 4 * i + 1];
+						dstBlue = (byte)destination[destinationOffset + 4 * i + 2];
+						dstAlpha = (byte)destination[destinationOffset + 4 * i + 3];
 
 						dstPremulRed = (byte)((dstRed * dstAlpha + 0xFF) >> 8);
 						dstPremulGreen = (byte)((dstGreen * dstAlpha + 0xFF) >> 8);
@@ -192,10 +192,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 						dstAlpha = (byte)(srcAlpha + dstAlpha - ((srcAlpha * dstAlpha + 0xFF) >> 8));
 
 
-						addressPosition[activeWrapper + 4 * i] = dstRed;
-						addressPosition[activeWrapper + 4 * i + 1] = dstGreen;
-						addressPosition[activeWrapper + 4 * i + 2] = dstBlue;
-						addressPosition[activeWrapper + 4 * i + 3] = dstAlpha;
+						destination[destinationOffset + 4 * i] = dstRed;
+						destination[destinationOffset + 4 * i + 1] = dstGreen;
+						destination[destinationOffset + 4 * i + 2] = dstBlue;
+						destination[destinationOffset + 4 * i + 3] = dstAlpha;
 					}
 				}
 			}
@@ -208,23 +208,23 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// with alpha in the top byte, as in the int overloads, even though the destination stores
 		/// alpha last.
 		/// </summary>
-		internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+		internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
 		{
 			byte dstAlpha, dstRed, dstGreen, dstBlue, dstPremulRed, dstPremulGreen, dstPremulBlue;
 			byte srcAlpha, srcPremulRed, srcPremulGreen, srcPremulBlue;
-			byte srcRed = (byte)((previousValues >> 16) & 0xFF);
-			byte srcGreen = (byte)((previousValues >> 8) & 0xFF);
-			byte srcBlue = (byte)((previousValues) & 0xFF);
+			byte srcRed = (byte)((color >> 16) & 0xFF);
+			byte srcGreen = (byte)((color >> 8) & 0xFF);
+			byte srcBlue = (byte)((color) & 0xFF);
 
-			for (int i = 0; i < activeSyncObject; i++)
+			for (int i = 0; i < count; i++)
 			{
-				if (handlerLength[outputCache + i] != 0)
+				if (coverage[coverageOffset + i] != 0)
 				{
-					srcAlpha = (byte)((previousValues >> 24) & 0xFF);
+					srcAlpha = (byte)((color >> 24) & 0xFF);
 
-					if (handlerLength[outputCache + i] < 0xFF)
+					if (coverage[coverageOffset + i] < 0xFF)
 					{
-						srcAlpha = (byte)((srcAlpha * handlerLength[outputCache + i] + 0xFF) >> 8);
+						srcAlpha = (byte)((srcAlpha * coverage[coverageOffset + i] + 0xFF) >> 8);
 					}
 
 					if (srcAlpha != 0)
@@ -234,10 +234,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 						srcPremulBlue = (byte)((srcBlue * srcAlpha + 0xFF) >> 8);
 
 
-						dstRed = (byte)addressPosition[activeWrapper + 4 * i];
-						dstGreen = (byte)addressPosition[activeWrapper + 4 * i + 1];
-						dstBlue = (byte)addressPosition[activeWrapper + 4 * i + 2];
-						dstAlpha = (byte)addressPosition[activeWrapper + 4 * i + 3];
+						dstRed = (byte)destination[destinationOffset + 4 * i];
+						dstGreen = (byte)destination[destinationOffset + 4 * i + 1];
+						dstBlue = (byte)destination[destinationOffset + 4 * i + 2];
+						dstAlpha = (byte)destination[destinationOffset + 4 * i + 3];
 
 						dstPremulRed = (byte)((dstRed * dstAlpha + 0xFF) >> 8);
 						dstPremulGreen = (byte)((dstGreen * dstAlpha + 0xFF) >> 8);
@@ -252,10 +252,10 @@ namespace Mivoza.Pdf.Render.NETStandard
         
 						dstAlpha = (byte)(srcAlpha + dstAlpha - ((srcAlpha * dstAlpha + 0xFF) >> 8));
 
-						addressPosition[activeWrapper + 4 * i] = dstRed;
-						addressPosition[activeWrapper + 4 * i + 1] = dstGreen;
-						addressPosition[activeWrapper + 4 * i + 2] = dstBlue;
-						addressPosition[activeWrapper + 4 * i + 3] = dstAlpha;
+						destination[destinationOffset + 4 * i] = dstRed;
+						destination[destinationOffset + 4 * i + 1] = dstGreen;
+						destination[destinationOffset + 4 * i + 2] = dstBlue;
+						destination[destinationOffset + 4 * i + 3] = dstAlpha;
 					}
 				}
 			}
@@ -267,7 +267,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Three-byte colour destination with no alpha channel. The destination is treated as fully
 		/// opaque, and only red, green and blue are written.
 		/// </summary>
-		internal override void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+		internal override void BlendRgb24Row(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
 		{
 			// With dstAlpha fixed at 255, dstInverse is 0 and the destination premultiply is
 			// nearly the identity, so the result reduces to max(src*255, dst*srcA) + dst*(255 -
@@ -276,18 +276,18 @@ namespace Mivoza.Pdf.Render.NETStandard
 			byte dstRed, dstGreen, dstBlue, dstPremulRed, dstPremulGreen, dstPremulBlue;
 			byte srcAlpha, srcRed, srcGreen, srcBlue, srcPremulRed, srcPremulGreen, srcPremulBlue;
 
-			for (int i = 0; i < activeSyncObject; i++)
+			for (int i = 0; i < count; i++)
 			{
-				if (outputCache[nextColor + i] != 0)
+				if (coverage[coverageOffset + i] != 0)
 				{
-					srcRed = (byte)previousValues[handlerLength + 4 * i];
-					srcGreen = (byte)previousValues[handlerLength + 4 * i + 1];
-					srcBlue = (byte)previousValues[handlerLength + 4 * i + 2];
-					srcAlpha = (byte)previousValues[handlerLength + 4 * i + 3];
+					srcRed = (byte)source[sourceOffset + 4 * i];
+					srcGreen = (byte)source[sourceOffset + 4 * i + 1];
+					srcBlue = (byte)source[sourceOffset + 4 * i + 2];
+					srcAlpha = (byte)source[sourceOffset + 4 * i + 3];
 
-					if (outputCache[nextColor + i] < 0xFF)
+					if (coverage[coverageOffset + i] < 0xFF)
 					{
-						srcAlpha = (byte)((srcAlpha * outputCache[nextColor + i] + 0xFF) >> 8);
+						srcAlpha = (byte)((srcAlpha * coverage[coverageOffset + i] + 0xFF) >> 8);
 					}
 
 					if (srcAlpha != 0)
@@ -296,9 +296,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 						srcPremulGreen = (byte)((srcGreen * srcAlpha + 0xFF) >> 8);
 						srcPremulBlue = (byte)((srcBlue * srcAlpha + 0xFF) >> 8);
 
-						dstRed = (byte)addressPosition[activeWrapper + 3 * i];
-						dstGreen = (byte)addressPosition[activeWrapper + 3 * i + 1];
-						dstBlue = (byte)addressPosition[activeWrapper + 3 * i + 2];
+						dstRed = (byte)destination[destinationOffset + 3 * i];
+						dstGreen = (byte)destination[destinationOffset + 3 * i + 1];
+						dstBlue = (byte)destination[destinationOffset + 3 * i + 2];
 
 						dstPremulRed = (byte)((dstRed * dstAlpha + 0xFF) >> 8);
 						dstPremulGreen = (byte)((dstGreen * dstAlpha + 0xFF) >> 8);
@@ -314,9 +314,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 						dstGreen = (byte)((Math.Max(srcPremulGreen * dstAlpha, dstPremulGreen * srcAlpha) + srcPremulGreen * dstInverse + dstPremulGreen * srcInverse + 0xFF) >> 8);
 						dstBlue = (byte)((Math.Max(srcPremulBlue * dstAlpha, dstPremulBlue * srcAlpha) + srcPremulBlue * dstInverse + dstPremulBlue * srcInverse + 0xFF) >> 8);
 
-						addressPosition[activeWrapper + 3 * i] = dstRed;
-						addressPosition[activeWrapper + 3 * i + 1] = dstGreen;
-						addressPosition[activeWrapper + 3 * i + 2] = dstBlue;
+						destination[destinationOffset + 3 * i] = dstRed;
+						destination[destinationOffset + 3 * i + 1] = dstGreen;
+						destination[destinationOffset + 3 * i + 2] = dstBlue;
 					}
 				}
 			}
@@ -328,24 +328,24 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Solid colour over an opaque three-byte destination; the packed alpha is still taken from
 		/// the top byte.
 		/// </summary>
-		internal override void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+		internal override void BlendRgb24Row(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
 		{
 			byte dstAlpha = (byte)0xFF;
 			byte dstRed, dstGreen, dstBlue, dstPremulRed, dstPremulGreen, dstPremulBlue, srcAlpha;
-			byte srcRed = (byte)((previousValues >> 16) & 0xFF);
-			byte srcGreen = (byte)((previousValues >> 8) & 0xFF);
-			byte srcBlue = (byte)((previousValues) & 0xFF);
+			byte srcRed = (byte)((color >> 16) & 0xFF);
+			byte srcGreen = (byte)((color >> 8) & 0xFF);
+			byte srcBlue = (byte)((color) & 0xFF);
 			byte srcPremulRed, srcPremulGreen, srcPremulBlue;
 
-			for (int i = 0; i < activeSyncObject; i++)
+			for (int i = 0; i < count; i++)
 			{
-				if (handlerLength[outputCache + i] != 0)
+				if (coverage[coverageOffset + i] != 0)
 				{
-					srcAlpha = (byte)((previousValues >> 24) & 0xFF);
+					srcAlpha = (byte)((color >> 24) & 0xFF);
 
-					if (handlerLength[outputCache + i] < 0xFF)
+					if (coverage[coverageOffset + i] < 0xFF)
 					{
-						srcAlpha = (byte)((srcAlpha * handlerLength[outputCache + i] + 0xFF) >> 8);
+						srcAlpha = (byte)((srcAlpha * coverage[coverageOffset + i] + 0xFF) >> 8);
 					}
 
 					if (srcAlpha != 0)
@@ -355,9 +355,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 						srcPremulBlue = (byte)((srcBlue * srcAlpha + 0xFF) >> 8);
 
 
-						dstRed = (byte)addressPosition[activeWrapper + 3 * i];
-						dstGreen = (byte)addressPosition[activeWrapper + 3 * i + 1];
-						dstBlue = (byte)addressPosition[activeWrapper + 3 * i + 2];
+						dstRed = (byte)destination[destinationOffset + 3 * i];
+						dstGreen = (byte)destination[destinationOffset + 3 * i + 1];
+						dstBlue = (byte)destination[destinationOffset + 3 * i + 2];
 
 						dstPremulRed = (byte)((dstRed * dstAlpha + 0xFF) >> 8);
 						dstPremulGreen = (byte)((dstGreen * dstAlpha + 0xFF) >> 8);
@@ -370,9 +370,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 						dstGreen = (byte)((Math.Max(srcPremulGreen * dstAlpha, dstPremulGreen * srcAlpha) + srcPremulGreen * dstInverse + dstPremulGreen * srcInverse + 0xFF) >> 8);
 						dstBlue = (byte)((Math.Max(srcPremulBlue * dstAlpha, dstPremulBlue * srcAlpha) + srcPremulBlue * dstInverse + dstPremulBlue * srcInverse + 0xFF) >> 8);
 
-						addressPosition[activeWrapper + 3 * i] = dstRed;
-						addressPosition[activeWrapper + 3 * i + 1] = dstGreen;
-						addressPosition[activeWrapper + 3 * i + 2] = dstBlue;
+						destination[destinationOffset + 3 * i] = dstRed;
+						destination[destinationOffset + 3 * i + 1] = dstGreen;
+						destination[destinationOffset + 3 * i + 2] = dstBlue;
 					}
 				}
 			}
@@ -385,28 +385,28 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// grey destination with one byte per pixel. The destination steps by i while the source
 		/// steps by 2*i.
 		/// </summary>
-		internal override void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+		internal override void BlendGray8Row(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
 		{
 			byte dstAlpha = (byte)0xFF;
 			byte dstGray, dstPremulGray, srcAlpha, srcGray, srcPremulGray;
 
-			for (int i = 0; i < activeSyncObject; i++)
+			for (int i = 0; i < count; i++)
 			{
-				if (outputCache[nextColor + i] != 0)
+				if (coverage[coverageOffset + i] != 0)
 				{
-					srcGray = (byte)previousValues[handlerLength + 2 * i];
-					srcAlpha = (byte)previousValues[handlerLength + 2 * i + 1];
+					srcGray = (byte)source[sourceOffset + 2 * i];
+					srcAlpha = (byte)source[sourceOffset + 2 * i + 1];
 
-					if (outputCache[nextColor + i] < 0xFF)
+					if (coverage[coverageOffset + i] < 0xFF)
 					{
-						srcAlpha = (byte)((srcAlpha * outputCache[nextColor + i] + 0xFF) >> 8);
+						srcAlpha = (byte)((srcAlpha * coverage[coverageOffset + i] + 0xFF) >> 8);
 					}
 
 					if (srcAlpha != 0)
 					{
 						srcPremulGray = (byte)((srcGray * srcAlpha + 0xFF) >> 8);
 
-						dstGray = (byte)addressPosition[activeWrapper + i];
+						dstGray = (byte)destination[destinationOffset + i];
 
 						dstPremulGray = (byte)((dstGray * dstAlpha + 0xFF) >> 8);
 
@@ -416,7 +416,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 						dstGray = (byte)((Math.Max(srcPremulGray * dstAlpha, dstPremulGray * srcAlpha) + srcPremulGray * dstInverse + dstPremulGray * srcInverse + 0xFF) >> 8);
 
-						addressPosition[activeWrapper + i] = dstGray;
+						destination[destinationOffset + i] = dstGray;
 					}
 				}
 			}
@@ -428,28 +428,28 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Solid grey source packed with grey in the low byte and alpha in the next byte. This
 		/// layout differs from the colour overloads, where alpha sits in bits 24-31.
 		/// </summary>
-		internal override void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+		internal override void BlendGray8Row(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
 		{
 			byte dstAlpha = (byte)0xFF;
 			byte dstGray, dstPremulGray, srcAlpha, srcPremulGray;
-			byte srcGray = (byte)((previousValues) & 0xFF);
+			byte srcGray = (byte)((color) & 0xFF);
 
-			for (int i = 0; i < activeSyncObject; i++)
+			for (int i = 0; i < count; i++)
 			{
-				if (handlerLength[outputCache + i] != 0)
+				if (coverage[coverageOffset + i] != 0)
 				{
-					srcAlpha = (byte)((previousValues >> 8) & 0xFF);
+					srcAlpha = (byte)((color >> 8) & 0xFF);
 
-					if (handlerLength[outputCache + i] < 0xFF)
+					if (coverage[coverageOffset + i] < 0xFF)
 					{
-						srcAlpha = (byte)((srcAlpha * handlerLength[outputCache + i] + 0xFF) >> 8);
+						srcAlpha = (byte)((srcAlpha * coverage[coverageOffset + i] + 0xFF) >> 8);
 					}
 
 					if (srcAlpha != 0)
 					{
 						srcPremulGray = (byte)((srcGray * srcAlpha + 0xFF) >> 8);
 
-						dstGray = (byte)addressPosition[activeWrapper + i];
+						dstGray = (byte)destination[destinationOffset + i];
 						dstPremulGray = (byte)((dstGray * dstAlpha + 0xFF) >> 8);
 
 						byte dstInverse = (byte)(0xFF - dstAlpha);
@@ -457,7 +457,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 						dstGray = (byte)((Math.Max(srcPremulGray * dstAlpha, dstPremulGray * srcAlpha) + srcPremulGray * dstInverse + dstPremulGray * srcInverse + 0xFF) >> 8);
 
-						addressPosition[activeWrapper + i] = dstGray;
+						destination[destinationOffset + i] = dstGray;
 					}
 				}
 			}
@@ -468,22 +468,22 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Grey with alpha for both source and destination, two bytes per pixel, so the destination
 		/// alpha is read and the combined alpha is written back.
 		/// </summary>
-		internal override void BlendGrayAlphaRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+		internal override void BlendGrayAlphaRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
 		{
 			byte dstAlpha;
 			byte dstGray, dstPremulGray, srcAlpha, srcGray, srcPremulGray;
 
-			for (int i = 0; i < activeSyncObject; i++)
+			for (int i = 0; i < count; i++)
 			{
-				if (outputCache[nextColor + i] != 0)
+				if (coverage[coverageOffset + i] != 0)
 				{
-					srcGray = (byte)previousValues[handlerLength + 2 * i];
-					srcAlpha = (byte)previousValues[handlerLength + 2 * i + 1];
+					srcGray = (byte)source[sourceOffset + 2 * i];
+					srcAlpha = (byte)source[sourceOffset + 2 * i + 1];
 
 
-					if (outputCache[nextColor + i] < 0xFF)
+					if (coverage[coverageOffset + i] < 0xFF)
 					{
-						srcAlpha = (byte)((srcAlpha * outputCache[nextColor + i] + 0xFF) >> 8);
+						srcAlpha = (byte)((srcAlpha * coverage[coverageOffset + i] + 0xFF) >> 8);
 					}
 
 					if (srcAlpha != 0)
@@ -492,8 +492,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 						// The destination alpha is read per pixel here, unlike the opaque grey
 						// overloads where it stays fixed at 255.
-						dstGray = (byte)(addressPosition[activeWrapper + 2 * i]);
-						dstAlpha = (byte)(addressPosition[activeWrapper + 2 * i + 1]);
+						dstGray = (byte)(destination[destinationOffset + 2 * i]);
+						dstAlpha = (byte)(destination[destinationOffset + 2 * i + 1]);
 
 						dstPremulGray = (byte)((dstGray * dstAlpha + 0xFF) >> 8);
 
@@ -507,8 +507,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 						// exactly srcAlpha.
 						dstAlpha = (byte)(srcAlpha + dstAlpha - ((srcAlpha * dstAlpha + 0xFF) >> 8));
 
-						addressPosition[activeWrapper + 2 * i] = dstGray;
-						addressPosition[activeWrapper + 2 * i + 1] = dstAlpha;
+						destination[destinationOffset + 2 * i] = dstGray;
+						destination[destinationOffset + 2 * i + 1] = dstAlpha;
 
 					}
 				}
@@ -521,28 +521,28 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Solid grey colour over a grey-with-alpha destination, using the same packing as the
 		/// other solid grey overload: grey in the low byte, alpha in the next.
 		/// </summary>
-		internal override void BlendGrayAlphaRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+		internal override void BlendGrayAlphaRow(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
 		{
 			byte dstAlpha, dstGray, dstPremulGray, srcAlpha, srcPremulGray;
-			byte srcGray = (byte)((previousValues) & 0xFF);
+			byte srcGray = (byte)((color) & 0xFF);
 
-			for (int i = 0; i < activeSyncObject; i++)
+			for (int i = 0; i < count; i++)
 			{
-				if (handlerLength[outputCache + i] != 0)
+				if (coverage[coverageOffset + i] != 0)
 				{
-					srcAlpha = (byte)((previousValues >> 8) & 0xFF);
+					srcAlpha = (byte)((color >> 8) & 0xFF);
 
-					if (handlerLength[outputCache + i] < 0xFF)
+					if (coverage[coverageOffset + i] < 0xFF)
 					{
-						srcAlpha = (byte)((srcAlpha * handlerLength[outputCache + i] + 0xFF) >> 8);
+						srcAlpha = (byte)((srcAlpha * coverage[coverageOffset + i] + 0xFF) >> 8);
 					}
 
 					if (srcAlpha != 0)
 					{
 						srcPremulGray = (byte)((srcGray * srcAlpha + 0xFF) >> 8);
 
-						dstGray = (byte)(addressPosition[activeWrapper + 2 * i]);
-						dstAlpha = (byte)(addressPosition[activeWrapper + 2 * i + 1]);
+						dstGray = (byte)(destination[destinationOffset + 2 * i]);
+						dstAlpha = (byte)(destination[destinationOffset + 2 * i + 1]);
 
 						dstPremulGray = (byte)((dstGray * dstAlpha + 0xFF) >> 8);
 
@@ -554,8 +554,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 						dstAlpha = (byte)(srcAlpha + dstAlpha - ((srcAlpha * dstAlpha + 0xFF) >> 8));
 
-						addressPosition[activeWrapper + 2 * i] = dstGray;
-						addressPosition[activeWrapper + 2 * i + 1] = dstAlpha;
+						destination[destinationOffset + 2 * i] = dstGray;
+						destination[destinationOffset + 2 * i + 1] = dstAlpha;
 					}
 				}
 			}

@@ -12,47 +12,47 @@ namespace Mivoza.Pdf.Render.NETStandard
         }
 
         /// <summary>
-        /// Packed row form. Source pixel i is at previousValues[handlerLength + i], coverage at
-        /// outputCache[nextColor + i], and the destination at addressPosition[activeWrapper + i].
+        /// Packed row form. Source pixel i is at source[sourceOffset + i], coverage at
+        /// coverage[coverageOffset + i], and the destination at destination[destinationOffset + i].
         /// Alpha is in bits 24-31 and colour3 in bits 0-7.
         /// </summary>
-        internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             int i;
             byte dstAlpha, dstColor1, dstColor2, dstColor3;
             byte srcAlpha, srcColor1, srcColor2, srcColor3;
-            for (i = 0; i < activeSyncObject; i++)
+            for (i = 0; i < count; i++)
             {
-                if (outputCache[nextColor + i] != 0)
+                if (coverage[coverageOffset + i] != 0)
                 {
                     // The mask after each shift is required because >> on an int fills with the
                     // sign bit when alpha is 128 or more.
-                    srcAlpha = (byte)((previousValues[handlerLength + i] >> 24) & 0xff);
-                    srcColor1 = (byte)((previousValues[handlerLength + i] >> 16) & 0xff);
-                    srcColor2 = (byte)((previousValues[handlerLength + i] >> 8) & 0xff);
-                    srcColor3 = (byte)((previousValues[handlerLength + i]) & 0xff);
+                    srcAlpha = (byte)((source[sourceOffset + i] >> 24) & 0xff);
+                    srcColor1 = (byte)((source[sourceOffset + i] >> 16) & 0xff);
+                    srcColor2 = (byte)((source[sourceOffset + i] >> 8) & 0xff);
+                    srcColor3 = (byte)((source[sourceOffset + i]) & 0xff);
 
                     // Skipping at 255 gives the same result as scaling, since (s*255 + 255) >> 8
                     // equals s for every byte s.
-                    if (outputCache[nextColor + i] < 255)
+                    if (coverage[coverageOffset + i] < 255)
                     {
                         // All four values are scaled so the source stays premultiplied, rounding
                         // up. Alpha 200 at coverage 128 becomes (25600 + 255) >> 8 = 100.
-                        srcColor1 = (byte)((srcColor1 * outputCache[nextColor + i] + 255) >> 8);
-                        srcColor2 = (byte)((srcColor2 * outputCache[nextColor + i] + 255) >> 8);
-                        srcColor3 = (byte)((srcColor3 * outputCache[nextColor + i] + 255) >> 8);
-                        srcAlpha = (byte)((srcAlpha * outputCache[nextColor + i] + 255) >> 8);
+                        srcColor1 = (byte)((srcColor1 * coverage[coverageOffset + i] + 255) >> 8);
+                        srcColor2 = (byte)((srcColor2 * coverage[coverageOffset + i] + 255) >> 8);
+                        srcColor3 = (byte)((srcColor3 * coverage[coverageOffset + i] + 255) >> 8);
+                        srcAlpha = (byte)((srcAlpha * coverage[coverageOffset + i] + 255) >> 8);
                     }
                     // Rounding up keeps any nonzero product at least 1, so this test only drops
                     // pixels whose source alpha was 0.
                     if (srcAlpha != 0)
                     {
                         // get backdrop alpha
-                        dstAlpha = (byte)(((addressPosition[activeWrapper + i] >> 24) & 0xff));
+                        dstAlpha = (byte)(((destination[destinationOffset + i] >> 24) & 0xff));
                         // get backdrop color
-                        dstColor1 = (byte)((addressPosition[activeWrapper + i] >> 16) & 0xff);
-                        dstColor2 = (byte)((addressPosition[activeWrapper + i] >> 8) & 0xff);
-                        dstColor3 = (byte)((addressPosition[activeWrapper + i]) & 0xff);
+                        dstColor1 = (byte)((destination[destinationOffset + i] >> 16) & 0xff);
+                        dstColor2 = (byte)((destination[destinationOffset + i] >> 8) & 0xff);
+                        dstColor3 = (byte)((destination[destinationOffset + i]) & 0xff);
 
                         // These complements weight the part of each layer that the other does not
                         // cover.
@@ -70,41 +70,41 @@ namespace Mivoza.Pdf.Render.NETStandard
                         dstAlpha = (byte)(srcAlpha + dstAlpha - ((srcAlpha * dstAlpha + 255) >> 8));
 
                         // Here + gives the same bits as |, since each field is at most 255.
-                        addressPosition[activeWrapper + i] = (dstAlpha << 24) + (dstColor1 << 16) + (dstColor2 << 8) + dstColor3;
+                        destination[destinationOffset + i] = (dstAlpha << 24) + (dstColor1 << 16) + (dstColor2 << 8) + dstColor3;
                     }
                 }
             }
         }
         /// <summary>
-        /// One packed colour, previousValues, is used for every pixel; only the coverage byte at
-        /// handlerLength[outputCache + i] varies.
+        /// One packed colour, color, is used for every pixel; only the coverage byte at
+        /// coverage[coverageOffset + i] varies.
         /// </summary>
-        internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void Blend32BitRow(int[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
             int i;
             byte dstAlpha, dstColor1, dstColor2, dstColor3;
             byte srcAlpha, srcColor1, srcColor2, srcColor3;
-            for (i = 0; i < activeSyncObject; i++)
+            for (i = 0; i < count; i++)
             {
-                if (handlerLength[outputCache + i] != 0)
+                if (coverage[coverageOffset + i] != 0)
                 {
-                    srcAlpha = (byte)((previousValues >> 24) & 0xff);
-                    srcColor1 = (byte)((previousValues >> 16) & 0xff);
-                    srcColor2 = (byte)((previousValues >> 8) & 0xff);
-                    srcColor3 = (byte)((previousValues) & 0xff);
-                    if (handlerLength[outputCache + i] < 255)
+                    srcAlpha = (byte)((color >> 24) & 0xff);
+                    srcColor1 = (byte)((color >> 16) & 0xff);
+                    srcColor2 = (byte)((color >> 8) & 0xff);
+                    srcColor3 = (byte)((color) & 0xff);
+                    if (coverage[coverageOffset + i] < 255)
                     {
-                        srcColor1 = (byte)((srcColor1 * handlerLength[outputCache + i] + 255) >> 8);
-                        srcColor2 = (byte)((srcColor2 * handlerLength[outputCache + i] + 255) >> 8);
-                        srcColor3 = (byte)((srcColor3 * handlerLength[outputCache + i] + 255) >> 8);
-                        srcAlpha = (byte)((srcAlpha * handlerLength[outputCache + i] + 255) >> 8);
+                        srcColor1 = (byte)((srcColor1 * coverage[coverageOffset + i] + 255) >> 8);
+                        srcColor2 = (byte)((srcColor2 * coverage[coverageOffset + i] + 255) >> 8);
+                        srcColor3 = (byte)((srcColor3 * coverage[coverageOffset + i] + 255) >> 8);
+                        srcAlpha = (byte)((srcAlpha * coverage[coverageOffset + i] + 255) >> 8);
                     }
                     if (srcAlpha != 0)
                     {
-                        dstAlpha = (byte)((addressPosition[activeWrapper + i] >> 24) & 0xff);
-                        dstColor1 = (byte)((addressPosition[activeWrapper + i] >> 16) & 0xff);
-                        dstColor2 = (byte)((addressPosition[activeWrapper + i] >> 8) & 0xff);
-                        dstColor3 = (byte)((addressPosition[activeWrapper + i]) & 0xff);
+                        dstAlpha = (byte)((destination[destinationOffset + i] >> 24) & 0xff);
+                        dstColor1 = (byte)((destination[destinationOffset + i] >> 16) & 0xff);
+                        dstColor2 = (byte)((destination[destinationOffset + i] >> 8) & 0xff);
+                        dstColor3 = (byte)((destination[destinationOffset + i]) & 0xff);
 
                         byte invDstAlpha = (byte)(255 - dstAlpha);
                         byte invSrcAlpha = (byte)(255 - srcAlpha);
@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                         dstColor3 = (byte)((srcColor3 * dstAlpha + dstColor3 * srcAlpha - 2 * srcColor3 * dstColor3 + srcColor3 * invDstAlpha + dstColor3 * invSrcAlpha + 255) >> 8);
                         dstAlpha = (byte)(srcAlpha + dstAlpha - ((srcAlpha * dstAlpha + 255) >> 8));
 
-                        addressPosition[activeWrapper + i] = (dstAlpha << 24) + (dstColor1 << 16) + (dstColor2 << 8) + dstColor3;
+                        destination[destinationOffset + i] = (dstAlpha << 24) + (dstColor1 << 16) + (dstColor2 << 8) + dstColor3;
                     }
                 }
             }
@@ -123,33 +123,33 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Byte-buffer form with 4 bytes per pixel, colour1, colour2, colour3 then alpha, for both
         /// source and destination. Coverage is one byte per pixel.
         /// </summary>
-        internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, byte[] source, int sourceOffset, byte[] coverage, int coverageOffset)
         {
             int i;
             byte dstAlpha, dstColor1, dstColor2, dstColor3;
             byte srcAlpha, srcColor1, srcColor2, srcColor3;
-            for (i = 0; i < activeSyncObject; i++)
+            for (i = 0; i < count; i++)
             {
-                if (outputCache[nextColor + i] != 0)
+                if (coverage[coverageOffset + i] != 0)
                 {
-                    srcColor1 = previousValues[handlerLength + 4 * i];
-                    srcColor2 = previousValues[handlerLength + 4 * i + 1];
-                    srcColor3 = previousValues[handlerLength + 4 * i + 2];
-                    srcAlpha = previousValues[handlerLength + 4 * i + 3];
+                    srcColor1 = source[sourceOffset + 4 * i];
+                    srcColor2 = source[sourceOffset + 4 * i + 1];
+                    srcColor3 = source[sourceOffset + 4 * i + 2];
+                    srcAlpha = source[sourceOffset + 4 * i + 3];
 
-                    if (outputCache[nextColor + i] < 255)
+                    if (coverage[coverageOffset + i] < 255)
                     {
-                        srcColor1 = (byte)((srcColor1 * outputCache[nextColor + i] + 255) >> 8);
-                        srcColor2 = (byte)((srcColor2 * outputCache[nextColor + i] + 255) >> 8);
-                        srcColor3 = (byte)((srcColor3 * outputCache[nextColor + i] + 255) >> 8);
-                        srcAlpha = (byte)((srcAlpha * outputCache[nextColor + i] + 255) >> 8);
+                        srcColor1 = (byte)((srcColor1 * coverage[coverageOffset + i] + 255) >> 8);
+                        srcColor2 = (byte)((srcColor2 * coverage[coverageOffset + i] + 255) >> 8);
+                        srcColor3 = (byte)((srcColor3 * coverage[coverageOffset + i] + 255) >> 8);
+                        srcAlpha = (byte)((srcAlpha * coverage[coverageOffset + i] + 255) >> 8);
                     }
                     if (srcAlpha != 0)
                     {
-                        dstColor1 = addressPosition[activeWrapper + 4 * i];
-                        dstColor2 = addressPosition[activeWrapper + 4 * i + 1];
-                        dstColor3 = addressPosition[activeWrapper + 4 * i + 2];
-                        dstAlpha = addressPosition[activeWrapper + 4 * i + 3];
+                        dstColor1 = destination[destinationOffset + 4 * i];
+                        dstColor2 = destination[destinationOffset + 4 * i + 1];
+                        dstColor3 = destination[destinationOffset + 4 * i + 2];
+                        dstAlpha = destination[destinationOffset + 4 * i + 3];
 
                         byte invDstAlpha = (byte)(255 - dstAlpha);
                         byte invSrcAlpha = (byte)(255 - srcAlpha);
@@ -159,10 +159,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                         dstAlpha = (byte)(srcAlpha + dstAlpha - ((srcAlpha * dstAlpha + 255) >> 8));
 
                         // Alpha is written back to the fourth byte, where it was read from.
-                        addressPosition[activeWrapper + 4 * i] = dstColor1;
-                        addressPosition[activeWrapper + 4 * i + 1] = dstColor2;
-                        addressPosition[activeWrapper + 4 * i + 2] = dstColor3;
-                        addressPosition[activeWrapper + 4 * i + 3] = dstAlpha;
+                        destination[destinationOffset + 4 * i] = dstColor1;
+                        destination[destinationOffset + 4 * i + 1] = dstColor2;
+                        destination[destinationOffset + 4 * i + 2] = dstColor3;
+                        destination[destinationOffset + 4 * i + 3] = dstAlpha;
                     }
                 }
             }
@@ -172,33 +172,33 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Solid packed colour onto a 4-byte destination. The source has alpha in bits 24-31, and
         /// the destination has it in the last byte of each pixel.
         /// </summary>
-        internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void Blend32BitRow(byte[] destination, int destinationOffset, int count, int color, byte[] coverage, int coverageOffset)
         {
             int i;
             byte dstAlpha, dstColor1, dstColor2, dstColor3;
             byte srcAlpha, srcColor1, srcColor2, srcColor3;
-            for (i = 0; i < activeSyncObject; i++)
+            for (i = 0; i < count; i++)
             {
-                if (handlerLength[outputCache + i] != 0)
+                if (coverage[coverageOffset + i] != 0)
                 {
-                    srcAlpha = (byte)((previousValues >> 24) & 0xff);
-                    srcColor1 = (byte)((previousValues >> 16) & 0xff);
-                    srcColor2 = (byte)((previousValues >> 8) & 0xff);
-                    srcColor3 = (byte)((previousValues) & 0xff);
+                    srcAlpha = (byte)((color >> 24) & 0xff);
+                    srcColor1 = (byte)((color >> 16) & 0xff);
+                    srcColor2 = (byte)((color >> 8) & 0xff);
+                    srcColor3 = (byte)((color) & 0xff);
 
-                    if (handlerLength[outputCache + i] < 255)
+                    if (coverage[coverageOffset + i] < 255)
                     {
-                        srcColor1 = (byte)((srcColor1 * handlerLength[outputCache + i] + 255) >> 8);
-                        srcColor2 = (byte)((srcColor2 * handlerLength[outputCache + i] + 255) >> 8);
-                        srcColor3 = (byte)((srcColor3 * handlerLength[outputCache + i] + 255) >> 8);
-                        srcAlpha = (byte)((srcAlpha * handlerLength[outputCache + i] + 255) >> 8);
+                        srcColor1 = (byte)((srcColor1 * coverage[coverageOffset + i] + 255) >> 8);
+                        srcColor2 = (byte)((srcColor2 * coverage[coverageOffset + i] + 255) >> 8);
+                        srcColor3 = (byte)((srcColor3 * coverage[coverageOffset + i] + 255) >> 8);
+                        srcAlpha = (byte)((srcAlpha * coverage[coverageOffset + i] + 255) >> 8);
                     }
                     if (srcAlpha != 0)
                     {
-                        dstColor1 = addressPosition[activeWrapper + 4 * i];
-                        dstColor2 = addressPosition[activeWrapper + 4 * i + 1];
-                        dstColor3 = addressPosition[activeWrapper + 4 * i + 2];
-                        dstAlpha = addressPosition[activeWrapper + 4 * i + 3];
+                        dstColor1 = destination[destinationOffset + 4 * i];
+                        dstColor2 = destination[destinationOffset + 4 * i + 1];
+                        dstColor3 = destination[destinationOffset + 4 * i + 2];
+                        dstAlpha = destination[destinationOffset + 4 * i + 3];
 
                         byte invDstAlpha = (byte)(255 - dstAlpha);
                         byte invSrcAlpha = (byte)(255 - srcAlpha);
@@ -207,10 +207,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                         dstColor3 = (byte)((srcColor3 * dstAlpha + dstColor3 * srcAlpha - 2 * srcColor3 * dstColor3 + srcColor3 * invDstAlpha + dstColor3 * invSrcAlpha + 255) >> 8);
                         dstAlpha = (byte)(srcAlpha + dstAlpha - ((srcAlpha * dstAlpha + 255) >> 8));
 
-                        addressPosition[activeWrapper + 4 * i] = dstColor1;
-                        addressPosition[activeWrapper + 4 * i + 1] = dstColor2;
-                        addressPosition[activeWrapper + 4 * i + 2] = dstColor3;
-                        addressPosition[activeWrapper + 4 * i + 3] = dstAlpha;
+                        destination[destinationOffset + 4 * i] = dstColor1;
+                        destination[destinationOffset + 4 * i + 1] = dstColor2;
+                        destination[destinationOffset + 4 * i + 2] = dstColor3;
+                        destination[destinationOffset + 4 * i + 3] = dstAlpha;
                     }
                 }
             }
