@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				runLocation = scanline.previousLog[runIndex];
 				// The destination offset is not scaled, because the target has one byte per pixel.
-				nextColor.BlendGray8Row(surface.Bitmap, (lineOffset - surface.Bounds.Y1) * surface.surfaceWidth + (runLocation.addressPosition - surface.Bounds.X1), runLocation.activeWrapper, grayAlpha, scanline.queryCollection, runLocation.activeSyncObject);
+				pixelBlender.BlendGray8Row(surface.Bitmap, (lineOffset - surface.Bounds.Y1) * surface.surfaceWidth + (runLocation.addressPosition - surface.Bounds.X1), runLocation.activeWrapper, grayAlpha, scanline.queryCollection, runLocation.activeSyncObject);
 				runIndex = runIndex + 1;
 			}
 		}
@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					rowBuffer[i * 2 + 1] = alpha;
 				}
 			}
-			this.nextColor.BlendGray8Row(surface.Bitmap, (y - surface.Bounds.Y1) * surface.surfaceWidth + (x - surface.Bounds.X1), length, rowBuffer, 0, covers, cover);
+			this.pixelBlender.BlendGray8Row(surface.Bitmap, (y - surface.Bounds.Y1) * surface.surfaceWidth + (x - surface.Bounds.X1), length, rowBuffer, 0, covers, cover);
 		}
 
 		internal override void BlendSurface(PdfRenderingSurface source, int srcX, int srcY, int width, int height, int dstX, int dstY, IMaskRenderingSurface mask, int maskOrigin)
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// be swapped.
 			for (int y = 0; y < height; y++)
 			{
-				this.nextColor.BlendGray8Row(surface.Bitmap, ((y + dstY - surface.Bounds.Y1) * surface.surfaceWidth + (dstX - surface.Bounds.X1)), width, srcBuf, ((y + srcY - source.Bounds.Y1) * source.surfaceWidth + srcX) * 2, maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
+				this.pixelBlender.BlendGray8Row(surface.Bitmap, ((y + dstY - surface.Bounds.Y1) * surface.surfaceWidth + (dstX - surface.Bounds.X1)), width, srcBuf, ((y + srcY - source.Bounds.Y1) * source.surfaceWidth + srcX) * 2, maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
 			}
 		}
 	}

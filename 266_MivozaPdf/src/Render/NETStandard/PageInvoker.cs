@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			while (runIndex <= runCount)
 			{
 				runLocation = scanline.previousLog[runIndex];
-				nextColor.Blend32BitRow(surface.Bitmap,
+				pixelBlender.Blend32BitRow(surface.Bitmap,
 					((lineOffset - surface.Bounds.Y1) * surface.surfaceWidth + (runLocation.addressPosition - surface.Bounds.X1)) * 4,
 					runLocation.activeWrapper, optionsList, scanline.queryCollection, runLocation.activeSyncObject);
 				runIndex = runIndex + 1;
@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				rowBuffer[i * 4 + 1] = (byte)((colors[colorOffset + i] >> 8) & 0xFF);
 				rowBuffer[i * 4 + 2] = (byte)((colors[colorOffset + i]) & 0xFF);
 			}
-			this.nextColor.Blend32BitRow(surface.Bitmap,
+			this.pixelBlender.Blend32BitRow(surface.Bitmap,
 					((y - surface.Bounds.Y1) * surface.surfaceWidth + (x - surface.Bounds.X1)) * 4,
 					length, rowBuffer, 0, covers, cover);
 		}
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			for (int y = 0; y < height; y++)
 			{
-				this.nextColor.Blend32BitRow(surface.Bitmap, 
+				this.pixelBlender.Blend32BitRow(surface.Bitmap, 
 					((((y + dstY) - surface.Bounds.Y1) * surface.surfaceWidth + (dstX - surface.Bounds.X1)) * 4),
 					width, srcBuf, (((y + srcY - source.Bounds.Y1) * source.surfaceWidth + srcX) * 4), maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
 			}

@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			while (runIndex <= runCount)
 			{
 				runLocation = scanline.previousLog[runIndex];
-				nextColor.BlendRgb24Row(surface.Bitmap,
+				pixelBlender.BlendRgb24Row(surface.Bitmap,
 					((lineOffset - surface.Bounds.Y1) * surface.surfaceWidth + (runLocation.addressPosition - surface.Bounds.X1)) * 3,
 					runLocation.activeWrapper, optionsList, scanline.queryCollection, runLocation.activeSyncObject);
 				runIndex = runIndex + 1;
@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				rowBuffer[i * 4 + 1] = (byte)((colors[colorOffset + i] >> 8) & 0xFF);
 				rowBuffer[i * 4 + 2] = (byte)((colors[colorOffset + i]) & 0xFF);
 			}
-			this.nextColor.BlendRgb24Row(surface.Bitmap,
+			this.pixelBlender.BlendRgb24Row(surface.Bitmap,
 					((y - surface.Bounds.Y1) * surface.surfaceWidth + (x - surface.Bounds.X1)) * 3,
 					length, rowBuffer, 0, covers, cover);
 		}
@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				// The destination index is scaled by 3 and the source index by 4. These must not
 				// be swapped.
-				this.nextColor.BlendRgb24Row(surface.Bitmap,
+				this.pixelBlender.BlendRgb24Row(surface.Bitmap,
 					((((y + dstY) - surface.Bounds.Y1) * surface.surfaceWidth + (dstX - surface.Bounds.X1)) * 3),
 					width, srcBuf, (((y + srcY - source.Bounds.Y1) * source.surfaceWidth + srcX) * 4), maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
 			}

@@ -5,6 +5,6 @@ namespace Mivoza.Pdf.Render.NETStandard
     partial class StubStack
     {
         internal int optionsList { get; set; }
-        internal dynamic nextColor { get; set; }
+        internal dynamic pixelBlender { get; set; }
     }
 }

@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			while (runIndex <= runCount)
 			{
 				runLocation = scanline.previousLog[runIndex];
-				nextColor.BlendGrayAlphaRow(surface.Bitmap,
+				pixelBlender.BlendGrayAlphaRow(surface.Bitmap,
 				((lineOffset - surface.Bounds.Y1) * surface.surfaceWidth + (runLocation.addressPosition - surface.Bounds.X1)) * 2,
 				runLocation.activeWrapper, grayAlpha, scanline.queryCollection, runLocation.activeSyncObject);
 				runIndex = runIndex + 1;
@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					rowBuffer[i * 2 + 1] = alpha;
 				}
 			}
-			this.nextColor.BlendGrayAlphaRow(surface.Bitmap,
+			this.pixelBlender.BlendGrayAlphaRow(surface.Bitmap,
 					((y - surface.Bounds.Y1) * surface.surfaceWidth + (x - surface.Bounds.X1)) * 2,
 					length, rowBuffer, 0, covers, cover);
 		}
@@ -102,7 +102,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			for (int y = 0; y < height; y++)
 			{
-				this.nextColor.BlendGrayAlphaRow(surface.Bitmap,
+				this.pixelBlender.BlendGrayAlphaRow(surface.Bitmap,
 					((((y + dstY) - surface.Bounds.Y1) * surface.surfaceWidth + (dstX - surface.Bounds.X1)) * 2),
 					width, srcBuf, (((y + srcY - source.Bounds.Y1) * source.surfaceWidth + srcX) * 2), maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
 			}

@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             for (int n = span.CleanDrive(), i = 1; i <= n; i++)
             {
                 var run = span.previousLog[i];
-                nextColor.Blend32BitRow(surface.Bitmap[y - surface.Bounds.Y1], (run.addressPosition - surface.Bounds.X1) * 4, run.activeWrapper, optionsList, span.queryCollection, run.activeSyncObject);
+                pixelBlender.Blend32BitRow(surface.Bitmap[y - surface.Bounds.Y1], (run.addressPosition - surface.Bounds.X1) * 4, run.activeWrapper, optionsList, span.queryCollection, run.activeSyncObject);
             }
         }
 
@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 buffer[4 * i + 2] = (byte)(buf[bufSize + i] & 0xff);
             }
             // The scratch buffer holds 4 bytes per pixel and is read from index 0, where it was filled.
-            this.nextColor.Blend32BitRow(this.surface.Bitmap[width - this.surface.Bounds.Y1], (position - this.surface.Bounds.X1) * 4, count, buffer, 0, shape, bufOffset);
+            this.pixelBlender.Blend32BitRow(this.surface.Bitmap[width - this.surface.Bounds.Y1], (position - this.surface.Bounds.X1) * 4, count, buffer, 0, shape, bufOffset);
         }
 
         internal override void BlendSurface(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             {
                 // Source and destination rows are both made relative to their own Bounds.Y1; srcX
                 // is an absolute byte offset times 4.
-                this.nextColor.Blend32BitRow(this.surface.Bitmap[y + dstY - this.surface.Bounds.Y1], (dstX - this.surface.Bounds.X1) * 4, count, image_data[y + srcY - image.Bounds.Y1], srcX * 4, shape_line[y * shape_offset], shape);
+                this.pixelBlender.Blend32BitRow(this.surface.Bitmap[y + dstY - this.surface.Bounds.Y1], (dstX - this.surface.Bounds.X1) * 4, count, image_data[y + srcY - image.Bounds.Y1], srcX * 4, shape_line[y * shape_offset], shape);
             }
         }
     }
@@ -129,7 +129,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             // Fetches previousLog[n + 1] after the last run, so the log must hold an entry past n.
             for (var bitmap = this.surface.Bitmap; i <= n; run = span.previousLog[++i])
             {
-                nextColor.BlendGrayAlphaRow(bitmap[y - this.surface.Bounds.Y1], (run.addressPosition - this.surface.Bounds.X1) * 2, run.activeWrapper, grayAlpha, span.queryCollection, run.activeSyncObject);
+                pixelBlender.BlendGrayAlphaRow(bitmap[y - this.surface.Bounds.Y1], (run.addressPosition - this.surface.Bounds.X1) * 2, run.activeWrapper, grayAlpha, span.queryCollection, run.activeSyncObject);
             }
         }
 
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 this.buffer[2 * i + 1] = a;
             }
             // The destination offset is doubled because it holds two bytes per pixel.
-            this.nextColor.BlendGrayAlphaRow(this.surface.Bitmap[width - this.surface.Bounds.Y1], (position - this.surface.Bounds.X1) * 2, count, this.buffer, 0, shape, bufOffset);
+            this.pixelBlender.BlendGrayAlphaRow(this.surface.Bitmap[width - this.surface.Bounds.Y1], (position - this.surface.Bounds.X1) * 2, count, this.buffer, 0, shape, bufOffset);
         }
 
         internal override void BlendSurface(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             {
                 // Offsets are doubled for the two-byte gray-alpha layout on both source and
                 // destination.
-                this.nextColor.BlendGrayAlphaRow(bitmap[y + dstY - this.surface.Bounds.Y1], (dstX - this.surface.Bounds.X1) * 2, count, image_data[y + srcY - image.Bounds.Y1], srcX * 2, shape_line[y * shape_offset], shape);
+                this.pixelBlender.BlendGrayAlphaRow(bitmap[y + dstY - this.surface.Bounds.Y1], (dstX - this.surface.Bounds.X1) * 2, count, image_data[y + srcY - image.Bounds.Y1], srcX * 2, shape_line[y * shape_offset], shape);
             }
         }
     }
@@ -222,7 +222,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
             while (i <= n)
             {
-                nextColor.BlendGray8Row(bitmap[y - this.surface.Bounds.Y1], run.addressPosition - this.surface.Bounds.X1, run.activeWrapper, grayAlpha, span.queryCollection, run.activeSyncObject);
+                pixelBlender.BlendGray8Row(bitmap[y - this.surface.Bounds.Y1], run.addressPosition - this.surface.Bounds.X1, run.activeWrapper, grayAlpha, span.queryCollection, run.activeSyncObject);
                 run = span.previousLog[++i];
             }
         }
@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             var bitmap = this.surface.Bitmap;
             // The destination offset is not scaled, one byte per pixel, while the gray-alpha pairs
             // are read from index 0, where they were filled.
-            this.nextColor.BlendGray8Row(bitmap[width - this.surface.Bounds.Y1], position - this.surface.Bounds.X1, count, this.buffer, 0, shape, bufOffset);
+            this.pixelBlender.BlendGray8Row(bitmap[width - this.surface.Bounds.Y1], position - this.surface.Bounds.X1, count, this.buffer, 0, shape, bufOffset);
         }
 
         internal override void BlendSurface(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
@@ -274,7 +274,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             {
                 // Destination columns are single bytes while the source image is read as two-byte
                 // gray-alpha pairs.
-                this.nextColor.BlendGray8Row(bitmap[y + dstY - this.surface.Bounds.Y1], dstX - this.surface.Bounds.X1, count, image_data[y + srcY - image.Bounds.Y1], srcX * 2, shape_line[y * shape_offset], shape);
+                this.pixelBlender.BlendGray8Row(bitmap[y + dstY - this.surface.Bounds.Y1], dstX - this.surface.Bounds.X1, count, image_data[y + srcY - image.Bounds.Y1], srcX * 2, shape_line[y * shape_offset], shape);
             }
         }
     }
@@ -298,13 +298,13 @@ namespace Mivoza.Pdf.Render.NETStandard
             for (int n = span.CleanDrive(), i = 1; i <= n; i++)
             {
                 var run = span.previousLog[i];
-                nextColor.Blend32BitRow(surface.Bitmap[y - surface.Bounds.Y1], run.addressPosition - surface.Bounds.X1, run.activeWrapper, optionsList, span.queryCollection, run.activeSyncObject);
+                pixelBlender.Blend32BitRow(surface.Bitmap[y - surface.Bounds.Y1], run.addressPosition - surface.Bounds.X1, run.activeWrapper, optionsList, span.queryCollection, run.activeSyncObject);
             }
         }
 
         internal override void BlendSpan(int position, int width, int count, int[] buf, int bufSize, byte[] shape, int bufOffset)
         {
-            this.nextColor.Blend32BitRow(surface.Bitmap[width - surface.Bounds.Y1], position - surface.Bounds.X1, count, buf, bufSize, shape, bufOffset);
+            this.pixelBlender.Blend32BitRow(surface.Bitmap[width - surface.Bounds.Y1], position - surface.Bounds.X1, count, buf, bufSize, shape, bufOffset);
         }
 
         internal override void BlendSurface(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
@@ -333,7 +333,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
             for (int y = 0; y < rows; y++)
             {
-                this.nextColor.Blend32BitRow(surface.Bitmap[y + dstY - surface.Bounds.Y1], dstX - surface.Bounds.X1, count, image_data[y + srcY - image.Bounds.Y1], srcX, shape_line[y * shape_offset], shape);
+                this.pixelBlender.Blend32BitRow(surface.Bitmap[y + dstY - surface.Bounds.Y1], dstX - surface.Bounds.X1, count, image_data[y + srcY - image.Bounds.Y1], srcX, shape_line[y * shape_offset], shape);
             }
         }
     }
@@ -359,7 +359,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
             while (i <= n)
             {
-                nextColor.BlendRgb24Row(this.surface.Bitmap[y - this.surface.Bounds.Y1], (run.addressPosition - this.surface.Bounds.X1) * 3, run.activeWrapper, optionsList, span.queryCollection, run.activeSyncObject);
+                pixelBlender.BlendRgb24Row(this.surface.Bitmap[y - this.surface.Bounds.Y1], (run.addressPosition - this.surface.Bounds.X1) * 3, run.activeWrapper, optionsList, span.queryCollection, run.activeSyncObject);
                 run = span.previousLog[++i];
             }
         }
@@ -376,7 +376,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             }
 
             // Destination offset is scaled by 3 for RGB output; the RGBA input is read from index 0.
-            this.nextColor.BlendRgb24Row(this.surface.Bitmap[width - this.surface.Bounds.Y1], (position - this.surface.Bounds.X1) * 3, count, this.buffer, 0, shape, bufOffset);
+            this.pixelBlender.BlendRgb24Row(this.surface.Bitmap[width - this.surface.Bounds.Y1], (position - this.surface.Bounds.X1) * 3, count, this.buffer, 0, shape, bufOffset);
         }
 
         internal override void BlendSurface(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
@@ -406,7 +406,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             {
                 // The source image is read at 4 bytes per pixel while the destination is written
                 // at 3.
-                this.nextColor.BlendRgb24Row(this.surface.Bitmap[y + dstY - this.surface.Bounds.Y1], (dstX - this.surface.Bounds.X1) * 3, count, image_data[y + srcY - image.Bounds.Y1], srcX * 4, shape_line[y * shape_offset], shape);
+                this.pixelBlender.BlendRgb24Row(this.surface.Bitmap[y + dstY - this.surface.Bounds.Y1], (dstX - this.surface.Bounds.X1) * 3, count, image_data[y + srcY - image.Bounds.Y1], srcX * 4, shape_line[y * shape_offset], shape);
             }
         }
     }

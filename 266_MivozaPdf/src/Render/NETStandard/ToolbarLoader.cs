@@ -154,7 +154,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// Color is RGBA bytes packed as ARGB, e.g. {255,0,0,128} gives 0x80FF0000.
 			int argb = (color [3] << 24) + (color[0] << 16) + (color[1] << 8) + color[2];
 			EmulatorEventArgs renderer = surface.GetScanlineRenderer(argb);
-			renderer.nextColor = blendModes[(int)top.blendMode];
+			renderer.pixelBlender = blendModes[(int)top.blendMode];
 			if (top.clip.activeWrapper != null) {
 				maskContext.DeployDatabase(top.clip.activeWrapper, top.clip.addressPosition.X1, top.clip.addressPosition.Y1, top.clip.addressPosition.Width, top.clip.addressPosition.Height);
 				paintContext.windowCache = maskContext;
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// Antialiasing is set only for this fill and reset afterwards so later calls start
 			// without it.
 			paintContext.optionsList = antialias;
-			renderer.nextColor = blendModes[(int)top.blendMode];
+			renderer.pixelBlender = blendModes[(int)top.blendMode];
 			if (top.clip.activeWrapper != null) {
 				maskContext.DeployDatabase(top.clip.activeWrapper, top.clip.addressPosition.X1, top.clip.addressPosition.Y1, top.clip.addressPosition.Width, top.clip.addressPosition.Height);
 				paintContext.windowCache = maskContext;
@@ -294,7 +294,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			rasterizer.ResolveOptions(top.clip.addressPosition.X1, top.clip.addressPosition.Y1, top.clip.addressPosition.X2, top.clip.addressPosition.Y2);
 			rasterizer.ConnectPackage(flattener, 0);
 			EmulatorEventArgs renderer = surface.GetScanlineRenderer(0);
-			renderer.nextColor = blendModes[(int)top.blendMode];
+			renderer.pixelBlender = blendModes[(int)top.blendMode];
 			if (top.clip.activeWrapper != null) {
 				maskContext.DeployDatabase(top.clip.activeWrapper, top.clip.addressPosition.X1, top.clip.addressPosition.Y1, top.clip.addressPosition.Width, top.clip.addressPosition.Height);
 				paintContext.windowCache = maskContext;
@@ -406,7 +406,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal void DrawSurface(PdfRenderingSurface source, int sourceX, int sourceY, int width, int height, int destX, int destY, IMaskRenderingSurface mask, int options) {
 			EmulatorEventArgs renderer = surface.GetScanlineRenderer(0);
 			SymbolQueue top = stateStack.Peek();
-			renderer.nextColor = blendModes[(int)top.blendMode];
+			renderer.pixelBlender = blendModes[(int)top.blendMode];
 			renderer.BlendSurface(source, sourceX, sourceY, width, height, destX, destY, mask, options);
 		}
 		internal void DrawPattern(GraphicPattern pattern, double opacity) {
