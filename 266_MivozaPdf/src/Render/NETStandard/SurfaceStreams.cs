@@ -991,76 +991,76 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// </summary>
     internal partial class MenuItemQueue : PaneSite
     {
-        private Mivoza.Pdf.Rendering.RenderingSurfaces.PdfStripRenderingSurface<byte> captionHandle;
+        private Mivoza.Pdf.Rendering.RenderingSurfaces.PdfStripRenderingSurface<byte> surface;
 
-        private byte[] lastColor;
+        private byte[] colorBuffer;
 
-        private const int filterSet = 65536;
+        private const int BufferPixelCount = 65536;
 
-        internal MenuItemQueue(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfStripRenderingSurface<byte> captionHandle, byte[] lastColor)
+        internal MenuItemQueue(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfStripRenderingSurface<byte> surface, byte[] color)
         {
-            this.captionHandle = captionHandle;
+            this.surface = surface;
 
             // Scratch space for 65536 pixels of 4 bytes each (65536 x 4 = 262144).
-            this.lastColor = new byte[262144];
+            this.colorBuffer = new byte[262144];
 
-            if (lastColor != null)
+            if (color != null)
             {
                 // Fills every pixel slot with the same 4-byte colour, so a fixed-colour span can
                 // be read from offset 0 at any length.
-                for (int i = 0; i < filterSet; i++)
+                for (int i = 0; i < BufferPixelCount; i++)
                 {
-                    System.Buffer.BlockCopy(lastColor, 0, this.lastColor, i * 4, 4);
+                    System.Buffer.BlockCopy(color, 0, this.colorBuffer, i * 4, 4);
                 }
             }
         }
 
-        internal override void BlendScanline(ImageList captionHandle)
+        internal override void BlendScanline(ImageList scanline)
         {
-            int y = captionHandle.CloneDevice();
-            int numItems = captionHandle.QuoteOutline();
+            int y = scanline.CloneDevice();
+            int numItems = scanline.QuoteOutline();
 
             for (int i = 1; i <= numItems; i++)
             {
-                var item = captionHandle.childFilter[i];
+                var item = scanline.childFilter[i];
 
                 // The byte offset is the pixel column minus the left bound, times 4 bytes per
                 // pixel; x = 15 with X1 = 5 gives 40.
-                pixelBlender.Blend32BitRow(this.captionHandle.Bitmap[y - this.captionHandle.Bounds.Y1], (item.captionHandle - this.captionHandle.Bounds.X1) * 4, item.lastColor, lastColor, 0, captionHandle.syncObjectMap, item.filterSet);
+                pixelBlender.Blend32BitRow(this.surface.Bitmap[y - this.surface.Bounds.Y1], (item.captionHandle - this.surface.Bounds.X1) * 4, item.lastColor, colorBuffer, 0, scanline.syncObjectMap, item.filterSet);
             }
         }
 
-        internal override void BlendSpan(int captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void BlendSpan(int x, int y, int count, int[] colors, int colorsOffset, byte[] mask, int maskOffset)
         {
             // Unpacks each packed int (alpha, red, green, blue from high to low) into an RGBA byte
             // quad in the scratch buffer.
-            for (int j = 0; j < filterSet; j++)
+            for (int j = 0; j < count; j++)
             {
-                this.lastColor[4 * j + 3] = (byte)((userDataCollection[line + j] >> 24) & 0xFF); // alpha
-                this.lastColor[4 * j + 0] = (byte)((userDataCollection[line + j] >> 16) & 0xFF); // red
-                this.lastColor[4 * j + 1] = (byte)((userDataCollection[line + j] >> 8) & 0xFF); // green
-                this.lastColor[4 * j + 2] = (byte)(userDataCollection[line + j] & 0xFF); // blue 
+                this.colorBuffer[4 * j + 3] = (byte)((colors[colorsOffset + j] >> 24) & 0xFF); // alpha
+                this.colorBuffer[4 * j + 0] = (byte)((colors[colorsOffset + j] >> 16) & 0xFF); // red
+                this.colorBuffer[4 * j + 1] = (byte)((colors[colorsOffset + j] >> 8) & 0xFF); // green
+                this.colorBuffer[4 * j + 2] = (byte)(colors[colorsOffset + j] & 0xFF); // blue 
             }
 
-            this.pixelBlender.Blend32BitRow(this.captionHandle.Bitmap[lastColor - this.captionHandle.Bounds.Y1], (captionHandle - this.captionHandle.Bounds.X1) * 4, filterSet, this.lastColor, line * 4, childWindow, lineDisposed);
+            this.pixelBlender.Blend32BitRow(this.surface.Bitmap[y - this.surface.Bounds.Y1], (x - this.surface.Bounds.X1) * 4, count, this.colorBuffer, colorsOffset * 4, mask, maskOffset);
         }
 
-        internal override void ClearQueue(Rendering.RenderingSurfaces.PdfRenderingSurface captionHandle, int lastColor, int filterSet, int userDataCollection, int line, int childWindow, int lineDisposed, Rendering.RenderingSurfaces.IMaskRenderingSurface syncObjectMap, int childFilter)
+        internal override void ClearQueue(Rendering.RenderingSurfaces.PdfRenderingSurface source, int sourceX, int sourceY, int width, int height, int destinationX, int destinationY, Rendering.RenderingSurfaces.IMaskRenderingSurface mask, int maskOffset)
         {
-            var bitmap = (captionHandle as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfStripRenderingSurface<byte>).Bitmap;
+            var bitmap = (source as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfStripRenderingSurface<byte>).Bitmap;
 
-            int startYmask = lastColor;
+            int startYmask = sourceX;
             int step = 0;
             byte[][] maskBitmap;
             // Without a mask, one row of 0xFF stands in for full coverage. With step 0, every y
             // uses that same row, and the mask start is reset to 0.
-            if (syncObjectMap == null)
+            if (mask == null)
             {
-                childFilter = 0;
+                maskOffset = 0;
                 startYmask = 0;
                 maskBitmap = new byte[1][];
-                maskBitmap[0] = new byte[captionHandle.childWindow];
-                for (int i = 0; i < captionHandle.childWindow; i++)
+                maskBitmap[0] = new byte[source.childWindow];
+                for (int i = 0; i < source.childWindow; i++)
                 {
                     maskBitmap[0][i] = 0xFF;
                 }
@@ -1068,14 +1068,14 @@ namespace Mivoza.Pdf.Render.NetStandard
             else
             {
                 step = 1;
-                maskBitmap = (syncObjectMap as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGray8StripRenderingSurface).Bitmap;
+                maskBitmap = (mask as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGray8StripRenderingSurface).Bitmap;
             }
 
-            // Each source row y + filterSet is blended onto target row y + lineDisposed, both
+            // Each source row y + sourceY is blended onto target row y + destinationY, both
             // counted from the surface's own top bound.
-            for (int y = 0; y < line; y++)
+            for (int y = 0; y < height; y++)
             {
-                this.pixelBlender.Blend32BitRow(this.captionHandle.Bitmap[y + lineDisposed - this.captionHandle.Bounds.Y1], (childWindow - this.captionHandle.Bounds.X1) * 4, userDataCollection, bitmap[y + filterSet - captionHandle.Bounds.Y1], lastColor * 4, maskBitmap[y * step], startYmask);
+                this.pixelBlender.Blend32BitRow(this.surface.Bitmap[y + destinationY - this.surface.Bounds.Y1], (destinationX - this.surface.Bounds.X1) * 4, width, bitmap[y + sourceY - source.Bounds.Y1], sourceX * 4, maskBitmap[y * step], startYmask);
             }
         }
     }
@@ -1085,93 +1085,93 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// </summary>
     internal partial class MemoryCollection : PaneSite
     {
-        private ServerProvider captionHandle;
+        private ServerProvider surface;
 
-        private byte[] lastColor;
+        private byte[] colorBuffer;
 
-        private const int filterSet = 65536;
+        private const int BufferPixelCount = 65536;
 
-        internal MemoryCollection(ServerProvider captionHandle, byte[] lastColor)
+        internal MemoryCollection(ServerProvider surface, byte[] color)
         {
-            this.captionHandle = captionHandle;
+            this.surface = surface;
 
             // Scratch space for 65536 pixels of 2 bytes each (65536 x 2 = 131072).
-            this.lastColor = new byte[131072];
+            this.colorBuffer = new byte[131072];
 
-            if (lastColor != null)
+            if (color != null)
             {
                 // The gray value is the plain average of the first three colour bytes; (30 + 60 +
                 // 90) / 3 = 60. The fourth byte is the alpha.
-                byte v = (byte)((lastColor[0] + lastColor[1] + lastColor[2]) / 3);
+                byte v = (byte)((color[0] + color[1] + color[2]) / 3);
 
-                for (int i = 0; i < filterSet; i++)
+                for (int i = 0; i < BufferPixelCount; i++)
                 {
-                    this.lastColor[2 * i] = v;
-                    this.lastColor[2 * i + 1] = lastColor[3];
+                    this.colorBuffer[2 * i] = v;
+                    this.colorBuffer[2 * i + 1] = color[3];
                 }
             }
         }
 
-        internal override void BlendScanline(ImageList captionHandle)
+        internal override void BlendScanline(ImageList scanline)
         {
-            int y = captionHandle.CloneDevice();
-            int num_items = captionHandle.QuoteOutline();
+            int y = scanline.CloneDevice();
+            int num_items = scanline.QuoteOutline();
 
             // Span items start at index 1 and run up to the item count that QuoteOutline returns.
             int i = 1;
 
-            var item = captionHandle.childFilter[i];
+            var item = scanline.childFilter[i];
 
-            var bitmap = this.captionHandle.Bitmap;
+            var bitmap = this.surface.Bitmap;
 
             while (i <= num_items)
             {
-                pixelBlender.BlendGrayAlphaRow(bitmap[y - this.captionHandle.Bounds.Y1], (item.captionHandle - this.captionHandle.Bounds.X1) * 2, item.lastColor, lastColor, 0, captionHandle.syncObjectMap, item.filterSet);
+                pixelBlender.BlendGrayAlphaRow(bitmap[y - this.surface.Bounds.Y1], (item.captionHandle - this.surface.Bounds.X1) * 2, item.lastColor, colorBuffer, 0, scanline.syncObjectMap, item.filterSet);
 
-                item = captionHandle.childFilter[++i];
+                item = scanline.childFilter[++i];
             }
         }
 
-        internal override void BlendSpan(int captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void BlendSpan(int x, int y, int count, int[] colors, int colorsOffset, byte[] mask, int maskOffset)
         {
             byte a, b, c, d;
 
-            for (int j = 0; j < filterSet; j++)
+            for (int j = 0; j < count; j++)
             {
-                d = (byte)((userDataCollection[line + j] >> 24) & 0xFF); // alpha
-                a = (byte)((userDataCollection[line + j] >> 16) & 0xFF); // red
-                b = (byte)((userDataCollection[line + j] >> 8) & 0xFF); // green
-                c = (byte)(userDataCollection[line + j] & 0xFF); ; // blue  
+                d = (byte)((colors[colorsOffset + j] >> 24) & 0xFF); // alpha
+                a = (byte)((colors[colorsOffset + j] >> 16) & 0xFF); // red
+                b = (byte)((colors[colorsOffset + j] >> 8) & 0xFF); // green
+                c = (byte)(colors[colorsOffset + j] & 0xFF); ; // blue  
 
                 // Gray is the integer average of red, green and blue, so 10, 11 and 11 give 10
                 // because the remainder is dropped.
-                this.lastColor[2 * j] = (byte)((a + b + c) / 3); // color
-                this.lastColor[2 * j + 1] = (byte)(d); // alpha
+                this.colorBuffer[2 * j] = (byte)((a + b + c) / 3); // color
+                this.colorBuffer[2 * j + 1] = (byte)(d); // alpha
             }
 
-            var bitmap = this.captionHandle.Bitmap;
+            var bitmap = this.surface.Bitmap;
 
-            this.pixelBlender.BlendGrayAlphaRow(bitmap[lastColor - this.captionHandle.Bounds.Y1], (captionHandle - this.captionHandle.Bounds.X1) * 2, filterSet, this.lastColor, line * 2, childWindow, lineDisposed);
+            this.pixelBlender.BlendGrayAlphaRow(bitmap[y - this.surface.Bounds.Y1], (x - this.surface.Bounds.X1) * 2, count, this.colorBuffer, colorsOffset * 2, mask, maskOffset);
         }
 
-        internal override void ClearQueue(Rendering.RenderingSurfaces.PdfRenderingSurface captionHandle, int lastColor, int filterSet, int userDataCollection, int line, int childWindow, int lineDisposed, Rendering.RenderingSurfaces.IMaskRenderingSurface syncObjectMap, int childFilter)
+        internal override void ClearQueue(Rendering.RenderingSurfaces.PdfRenderingSurface source, int sourceX, int sourceY, int width, int height, int destinationX, int destinationY, Rendering.RenderingSurfaces.IMaskRenderingSurface mask, int maskOffset)
         {
-            var bitmap = (captionHandle as ServerProvider).Bitmap;
+            var bitmap = (source as ServerProvider).Bitmap;
 
-            int startYmask = lastColor;
+            int startYmask = sourceX;
             int step = 0;
 
             byte[][] maskBitmap;
 
             // Same full-coverage replacement as in the colour version: one row of 0xFF, reused for
             // every y because step is 0.
-            if (syncObjectMap == null)
+            if (mask == null)
             {
-                childFilter = 0;
+                maskOffset = 0;
                 startYmask = 0;
                 maskBitmap = new byte[1][];
-                maskBitmap[0] = new byte[captionHandle.childWindow];
-                for (int i = 0; i < captionHandle.childWindow; i++)
+                maskBitmap[0] = new byte[source.childWindow];
+                for (int i = 0; i < source.childWindow; i++)
                 {
                     maskBitmap[0][i] = 0xFF;
                 }
@@ -1179,16 +1179,16 @@ namespace Mivoza.Pdf.Render.NetStandard
             else
             {
                 step = 1;
-                maskBitmap = (syncObjectMap as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGray8StripRenderingSurface).Bitmap;
+                maskBitmap = (mask as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGray8StripRenderingSurface).Bitmap;
             }
 
             {
-                var targetBitmap = this.captionHandle.Bitmap;
+                var targetBitmap = this.surface.Bitmap;
 
-                for (int y = 0; y < line; y++)
+                for (int y = 0; y < height; y++)
                 {
                     // Byte offsets use 2 bytes per pixel on both the target and the source row.
-                    this.pixelBlender.BlendGrayAlphaRow(targetBitmap[y + lineDisposed - this.captionHandle.Bounds.Y1], (childWindow - this.captionHandle.Bounds.X1) * 2, userDataCollection, bitmap[y + filterSet - captionHandle.Bounds.Y1], lastColor * 2, maskBitmap[y * step], startYmask);
+                    this.pixelBlender.BlendGrayAlphaRow(targetBitmap[y + destinationY - this.surface.Bounds.Y1], (destinationX - this.surface.Bounds.X1) * 2, width, bitmap[y + sourceY - source.Bounds.Y1], sourceX * 2, maskBitmap[y * step], startYmask);
                 }
             }
         }
