@@ -24,77 +24,77 @@ namespace Mivoza.Pdf.Render.NetStandard
         private double curvePrecision;
 
 
-        internal BuilderStream(double captionHandle)
+        internal BuilderStream(double precision)
         {
             vertices = new List<EmulatorCollection>();
-            curvePrecision = captionHandle;
+            curvePrecision = precision;
         }
 
         /// <summary>
-        /// Copies the x and y of entry captionHandle into the refs and returns its flags; the index
+        /// Copies the x and y of entry index into the refs and returns its flags; the index
         /// is not range checked here.
         /// </summary>
-        private int GetVertex(int captionHandle, ref double lastColor, ref double filterSet)
+        private int GetVertex(int index, ref double x, ref double y)
         {
-            lastColor = vertices[captionHandle].lastColor;
-            filterSet = vertices[captionHandle].filterSet;
-            return vertices[captionHandle].captionHandle;
+            x = vertices[index].x;
+            y = vertices[index].y;
+            return vertices[index].flags;
         }
 
-        private int GetFlags(int captionHandle)
+        private int GetFlags(int index)
         {
-            return vertices[captionHandle].captionHandle;
+            return vertices[index].flags;
         }
 
-        private int AttachXmlFile(int captionHandle)
+        private int AttachXmlFile(int index)
         {
             // Returns only bit 0x80 of the flags, so the result is either 0 or 0x80.
-            return vertices[captionHandle].captionHandle & 0x80;
+            return vertices[index].flags & 0x80;
         }
 
         /// <summary>
         /// Returns 0 once the cursor passes the last entry, so callers stop on 0; each successful
         /// call moves the cursor one entry forward.
         /// </summary>
-        internal override int Vertex(ref double captionHandle, ref double lastColor)
+        internal override int Vertex(ref double x, ref double y)
         {
-            return ((cursor < vertices.Count) ? GetVertex(cursor++, ref captionHandle, ref lastColor) : 0);
+            return ((cursor < vertices.Count) ? GetVertex(cursor++, ref x, ref y) : 0);
         }
 
         /// <summary>
         /// Reads the entry before the last one; with fewer than two entries returns 0 and leaves
         /// the refs untouched.
         /// </summary>
-        internal int GetSecondToLastVertex(ref double captionHandle, ref double lastColor)
+        internal int GetSecondToLastVertex(ref double x, ref double y)
         {
-            return ((vertices.Count > 1) ? GetVertex(vertices.Count - 2, ref captionHandle, ref lastColor) : 0);
+            return ((vertices.Count > 1) ? GetVertex(vertices.Count - 2, ref x, ref y) : 0);
         }
 
-        internal int GetLastVertex(ref double captionHandle, ref double lastColor)
+        internal int GetLastVertex(ref double x, ref double y)
         {
             // Reads the last entry; an empty list returns 0 and leaves the refs untouched.
-            return (vertices.Count > 0) ? GetVertex(vertices.Count - 1, ref captionHandle, ref lastColor) : 0;
+            return (vertices.Count > 0) ? GetVertex(vertices.Count - 1, ref x, ref y) : 0;
         }
 
-        internal void AddVertex(double captionHandle, double lastColor, int filterSet)
+        internal void AddVertex(double x, double y, int flags)
         {
-            vertices.Add(new EmulatorCollection(captionHandle, lastColor, filterSet));
+            vertices.Add(new EmulatorCollection(x, y, flags));
         }
 
         /// <summary>
         /// Adds a point flagged 1.
         /// </summary>
-        internal void MoveTo(double captionHandle, double lastColor)
+        internal void MoveTo(double x, double y)
         {
-            AddVertex(captionHandle, lastColor, 1);
+            AddVertex(x, y, 1);
         }
 
         /// <summary>
         /// Adds a point flagged 2.
         /// </summary>
-        internal void LineTo(double captionHandle, double lastColor)
+        internal void LineTo(double x, double y)
         {
-            AddVertex(captionHandle, lastColor, 2);
+            AddVertex(x, y, 2);
         }
 
         internal override void Rewind(int captionHandle)
@@ -106,7 +106,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Copies the pieces produced by the curve splitter into the list, adding fill_mode to
         /// every flag; lastColor is not read.
         /// </summary>
-        private void AddCurve(GroupFactory captionHandle, int lastColor = 0, bool filterSet = true)
+        private void AddCurve(GroupFactory curve, int lastColor = 0, bool filterSet = true)
         {
             double outPtX = 0;
             double outPtY = 0;
@@ -114,9 +114,9 @@ namespace Mivoza.Pdf.Render.NetStandard
             int segmentType;
             int fill_mode = 0;
 
-            captionHandle.Rewind();
+            curve.Rewind();
 
-            while (!DriveResolver.IsStop((segmentType = captionHandle.Vertex(ref outPtX, ref outPtY, ref fill_mode))))
+            while (!DriveResolver.IsStop((segmentType = curve.Vertex(ref outPtX, ref outPtY, ref fill_mode))))
             {
                 // When filterSet is on and points already exist, a segment that QuoteOutline
                 // reports on is stored as flag 2, so a curve continues the current path instead of
@@ -141,17 +141,17 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 
         /// <summary>
-        /// Walks the linked path items, transforms each point with lastColor and adds the result;
-        /// when filterSet is true ClosePolygon runs once more after the loop.
+        /// Walks the linked path items, transforms each point with matrix and adds the result;
+        /// when closePolygon is true ClosePolygon runs once more after the loop.
         /// </summary>
-        internal void AddPath(GraphicPathItem captionHandle, PdfMatrix lastColor, bool filterSet)
+        internal void AddPath(GraphicPathItem pathItem, PdfMatrix matrix, bool closePolygon)
         {
             // x and y keep the last transformed end point, used as the start of the next curve, so
             // they must be updated after every segment that moves the pen.
             double x = 0;
             double y = 0;
 
-            for (; captionHandle != null; captionHandle = captionHandle.Next)
+            for (; pathItem != null; pathItem = pathItem.Next)
             {
                 double v1x = 0;
                 double v1y = 0;
@@ -162,24 +162,24 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                 GroupFactory vertexRenderer;
 
-                switch (captionHandle.ItemCommand)
+                switch (pathItem.ItemCommand)
                 {
                     case SVGFilter.BackupColor:
 
-                        x = (double)captionHandle.Points[0];
-                        y = (double)captionHandle.Points[1];
+                        x = (double)pathItem.Points[0];
+                        y = (double)pathItem.Points[1];
 
-                        lastColor.TransformPoint(ref x, ref y);
+                        matrix.TransformPoint(ref x, ref y);
 
                         MoveTo(x, y);
 
                         break;
                     case SVGFilter.RendererCore:
 
-                        x = (double)captionHandle.Points[0];
-                        y = (double)captionHandle.Points[1];
+                        x = (double)pathItem.Points[0];
+                        y = (double)pathItem.Points[1];
 
-                        lastColor.TransformPoint(ref x, ref y);
+                        matrix.TransformPoint(ref x, ref y);
 
                         LineTo(x, y);
 
@@ -187,16 +187,16 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                     case SVGFilter.CoreProcessor:
 
-                        v1x = (double)captionHandle.Points[0];
-                        v1y = (double)captionHandle.Points[1];
-                        v2x = (double)captionHandle.Points[2];
-                        v2y = (double)captionHandle.Points[3];
-                        v3x = (double)captionHandle.Points[4];
-                        v3y = (double)captionHandle.Points[5];
+                        v1x = (double)pathItem.Points[0];
+                        v1y = (double)pathItem.Points[1];
+                        v2x = (double)pathItem.Points[2];
+                        v2y = (double)pathItem.Points[3];
+                        v3x = (double)pathItem.Points[4];
+                        v3y = (double)pathItem.Points[5];
 
-                        lastColor.TransformPoint(ref v1x, ref v1y);
-                        lastColor.TransformPoint(ref v2x, ref v2y);
-                        lastColor.TransformPoint(ref v3x, ref v3y);
+                        matrix.TransformPoint(ref v1x, ref v1y);
+                        matrix.TransformPoint(ref v2x, ref v2y);
+                        matrix.TransformPoint(ref v3x, ref v3y);
 
                         vertexRenderer = new GroupFactory(x, y, v1x, v1y, v2x, v2y, v3x, v3y, curvePrecision);
 
@@ -208,13 +208,13 @@ namespace Mivoza.Pdf.Render.NetStandard
                         break;
                     case SVGFilter.BackupProcessor:
 
-                        v2x = (double)captionHandle.Points[0];
-                        v2y = (double)captionHandle.Points[1];
-                        v3x = (double)captionHandle.Points[2];
-                        v3y = (double)captionHandle.Points[3];
+                        v2x = (double)pathItem.Points[0];
+                        v2y = (double)pathItem.Points[1];
+                        v3x = (double)pathItem.Points[2];
+                        v3y = (double)pathItem.Points[3];
 
-                        lastColor.TransformPoint(ref v2x, ref v2y);
-                        lastColor.TransformPoint(ref v3x, ref v3y);
+                        matrix.TransformPoint(ref v2x, ref v2y);
+                        matrix.TransformPoint(ref v3x, ref v3y);
 
                         // The first control point equals the current point, so this curve is built
                         // from the current point plus two given points.
@@ -228,13 +228,13 @@ namespace Mivoza.Pdf.Render.NetStandard
                         break;
                     case SVGFilter.SyncVertexRenderer:
 
-                        v1x = (double)captionHandle.Points[0];
-                        v1y = (double)captionHandle.Points[1];
-                        v3x = (double)captionHandle.Points[2];
-                        v3y = (double)captionHandle.Points[3];
+                        v1x = (double)pathItem.Points[0];
+                        v1y = (double)pathItem.Points[1];
+                        v3x = (double)pathItem.Points[2];
+                        v3y = (double)pathItem.Points[3];
 
-                        lastColor.TransformPoint(ref v1x, ref v1y);
-                        lastColor.TransformPoint(ref v3x, ref v3y);
+                        matrix.TransformPoint(ref v1x, ref v1y);
+                        matrix.TransformPoint(ref v3x, ref v3y);
 
                         // The second control point repeats the end point, so this curve is built
                         // from one given control point plus the end point.
@@ -256,7 +256,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 }
             }
 
-            if (filterSet)
+            if (closePolygon)
                 ClosePolygon();
         }
     }

@@ -2,9 +2,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 {
     internal class EmulatorCollection
     {
-        internal int captionHandle;
-        internal double lastColor;
-        internal double filterSet;
+        internal int flags;
+        internal double x;
+        internal double y;
         internal EmulatorCollection()
         {
 
@@ -13,20 +13,20 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// <summary>
         /// Copies all three fields, so later changes to the source do not show in this copy.
         /// </summary>
-        internal EmulatorCollection(EmulatorCollection captionHandle)
+        internal EmulatorCollection(EmulatorCollection source)
         {
-            this.captionHandle = captionHandle.captionHandle;
-            lastColor = captionHandle.lastColor;
-            filterSet = captionHandle.filterSet;
+            this.flags = source.flags;
+            x = source.x;
+            y = source.y;
         }
 
-        internal EmulatorCollection(double captionHandle, double lastColor, int filterSet)
+        internal EmulatorCollection(double x, double y, int flags)
         {
-            // Constructor order is (x, y, flags), but the fields hold flags, x, y: captionHandle
-            // gets the flags, lastColor gets x, filterSet gets y.
-            this.captionHandle = filterSet;
-            this.lastColor = captionHandle;
-            this.filterSet = lastColor;
+            // Constructor order is (x, y, flags), but the fields hold flags, x, y: flags
+            // gets the flags, x gets x, y gets y.
+            this.flags = flags;
+            this.x = x;
+            this.y = y;
         }
     }
 
