@@ -9,8 +9,8 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// </summary>
     internal class ImageDesigner : DockingPaneInvoker
     {
-        internal ImageDesigner(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGrayscaleByteRenderingSurface captionHandle)
-            : base(captionHandle)
+        internal ImageDesigner(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGrayscaleByteRenderingSurface surface)
+            : base(surface)
         {
         }
 
@@ -50,8 +50,8 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// </summary>
     internal abstract class ToolboxTable : StoreTree
     {
-        internal ToolboxTable(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface captionHandle)
-            : base(captionHandle)
+        internal ToolboxTable(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface surface)
+            : base(surface)
         {
         }
 
@@ -79,12 +79,12 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// </summary>
     internal abstract class DockingPaneInvoker : StoreTree
     {
-        internal DockingPaneInvoker(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface captionHandle)
-            : base(captionHandle)
+        internal DockingPaneInvoker(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface surface)
+            : base(surface)
         {
             // Length is width times height times 4 bytes, computed as long so that large pages do
             // not overflow int; a 1000 x 800 page gives 3,200,000.
-            streamLength = (long)captionHandle.childWindow * captionHandle.lineDisposed * 4;
+            streamLength = (long)surface.childWindow * surface.lineDisposed * 4;
         }
 
         public override void WriteTo(Stream stream)
@@ -119,9 +119,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         protected long streamPosition;
 
-        internal StoreTree(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface captionHandle)
+        internal StoreTree(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface surface)
         {
-            sourceSurface = captionHandle;
+            sourceSurface = surface;
             streamPosition = 0;        
         }
 
@@ -218,8 +218,8 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// </summary>
     internal class ToolboxContext : DockingPaneInvoker
     {
-        internal ToolboxContext(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaByteRenderingSurface captionHandle)
-            : base(captionHandle)
+        internal ToolboxContext(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaByteRenderingSurface surface)
+            : base(surface)
         {
         }
 
@@ -261,8 +261,8 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         private int nextUserData;
 
-        internal ProjectLoader(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaIntRenderingSurface captionHandle)
-            : base(captionHandle)
+        internal ProjectLoader(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaIntRenderingSurface surface)
+            : base(surface)
         {
             // Each read takes the byte index within a pixel and the pixel index from the position,
             // so a read that ends in the middle of a pixel resumes at the next byte.
@@ -305,12 +305,12 @@ namespace Mivoza.Pdf.Render.NetStandard
 
     internal class NodeTree : ToolboxTable
     {
-        internal NodeTree(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbRenderingSurface captionHandle)
-            : base(captionHandle)
+        internal NodeTree(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbRenderingSurface surface)
+            : base(surface)
         {
             // RGB surfaces carry 3 bytes per pixel, so here the length is width times height times
             // 3 instead of the base 4.
-            streamLength = captionHandle.childWindow * captionHandle.lineDisposed * 3;
+            streamLength = surface.childWindow * surface.lineDisposed * 3;
         }
 
         public override int Read(byte[] buffer, int offset, int count)
@@ -334,8 +334,8 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// </summary>
     internal class ToolbarResolver : DockingPaneInvoker
     {
-        internal ToolbarResolver(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbRenderingSurface captionHandle)
-            : base(captionHandle)
+        internal ToolbarResolver(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbRenderingSurface surface)
+            : base(surface)
         {
         }
 
@@ -382,8 +382,8 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// </summary>
     internal class PathResolver : DockingPaneInvoker
     {
-        internal PathResolver(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfArgbStripRenderingSurface<byte> captionHandle)
-            : base(captionHandle)
+        internal PathResolver(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfArgbStripRenderingSurface<byte> surface)
+            : base(surface)
         {
         }
 
@@ -437,8 +437,8 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         private int generatorID;
 
-        internal PartitionAttribute(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfArgbStripRenderingSurface<int> captionHandle)
-            : base(captionHandle)
+        internal PartitionAttribute(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfArgbStripRenderingSurface<int> surface)
+            : base(surface)
         {
             generatorID = 0;
             // This table sets the output order. Each read takes the byte index within a pixel from
@@ -496,8 +496,8 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// </summary>
     internal class DialogSerializer : DockingPaneInvoker
     {
-        internal DialogSerializer(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<byte> captionHandle)
-            : base(captionHandle)
+        internal DialogSerializer(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<byte> surface)
+            : base(surface)
         {
         }
 
@@ -547,8 +547,8 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// <summary>
         /// Shifts 8, 16, 24, 0 take the output bytes from the packed int, lowest byte last.
         /// </summary>
-        internal SymbolInvoker(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<int> captionHandle)
-            : base(captionHandle)
+        internal SymbolInvoker(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<int> surface)
+            : base(surface)
         {
             generatorID = 0;
             previousLock = new byte[4] { 8, 16, 24, 0 };
@@ -604,10 +604,10 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// </summary>
     internal class SelectionSet : DockingPaneInvoker
     {
-        internal SelectionSet(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgrStripRenderingSurface captionHandle)
-            : base(captionHandle)
+        internal SelectionSet(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgrStripRenderingSurface surface)
+            : base(surface)
         {
-            streamLength = (long)captionHandle.childWindow * captionHandle.lineDisposed * 3;
+            streamLength = (long)surface.childWindow * surface.lineDisposed * 3;
         }
 
         public override int Read(byte[] buffer, int offset, int count)
@@ -703,11 +703,11 @@ namespace Mivoza.Pdf.Render.NetStandard
     {
         private int currentCategory;
 
-        internal BookmarkStream(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBlackWhiteStripRenderingSurface captionHandle)
-            : base(captionHandle)
+        internal BookmarkStream(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBlackWhiteStripRenderingSurface surface)
+            : base(surface)
         {
             // Row bytes are (width + 7) / 8, so a width of 10 gives 2 bytes per row.
-            streamLength = ((captionHandle.childWindow + 7) / 8) * captionHandle.lineDisposed;
+            streamLength = ((surface.childWindow + 7) / 8) * surface.lineDisposed;
         }
 
         /// <summary>
@@ -760,10 +760,10 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// </summary>
     internal class StreamSet : ToolboxTable
     {
-        internal StreamSet(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGray8StripRenderingSurface captionHandle)
-            : base(captionHandle)
+        internal StreamSet(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGray8StripRenderingSurface surface)
+            : base(surface)
         {
-            streamLength = captionHandle.childWindow * captionHandle.lineDisposed;
+            streamLength = surface.childWindow * surface.lineDisposed;
         }
 
         public override int Read(byte[] buffer, int offset, int count)
@@ -810,8 +810,8 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// </summary>
     internal class FunctionSerializer : DockingPaneInvoker
     {
-        internal FunctionSerializer(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<byte> captionHandle)
-            : base(captionHandle)
+        internal FunctionSerializer(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<byte> surface)
+            : base(surface)
         {
         }
 
@@ -859,8 +859,8 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// <summary>
         /// Packed int RGBA pixels are split highest byte first, so the top byte comes out first.
         /// </summary>
-        internal ComponentOptions(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<int> captionHandle)
-            : base(captionHandle)
+        internal ComponentOptions(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<int> surface)
+            : base(surface)
         {
             generatorID = 0;
             previousLock = new byte[4] { 24, 16, 8, 0 };
@@ -916,10 +916,10 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// </summary>
     internal class PathCollection : DockingPaneInvoker
     {
-        internal PathCollection(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbStripRenderingSurface captionHandle)
-            : base(captionHandle)
+        internal PathCollection(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbStripRenderingSurface surface)
+            : base(surface)
         {
-            streamLength = (long)captionHandle.childWindow * captionHandle.lineDisposed * 3;
+            streamLength = (long)surface.childWindow * surface.lineDisposed * 3;
         }
 
         public override int Read(byte[] buffer, int offset, int count)
