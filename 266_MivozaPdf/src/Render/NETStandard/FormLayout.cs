@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 
-		private bool AddOutputValue(ushort addressPosition)
+		private bool AddOutputValue(ushort value)
 		{
 			// The cache is indexed by ushort starts, so it is capped at 0x10000 entries.
 			if (mapOutputBlock.Count >= 0x10000)
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				return false;
 			}
 
-			mapOutputBlock.Add(addressPosition);
+			mapOutputBlock.Add(value);
 			return true;
 		}
 
@@ -120,9 +120,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 			mappings.Add(entry);
 		}
 
-		internal void AddRange(ushort addressPosition, ushort activeWrapper, ushort activeSyncObject)
+		internal void AddRange(ushort startCode, ushort endCode, ushort startOutput)
 		{
-			AddMapping(addressPosition, activeWrapper, ((activeWrapper - addressPosition) == 0 ? ActivatorInfo.addressPosition : ActivatorInfo.activeWrapper), activeSyncObject);
+			AddMapping(startCode, endCode, ((endCode - startCode) == 0 ? ActivatorInfo.addressPosition : ActivatorInfo.activeWrapper), startOutput);
 		}
 
 		internal void MergeMappings()
@@ -260,17 +260,17 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 
-		internal int ReadCode(byte[] addressPosition, int activeWrapper, out int activeSyncObject)
+		internal int ReadCode(byte[] src, int srcOffset, out int cByteLength)
 		{
 			int code = 0;
 
 			// At most four bytes form a code. A code of n bytes is accepted only by a codespace
 			// range declared with byte length n, so the first matching prefix length wins.
-			int length = Math.Min((addressPosition.Length - activeWrapper), 4);
+			int length = Math.Min((src.Length - srcOffset), 4);
 
 			for (int i2 = 0; i2 < length; ++i2)
 			{
-				code = (code << 8) | addressPosition[activeWrapper + i2];
+				code = (code << 8) | src[srcOffset + i2];
 
 				for (int i1 = 0; i1 < mapRanges.Count; ++i1)
 				{
@@ -280,7 +280,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 						{
 							if (code <= mapRanges[i1].High)
 							{
-								activeSyncObject = i2 + 1;
+								cByteLength = i2 + 1;
 								return code;
 							}
 						}
@@ -290,11 +290,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			// When no codespace range matches, one byte is consumed and code 0 is returned, so the
 			// caller always moves forward.
-			activeSyncObject = 1;
+			cByteLength = 1;
 			return 0;
 		}
 
-		internal int Lookup(int addressPosition)
+		internal int Lookup(int code)
 		{
 			int i0 = 0;
 			int i2 = (mappings.Count - 1);
@@ -303,11 +303,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				int i1 = (i0 + i2) >> 1;
 
-				if (addressPosition < mappings[i1].StartCode)
+				if (code < mappings[i1].StartCode)
 				{
 					i2 = i1 - 1;
 				}
-				else if (addressPosition > mappings[i1].EndCode)
+				else if (code > mappings[i1].EndCode)
 				{
 					i0 = i1 + 1;
 				}
@@ -315,7 +315,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					// In a direct range the glyph is the offset into the range plus the start
 					// value. In a lookup range, that same sum indexes the cache.
-					int index = (addressPosition - mappings[i1].StartCode) + mappings[i1].StartOutput;
+					int index = (code - mappings[i1].StartCode) + mappings[i1].StartOutput;
 
 					if (mappings[i1].MappingType == ActivatorInfo.activeSyncObject)
 					{
@@ -340,13 +340,13 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// Codes not found in this table fall back to the parent table, if one is set.
 			if (useCMap != null)
 			{
-				return useCMap.Lookup(addressPosition);
+				return useCMap.Lookup(code);
 			}
 
 			return -1;
 		}
 
-		internal int LookupAll(int addressPosition, int[] activeWrapper)
+		internal int LookupAll(int code, int[] table)
 		{
 			int i0 = 0;
 			int i2 = (mappings.Count - 1);
@@ -356,17 +356,17 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				int i1 = (i0 + i2) >> 1;
 
-				if (addressPosition < mappings[i1].StartCode)
+				if (code < mappings[i1].StartCode)
 				{
 					i2 = i1 - 1;
 				}
-				else if (addressPosition > mappings[i1].EndCode)
+				else if (code > mappings[i1].EndCode)
 				{
 					i0 = i1 + 1;
 				}
 				else
 				{
-					index = (addressPosition - mappings[i1].StartCode) + mappings[i1].StartOutput;
+					index = (code - mappings[i1].StartCode) + mappings[i1].StartOutput;
 
 					if (mappings[i1].MappingType == ActivatorInfo.activeSyncObject)
 					{
@@ -375,7 +375,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 							return 0;
 						}
 
-						activeWrapper[0] = mapOutputBlock[index];
+						table[0] = mapOutputBlock[index];
 						return 1;
 					}
 					else if (mappings[i1].MappingType == ActivatorInfo.previousValues)
@@ -385,21 +385,21 @@ namespace Mivoza.Pdf.Render.NETStandard
 						// array is too small.
 						i4 = (mappings[i1].StartOutput);
 
-						if ((i4 >= mapOutputBlock.Count) || ((i4 + mapOutputBlock[i4]) >= mapOutputBlock.Count) || (mapOutputBlock[i4] > activeWrapper.Length))
+						if ((i4 >= mapOutputBlock.Count) || ((i4 + mapOutputBlock[i4]) >= mapOutputBlock.Count) || (mapOutputBlock[i4] > table.Length))
 						{
 							return 0;
 						}
 
 						for (i3 = 0; i3 < mapOutputBlock[i4]; ++i3)
 						{
-							activeWrapper[i3] = mapOutputBlock[i4 + i3 + 1];
+							table[i3] = mapOutputBlock[i4 + i3 + 1];
 						}
 
 						return mapOutputBlock[i4];
 					}
 					else
 					{
-						activeWrapper[0] = index;
+						table[0] = index;
 						return 1;
 					}
 				}
@@ -407,28 +407,28 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			if (this.useCMap != null)
 			{
-				return this.useCMap.LookupAll(addressPosition, activeWrapper);
+				return this.useCMap.LookupAll(code, table);
 			}
 
 			return 0;
 		}
 
-		internal static FormLayout CreateIdentity(bool addressPosition, int activeWrapper)
+		internal static FormLayout CreateIdentity(bool horizontal, int byteCount)
 		{
 			FormLayout cmap = new FormLayout();
 			// false gives "Identity-V" and true gives "Identity-H".
-			cmap.Name = "Identity-" + ((addressPosition == false) ? "V" : "H");
-			cmap.Horizontal = addressPosition;
+			cmap.Name = "Identity-" + ((horizontal == false) ? "V" : "H");
+			cmap.Horizontal = horizontal;
 			// One codespace range covers all of 0x0000..0xFFFF using the given byte length.
 			// AddRange then maps each code to the same glyph number, with splitting into
 			// 0x3FFF-wide pieces.
-			cmap.MapRanges.Add(new PluginContext((ushort)activeWrapper, 0x0000, 0xFFFF));
+			cmap.MapRanges.Add(new PluginContext((ushort)byteCount, 0x0000, 0xFFFF));
 			cmap.AddRange(0x0000, 0xFFFF, 0x0000);
 			cmap.MergeMappings();
 			return cmap;
 		}
 
-		internal static FormLayout Parse(PdfCosStream addressPosition)
+		internal static FormLayout Parse(PdfCosStream cMapStream)
 		{
 			FormLayout cmap = new FormLayout();
 			cmap.Horizontal = true;
@@ -437,7 +437,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			bool isInBFChar = false;
 			bool isInBFRange = false;
 			bool isInCodespaceRange = false;
-			PdfBlockStream stream = addressPosition.DecodedStream as PdfBlockStream;
+			PdfBlockStream stream = cMapStream.DecodedStream as PdfBlockStream;
 			bool endOfStream = false;
 			int length = 0;
 			int index = 0;
@@ -560,15 +560,15 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return cmap;
 		}
 
-		private static int ReadWord(Stream addressPosition, byte[] activeWrapper)
+		private static int ReadWord(Stream stream, byte[] buf)
 		{
 			int index = 0;
 			int value = 0;
 			bool hasValues = false;
 
-			while (index < activeWrapper.Length)
+			while (index < buf.Length)
 			{
-				value = addressPosition.ReadByte();
+				value = stream.ReadByte();
 
 				if (value == -1)
 				{
@@ -589,51 +589,51 @@ namespace Mivoza.Pdf.Render.NETStandard
 					}
 				}
 
-				activeWrapper[index++] = (byte)value;
+				buf[index++] = (byte)value;
 				hasValues = true;
 			}
 
 			return index;
 		}
 
-		private static ushort ToUnsignedInt(byte[] addressPosition, int activeWrapper)
+		private static ushort ToUnsignedInt(byte[] tokenText, int tokenLen)
 		{
 			ushort result = 0;
 
-			if (activeWrapper == 1)
+			if (tokenLen == 1)
 			{
-				result = addressPosition[0];
+				result = tokenText[0];
 			}
-			else if (activeWrapper == 2)
+			else if (tokenLen == 2)
 			{
 				// Two bytes are read big-endian: 0x12,0x34 gives 0x1234. Any length other than 1
 				// or 2 yields 0.
-				result = (ushort)((0x100 * addressPosition[0]) + addressPosition[1]);
+				result = (ushort)((0x100 * tokenText[0]) + tokenText[1]);
 			}
 
 			return result;
 		}
 
-		private static int ParseDecimal(byte[] addressPosition, int activeWrapper)
+		private static int ParseDecimal(byte[] tokenText, int tokenLen)
 		{
 			int int32 = 0;
 
 			// Digits are read from the last byte backwards, with weights 1, 10, 100 and so on:
 			// "123" gives 3 + 20 + 100.
-			for (int i = 1, n = (activeWrapper - 1); n >= 0; --n, i *= 10)
+			for (int i = 1, n = (tokenLen - 1); n >= 0; --n, i *= 10)
 			{
-				int32 += (addressPosition[n] - '0') * i;
+				int32 += (tokenText[n] - '0') * i;
 			}
 
 			return int32;
 		}
 
-		internal static FormLayout GetPredefined(string addressPosition)
+		internal static FormLayout GetPredefined(string value)
 		{
 
 			FormLayout cmap = null;
 
-			switch (addressPosition)
+			switch (value)
 			{
 				case "/Adobe-GB1-UCS2":
 					cmap = BuildStream();
