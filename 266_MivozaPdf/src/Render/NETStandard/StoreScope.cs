@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 
-		internal void Push(double addressPosition)
+		internal void Push(double value)
 		{
 			// When the array is full, it grows by 128 slots and keeps its contents.
 			if (top + 1 >= items.Length)
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				items = destinationArray;
 			}
 			top++;
-			items[top] = addressPosition;
+			items[top] = value;
 		}
 
 		internal double Peek()
@@ -108,24 +108,24 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 
-		internal void Roll(int addressPosition, int activeWrapper)
+		internal void Roll(int count, int shift)
 		{
 			// A count of zero, a shift of zero, or a shift that is a multiple of the count leaves
 			// the stack unchanged.
-			if (addressPosition == 0 || activeWrapper == 0 || activeWrapper % addressPosition == 0)
+			if (count == 0 || shift == 0 || shift % count == 0)
 			{
 				return;
 			}
 			// Reduces the shift modulo the count. Rotating the top 3 items [a,b,c] by 1 gives
 			// [c,a,b], and by -1 gives [b,c,a].
-			activeWrapper %= addressPosition;
-			double[] array = new double[addressPosition];
-			if (activeWrapper > 0)
+			shift %= count;
+			double[] array = new double[count];
+			if (shift > 0)
 			{
-				int num = activeWrapper;
-				for (int i = 0; i < addressPosition; i++)
+				int num = shift;
+				for (int i = 0; i < count; i++)
 				{
-					array[num] = this.items[top - addressPosition + 1 + i];
+					array[num] = this.items[top - count + 1 + i];
 					num++;
 					if (num >= array.Length)
 					{
@@ -135,10 +135,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			else
 			{
-				int num2 = array.Length + activeWrapper - 1;
-				for (int num3 = addressPosition - 1; num3 >= 0; num3--)
+				int num2 = array.Length + shift - 1;
+				for (int num3 = count - 1; num3 >= 0; num3--)
 				{
-					array[num2] = this.items[top - (addressPosition - 1 - num3)];
+					array[num2] = this.items[top - (count - 1 - num3)];
 					num2--;
 					if (num2 < 0)
 					{
