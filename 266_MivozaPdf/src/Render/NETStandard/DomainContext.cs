@@ -263,7 +263,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// <summary>
         /// Base version has no name-to-glyph lookup and always returns 0, meaning glyph not found.
         /// </summary>
-        internal virtual int GetGlyphIndexByName(string addressPosition)
+        internal virtual int GetGlyphIndexByName(string glyphName)
         {
             return 0;
         }
@@ -272,17 +272,17 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Glyph id 0 means not found, so each lookup below runs only after the previous one
         /// failed.
         /// </summary>
-        internal int GetGlyphIndexWithFallbacks(int addressPosition)
+        internal int GetGlyphIndexWithFallbacks(int code)
         {
-            int glyphId = GetGlyphIndex(addressPosition);
-            if (glyphId == 0 && 0xF000 + addressPosition <= 0xFFFF)
+            int glyphId = GetGlyphIndex(code);
+            if (glyphId == 0 && 0xF000 + code <= 0xFFFF)
             {
                 // Retries in the 0xF000 range, so code 0x41 becomes 0xF041.
-                glyphId = GetGlyphIndex(0xF000 + addressPosition);
+                glyphId = GetGlyphIndex(0xF000 + code);
             }
 
             // Code 0x22EF has one more fallback, 0x2026, for fonts that lack the first glyph.
-            if (glyphId == 0 && addressPosition == 0x22EF)
+            if (glyphId == 0 && code == 0x22EF)
             {
                 glyphId = GetGlyphIndex(0x2026);
             }
@@ -293,13 +293,13 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// The code is cast to ushort, so values above 0xFFFF wrap; 0x1F600 is looked up as 0xF600.
         /// Returns 0 when no encoding table is selected or the code has no entry.
         /// </summary>
-        internal virtual int GetGlyphIndex(int addressPosition)
+        internal virtual int GetGlyphIndex(int code)
         {
             if (childOutput != null)
             {
-                if (childOutput.EncodingMap.ContainsKey((ushort)addressPosition) == true)
+                if (childOutput.EncodingMap.ContainsKey((ushort)code) == true)
                 {
-                    return childOutput.EncodingMap[(ushort)addressPosition];
+                    return childOutput.EncodingMap[(ushort)code];
                 }
             }
             return 0;

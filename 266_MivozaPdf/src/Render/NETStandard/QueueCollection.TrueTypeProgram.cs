@@ -65,11 +65,11 @@ namespace Mivoza.Pdf.Render.NETStandard
         internal override OtfEncodingRecordTable[] EncodingRecords => EnableIcon?.CmapTable?.EncodingRecords;
 
         /// <summary>Glyph names resolve through their Unicode value and the font's Unicode cmap.</summary>
-        internal override int GetGlyphIndexByName(string addressPosition)
+        internal override int GetGlyphIndexByName(string glyphName)
         {
-            if (string.IsNullOrEmpty(addressPosition) || EncodingRecords == null)
+            if (string.IsNullOrEmpty(glyphName) || EncodingRecords == null)
                 return 0;
-            int unicode = PdfAdobeGlyphList.LookupGlyphCode(addressPosition);
+            int unicode = PdfAdobeGlyphList.LookupGlyphCode(glyphName);
             if (unicode == 0)
                 return 0;
             foreach (OtfEncodingRecordTable table in EncodingRecords)
