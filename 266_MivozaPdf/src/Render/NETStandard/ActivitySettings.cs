@@ -16,16 +16,16 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         internal override string[] QuoteSymbol { get => nextNode.QuoteSymbol; set => nextNode.QuoteSymbol = value; }
 
-        internal void SplitPath(string captionHandle)
+        internal void SplitPath(string fontName)
         {
             nextNode = new AspectAttribute();
-            if (captionHandle == "/Lucida Console")
+            if (fontName == "/Lucida Console")
             {
                 nextNode.SelectFamily("/Courier");
             }
             else
             {
-                nextNode.SelectFamily(captionHandle);
+                nextNode.SelectFamily(fontName);
             }
 
             nextNode.QuoteSymbol = new string[256];
@@ -41,20 +41,20 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal override int CleanWindow(string captionHandle)
+        internal override int CleanWindow(string glyphName)
         {
-            return nextNode.CleanWindow(captionHandle);
+            return nextNode.CleanWindow(glyphName);
         }
 
-        internal override int NavigateOptions(int captionHandle)
+        internal override int NavigateOptions(int charCode)
         {
-            return nextNode.NavigateOptions(captionHandle);
+            return nextNode.NavigateOptions(charCode);
         }
 
-        protected override GlyphDefinition OpenStub(int captionHandle)
+        protected override GlyphDefinition OpenStub(int charCode)
         {
             AssemblyStack builder = new AssemblyStack(nextNode);
-            return builder.GetGlyph(captionHandle);
+            return builder.GetGlyph(charCode);
         }
     }
 }

@@ -117,37 +117,37 @@ namespace Mivoza.Pdf.Render.NetStandard
 			syncObjectToken = encoding;
 		}
 
-		internal override int NavigateOptions(int captionHandle)
+		internal override int NavigateOptions(int charCode)
 		{
 			// Maps the Unicode typographic quotes and the en dash to their Windows-1252 codes 145
 			// to 150; for example, 8216 becomes 145. 8218, 8219 and every other value pass through
 			// unchanged.
-			switch (captionHandle)
+			switch (charCode)
 			{
 				case 8216:
-					captionHandle = 145; break; //quoteleft
+					charCode = 145; break; //quoteleft
 				case 8217:
-					captionHandle = 146; break; //quoteright
+					charCode = 146; break; //quoteright
 				case 8220:
-					captionHandle = 147; break; //quotedblleft
+					charCode = 147; break; //quotedblleft
 				case 8221:
-					captionHandle = 148; break; //quotedblright
+					charCode = 148; break; //quotedblright
 				case 8211:
-					captionHandle = 150; break; //endash;
+					charCode = 150; break; //endash;
 				case 8218:
 					break; //quotesinglbase
 				case 8219:
 					break; //quotereversed
 			}
 
-			return captionHandle;
+			return charCode;
 		}
 
-		protected override GlyphDefinition OpenStub(int captionHandle)
+		protected override GlyphDefinition OpenStub(int charCode)
 		{
 			// A new AssemblyStack bound to this font is built on every call.
 			AssemblyStack state = new AssemblyStack(this);
-			return state.GetGlyph(captionHandle);
+			return state.GetGlyph(charCode);
 		}
 
 		internal byte[] GetGlyphData(int code)
@@ -174,7 +174,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			return glyphBuffer;
 		}
 
-		internal override int CleanWindow(string captionHandle)
+		internal override int CleanWindow(string glyphName)
 		{
 			int code = 0;
 
@@ -182,7 +182,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			// apart from a real match at code 0.
 			for (int i = 0; i < pathToken.Length; i++)
 			{
-				if (pathToken[i] == captionHandle)
+				if (pathToken[i] == glyphName)
 				{
 					code = i;
 					break;

@@ -99,16 +99,16 @@ namespace Mivoza.Pdf.Render.NetStandard
             return converter.ListStore(captionHandle);
         }
 
-        internal override int CleanWindow(string captionHandle)
+        internal override int CleanWindow(string glyphName)
         {
             int glyphIndex = 0;
             if (managerSet.PostTable != null)
             {
-                glyphIndex = Array.IndexOf(managerSet.PostTable.GlyphNames, captionHandle);
+                glyphIndex = Array.IndexOf(managerSet.PostTable.GlyphNames, glyphName);
                 if (glyphIndex == -1)
                 {
                     glyphIndex = 0;
-                    int charCode = PdfAdobeGlyphList.LookupGlyphCode(captionHandle);
+                    int charCode = PdfAdobeGlyphList.LookupGlyphCode(glyphName);
                     if (charCode != 0)
                     {
                         glyphIndex = (ushort)FormatStream(charCode);
