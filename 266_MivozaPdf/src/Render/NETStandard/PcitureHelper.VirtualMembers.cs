@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 {
     partial class PcitureHelper
     {
-        internal virtual int Vertex(ref double @captionHandle, ref double @lastColor) { throw new global::System.NotSupportedException("PcitureHelper.Vertex is not available in this build."); }
+        internal virtual int Vertex(ref double x, ref double y) { throw new global::System.NotSupportedException("PcitureHelper.Vertex is not available in this build."); }
         internal virtual void Rewind(int @captionHandle) { }
     }
 }
