@@ -14,7 +14,7 @@ using Mivoza.Pdf.Core.Filters;
 namespace Mivoza.Pdf.NETStandard
 {
         /// <summary>
-        /// Content-stream handler that rewrites each operator into ShowGroup, replacing text
+        /// Content-stream handler that rewrites each operator into OutputStream, replacing text
         /// strings, images and forms that fall in the redaction areas of the FileType context.
         /// </summary>
         internal partial class ActivatorSerializer : TemplateService
