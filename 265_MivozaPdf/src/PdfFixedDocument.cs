@@ -761,7 +761,7 @@ namespace Mivoza.Pdf
             {
                 PdfVersion version = PdfVersion.Unknown;
 
-                // A Version entry in the UncheckTreeNode dictionary takes precedence. Otherwise
+                // A Version entry in the Catalog dictionary takes precedence. Otherwise
                 // the version from Reader.HidePackage is used, prefixed with "/" so that both
                 // sources compare as name strings.
                 string strVersion = this.DisableMenuItem.Catalog.GetKeyValueAsString(PdfNames.Version, "");
