@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Content
 		internal PdfTextFragment(PdfContentStreamContainer parent)
 		{
 			// Both corner arrays start as four default points so the bounds getters can index 0..3
-			// before ResolveOptions has run.
+			// before UpdateFragmentCorners has run.
 			this._fragmentCorners = new PdfPoint[4]
 			{
 				new PdfPoint(),
