@@ -690,7 +690,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 						break;
 				}
 			}
-			// This dereferences AttachCommand, which is set only when Encoding is a name or a
+			// This dereferences EncodingCMap, which is set only when Encoding is a name or a
 			// stream.
 			menuInfo.Horizontal = menuInfo.EncodingCMap.Horizontal;
 
