@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         }
 
         /// <summary>
-        /// This uses DeleteBuilder rather than WriteNumbers because the mode is an int and not a
+        /// This uses WriteIntegers rather than WriteNumbers because the mode is an int and not a
         /// double.
         /// </summary>
         internal override void Write(Stream stream)
