@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             while (!DriveResolver.IsStop((segmentType = curve.Vertex(ref outPtX, ref outPtY, ref fill_mode))))
             {
-                // When filterSet is on and points already exist, a segment that QuoteOutline
+                // When filterSet is on and points already exist, a segment that IsMoveTo
                 // reports on is stored as flag 2, so a curve continues the current path instead of
                 // adding another flag-1 entry.
                 if (DriveResolver.IsMoveTo(segmentType) & filterSet && vertices.Count > 0)
