@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             // than 65536 pixels would overrun the buffer.
             this.colorBuffer = new byte[131072];
 
-            // With a null colour the buffer stays all zero until RemoveFunction fills it.
+            // With a null colour the buffer stays all zero until BlendSpan fills it.
             if (color != null)
             {
                 // Grey is the plain average of the first three bytes, with integer division: (200

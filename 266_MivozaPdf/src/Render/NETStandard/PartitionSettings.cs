@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             if (color != null)
             {
                 // Each 4-byte colour is copied as is, in R, G, B, A order, to match the layout
-                // RemoveFunction writes.
+                // BlendSpan writes.
                 for (int i = 0; i < PartitionSettings.BufferPixelCount; i++)
                     System.Buffer.BlockCopy(color, 0, this.colorBuffer, 4 * i, 4);
             }
