@@ -647,7 +647,7 @@ namespace Mivoza.Pdf.Annotations
                     }
 
                     // Characters above 255, or text that the font's current encoding cannot
-                    // represent, switch the appearance to the font returned by FreeSolution. The
+                    // represent, switch the appearance to the font returned by ToCompositeFont. The
                     // stored /DA font stays unchanged.
                     if (useUnicode || TrueTypeFont.SplitDockingPane.CanEncode(text) == false)
                     {
