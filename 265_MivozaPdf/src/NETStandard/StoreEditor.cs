@@ -595,7 +595,7 @@ namespace Mivoza.Pdf.NETStandard
                     else
                     {
                         // The code width in bytes is half its hex digits: <0041> gives 2. It is
-                        // stored per code through OrderTemplate.
+                        // stored per code through SetCodeKind.
                         counts[fromCnt] = count / 2;
                         from[fromCnt++] = value;
                         if (fromCnt >= 2)
