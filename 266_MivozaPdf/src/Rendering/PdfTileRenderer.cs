@@ -249,17 +249,9 @@ namespace Mivoza.Pdf.Rendering
 						if (!cached) {
 							imageMatrix = new PdfMatrix(matrix);
 							image = GraphicRenderer.ScaleImage(node, matrix, imageMatrix);
-							object cacheLock = renderingCache;
-							var cacheLockTaken = false;
-							try {
-								Monitor.Enter(cacheLock, ref cacheLockTaken);
+							lock (renderingCache) {
 								renderingCache[node] = image;
 								renderingCache[image] = imageMatrix;
-							}
-							finally {
-								if (cacheLockTaken) {
-									Monitor.Exit(cacheLock);
-								}
 							}
 						}
 						// With caching off, entries live only for this lookup and each image is
@@ -288,17 +280,9 @@ namespace Mivoza.Pdf.Rendering
 						if (!cached) {
 							imageMatrix = new PdfMatrix(matrix);
 							clipMask = GraphicRenderer.ScaleClipImageMask(node, matrix, imageMatrix);
-							object cacheLock = renderingCache;
-							var cacheLockTaken = false;
-							try {
-								Monitor.Enter(cacheLock, ref cacheLockTaken);
+							lock (renderingCache) {
 								renderingCache[node] = clipMask;
 								renderingCache[clipMask] = imageMatrix;
-							}
-							finally {
-								if (cacheLockTaken) {
-									Monitor.Exit(cacheLock);
-								}
 							}
 						}
 						if (!cacheEnabled)
@@ -349,10 +333,7 @@ namespace Mivoza.Pdf.Rendering
 								DisplayItem = maskItem
 							};
 							mask = GraphicRenderer.ScaleClipImageMask(maskNode, matrix, maskMatrix);
-							object cacheLock = renderingCache;
-							var cacheLockTaken = false;
-							try {
-								Monitor.Enter(cacheLock, ref cacheLockTaken);
+							lock (renderingCache) {
 								renderingCache[node] = maskedImage;
 								// The order image matrix, mask matrix, mask must match the reads
 								// above.
@@ -361,11 +342,6 @@ namespace Mivoza.Pdf.Rendering
 									maskMatrix,
 									mask
 								};
-							}
-							finally {
-								if (cacheLockTaken) {
-									Monitor.Exit(cacheLock);
-								}
 							}
 						}
 						if (!cacheEnabled)
@@ -396,17 +372,9 @@ namespace Mivoza.Pdf.Rendering
 						if (!cached) {
 							imageMatrix = new PdfMatrix(matrix);
 							imageMask = GraphicRenderer.ScaleImageMask(node, matrix, imageMatrix);
-							object cacheLock = renderingCache;
-							var cacheLockTaken = false;
-							try {
-								Monitor.Enter(cacheLock, ref cacheLockTaken);
+							lock (renderingCache) {
 								renderingCache[node] = imageMask;
 								renderingCache[imageMask] = imageMatrix;
-							}
-							finally {
-								if (cacheLockTaken) {
-									Monitor.Exit(cacheLock);
-								}
 							}
 						}
 						if (!cacheEnabled)
