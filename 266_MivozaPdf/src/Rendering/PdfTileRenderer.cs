@@ -235,8 +235,8 @@ namespace Mivoza.Pdf.Rendering
 					var nodeLockTaken = false;
 					try {
 						// Locking on the node lets one thread at a time scale it; a thread that
-						// waited then finds the cached result. Writes also lock the cache because
-						// it may be shared.
+						// waited then finds the cached result. Reads, writes and clears also lock the
+						// cache because it may be shared.
 						Monitor.Enter(lockedNode, ref nodeLockTaken);
 						var cached = false;
 						lock (renderingCache) {
