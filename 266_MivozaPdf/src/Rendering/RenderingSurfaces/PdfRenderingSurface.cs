@@ -287,8 +287,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
 		internal EmulatorEventArgs GetScanlineRenderer(int value)
 		{
-			// The shared cache object is updated in place, so every caller receives the same
-			// instance.
+			// The surface's one scanline renderer is set to the colour in place, so every caller
+			// receives the same instance.
 			scanlineRenderer.SetColor(value);
 			return scanlineRenderer;
 		}
