@@ -7,14 +7,13 @@ namespace PriraTor.Pdf.Toolkits.Mivoza
     {
         Bitonal,
         Grayscale,
-        Colour
-    ,
+        Colour,
         Automatic,
         // Names Core (110) uses; new members.
         BlackAndWhite = Bitonal,
         Color = Colour,
         RGB = Colour,
-}
+    }
 
     /// <summary>
     /// Sets whether merged content goes under or over the page's existing content.
