@@ -193,7 +193,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		}
 
 		/// <summary>
-		/// Builds a width table for a 256-code encoding, where lastColor gives the glyph name for
+		/// Builds a width table for a 256-code encoding, where glyphNames gives the glyph name for
 		/// each code. It is static, so it reads only the shared tables and never the instance
 		/// fields set by SelectFamily.
 		/// </summary>
@@ -291,7 +291,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 					// Reset for each code so that a code with no name or no table entry gets width
 					// 0 rather than the previous code's width.
 					width = 0;
-					// lastColor must hold at least 256 entries. A null entry leaves the width at
+					// glyphNames must hold at least 256 entries. A null entry leaves the width at
 					// 0.
 					string glyphName = glyphNames[i];
 					if (glyphName != null)
