@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			base.AddSaveGraphicsState(gstate, ctm);
 			// The flush must follow the base call, since the base call may change
-			// firstNode, and the value handed over is the one recorded before this
+			// lastNode, and the value handed over is the one recorded before this
 			// operation.
 			this.tileRenderer.RenderNodes(this.lastNode, this.rendererSettings);
 			// Recording after the flush means the next operation hands over this operation's
@@ -199,7 +199,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{     
 			base.AddBeginGroup(color, gstate);
 			// Reference comparison through object skips the flush when the base call left
-			// firstNode unchanged, so repeated colour settings do not hand the same value
+			// lastNode unchanged, so repeated colour settings do not hand the same value
 			// over again.
 			if ((object)lastNode != (object)firstNode)
 			{
@@ -224,7 +224,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void AddBeginTransparencyGroup(double[] color1, double[] color2, PdfRenderingGraphicsState gstate, PdfMatrix gstateCtm, PdfTransparencyGroup softMaskGroup)
 		{
 			// Unlike AddBeginGroup and AddEndGroup, this always flushes, even when
-			// firstNode did not change.
+			// lastNode did not change.
 			base.AddBeginTransparencyGroup(color1, color2, gstate, gstateCtm, softMaskGroup);
 			this.tileRenderer.RenderNodes(this.lastNode, this.rendererSettings);
 			this.lastNode = this.firstNode;
