@@ -97,16 +97,16 @@ namespace Mivoza.Pdf.Render.NetStandard
             AddVertex(x, y, 2);
         }
 
-        internal override void Rewind(int captionHandle)
+        internal override void Rewind(int pathId)
         {
-            cursor = captionHandle;
+            cursor = pathId;
         }
 
         /// <summary>
         /// Copies the pieces produced by the curve splitter into the list, adding fill_mode to
-        /// every flag; lastColor is not read.
+        /// every flag; pathId is not read.
         /// </summary>
-        private void AddCurve(GroupFactory curve, int lastColor = 0, bool filterSet = true)
+        private void AddCurve(GroupFactory curve, int pathId = 0, bool solidPath = true)
         {
             double outPtX = 0;
             double outPtY = 0;
@@ -118,10 +118,10 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             while (!DriveResolver.IsStop((segmentType = curve.Vertex(ref outPtX, ref outPtY, ref fill_mode))))
             {
-                // When filterSet is on and points already exist, a segment that IsMoveTo
+                // When solidPath is on and points already exist, a segment that IsMoveTo
                 // reports on is stored as flag 2, so a curve continues the current path instead of
                 // adding another flag-1 entry.
-                if (DriveResolver.IsMoveTo(segmentType) & filterSet && vertices.Count > 0)
+                if (DriveResolver.IsMoveTo(segmentType) & solidPath && vertices.Count > 0)
                     segmentType = 2 | fill_mode;
 
                 AddVertex(outPtX, outPtY, segmentType | fill_mode);
