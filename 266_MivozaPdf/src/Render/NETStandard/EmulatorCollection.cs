@@ -22,8 +22,6 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         internal EmulatorCollection(double x, double y, int flags)
         {
-            // Constructor order is (x, y, flags), but the fields hold flags, x, y: flags
-            // gets the flags, x gets x, y gets y.
             this.flags = flags;
             this.x = x;
             this.y = y;
