@@ -71,8 +71,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         internal ProjectAttribute next = null;
 
         /// <summary>
-        /// The fields take the constructor arguments in this order: x goes to x, y to
-        /// y, width to cover and height to area.
+        /// x and y are stored as given; width goes to cover and height to area.
         /// </summary>
         internal ProjectAttribute(int x, int y, int width, int height)
         {
