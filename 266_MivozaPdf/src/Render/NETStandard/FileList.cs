@@ -4,8 +4,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
 	/// <summary>
 	/// Collects coverage cells from a path given in 24.8 fixed point (256 units per pixel).
-	/// minX, minY, maxX and maxY hold the min x, min y, max x and max y
-	/// of the cell coordinates.
+	/// minX, minY, maxX and maxY bound the cell coordinates.
 	/// </summary>
 	internal class FileList
 	{
