@@ -65,16 +65,16 @@ public class Connector : IConnector, IAuthenticationFeature, IConnectionTestFeat
 
 	private static ConnectionSettings LoadSettings(ISettings action_settings)
 	{
-		string text = null;
+		string serviceUrl = null;
 		if (!string.IsNullOrEmpty(action_settings[SERVICE_URL].Value))
 		{
-			text = action_settings[SERVICE_URL].Value.TrimEnd('/') + "/";
+			serviceUrl = action_settings[SERVICE_URL].Value.TrimEnd('/') + "/";
 		}
-		// An empty Service URL leaves text null and the Uri constructor throws here; callers catch
+		// An empty Service URL leaves serviceUrl null and the Uri constructor throws here; callers catch
 		// that and report it as a failure.
 		return new ConnectionSettings
 		{
-			ServiceUrl = new Uri(text),
+			ServiceUrl = new Uri(serviceUrl),
 			ClientId = action_settings[CLIENT_ID].Value,
 			ClientSecret = action_settings[CLIENT_SECRET].Value,
 			Username = action_settings[USER_NAME].Value
