@@ -30,15 +30,15 @@ namespace Mivoza.Pdf.NetStandard
         internal int idList;
 
         /// <summary>Starts inflating.</summary>
-        internal int InitInflate(bool expectHeader)
+        internal int InitializeInflate(bool expectHeader)
         {
             finished = false;
             return 0;
         }
 
         /// <summary>Starts deflating at the level (0..9).</summary>
-        internal int InitDeflate(System.Enum level, bool writeHeader) => InitDeflate(System.Convert.ToInt32(level), writeHeader);
-        internal int InitDeflate(int level, bool writeHeader)
+        internal int InitializeDeflate(System.Enum level, bool writeHeader) => InitializeDeflate(System.Convert.ToInt32(level), writeHeader);
+        internal int InitializeDeflate(int level, bool writeHeader)
         {
             this.level = level;
             compressor = new ZLibStream(pending, level <= 0 ? CompressionLevel.NoCompression : level <= 3 ? CompressionLevel.Fastest : level >= 9 ? CompressionLevel.SmallestSize : CompressionLevel.Optimal, true);
@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.NetStandard
         internal int Deflate(QueueLayout flush)
         {
             if (compressor == null && !finished)
-                InitDeflate(level, true);
+                InitializeDeflate(level, true);
             if (filterSet > 0 && compressor != null)
             {
                 compressor.Write(captionHandle, lastColor, filterSet);

@@ -30,12 +30,12 @@ namespace Mivoza.Pdf.NetStandard
 					codec = new DomainOptions();
 					if (mode == ActionSet.lastColor)
 					{
-						codec.InitInflate(true);
+						codec.InitializeInflate(true);
 					}
 					else
 					{
 						codec.idList = (int)strategy;
-						int status = codec.InitDeflate(level, true);
+						int status = codec.InitializeDeflate(level, true);
 					}
 				}
 				return codec;
