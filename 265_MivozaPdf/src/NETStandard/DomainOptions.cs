@@ -1,7 +1,7 @@
 // Missing from the shipped part: written for the build from its callers. The zlib codec state
-// behind the library's Deflate stream: input buffer/index/count (captionHandle, lastColor,
-// filterSet) and output buffer/index/space (line, childWindow, lineDisposed); Deflate
-// deflates and Inflate inflates, returning 0 (progress), 1 (stream end) or -5 (no
+// behind the library's Deflate stream: input buffer/index/count (inputBuffer, nextIn,
+// availableBytesIn) and output buffer/index/space (outputBuffer, nextOut, availableBytesOut);
+// Deflate deflates and Inflate inflates, returning 0 (progress), 1 (stream end) or -5 (no
 // progress possible), like zlib. The compression itself is System.IO.Compression's.
 using System;
 using System.IO;
@@ -19,15 +19,15 @@ namespace Mivoza.Pdf.NetStandard
         private long inflatedEmitted;
         private int level = 6;
 
-        internal byte[] captionHandle;
-        internal int lastColor;
-        internal int filterSet;
-        internal byte[] line;
-        internal int childWindow;
-        internal int lineDisposed;
+        internal byte[] inputBuffer;
+        internal int nextIn;
+        internal int availableBytesIn;
+        internal byte[] outputBuffer;
+        internal int nextOut;
+        internal int availableBytesOut;
 
         /// <summary>The compression strategy (kept for the caller; the level decides here).</summary>
-        internal int idList;
+        internal int strategy;
 
         /// <summary>Starts inflating.</summary>
         internal int InitializeInflate(bool expectHeader)
@@ -51,11 +51,11 @@ namespace Mivoza.Pdf.NetStandard
         {
             if (compressor == null && !finished)
                 InitializeDeflate(level, true);
-            if (filterSet > 0 && compressor != null)
+            if (availableBytesIn > 0 && compressor != null)
             {
-                compressor.Write(captionHandle, lastColor, filterSet);
-                lastColor += filterSet;
-                filterSet = 0;
+                compressor.Write(inputBuffer, nextIn, availableBytesIn);
+                nextIn += availableBytesIn;
+                availableBytesIn = 0;
             }
             if (flush == QueueLayout.line && compressor != null)
             {
@@ -76,11 +76,11 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>Inflates what has arrived so far.</summary>
         internal int Inflate(QueueLayout flush)
         {
-            if (filterSet > 0)
+            if (availableBytesIn > 0)
             {
-                inflateInput.Write(captionHandle, lastColor, filterSet);
-                lastColor += filterSet;
-                filterSet = 0;
+                inflateInput.Write(inputBuffer, nextIn, availableBytesIn);
+                nextIn += availableBytesIn;
+                availableBytesIn = 0;
             }
             bool complete = false;
             var output = new MemoryStream();
@@ -109,13 +109,13 @@ namespace Mivoza.Pdf.NetStandard
         private int Drain()
         {
             int available = (int)(pending.Length - pendingRead);
-            int n = Math.Min(available, lineDisposed);
+            int n = Math.Min(available, availableBytesOut);
             if (n > 0)
             {
-                Array.Copy(pending.GetBuffer(), pendingRead, line, childWindow, n);
+                Array.Copy(pending.GetBuffer(), pendingRead, outputBuffer, nextOut, n);
                 pendingRead += n;
-                childWindow += n;
-                lineDisposed -= n;
+                nextOut += n;
+                availableBytesOut -= n;
             }
             return n;
         }

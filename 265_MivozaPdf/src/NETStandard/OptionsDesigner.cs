@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.NetStandard
 			this.stream = stream;
 			this.mode = mode;
 			this.level = level;
-			Codec.filterSet = 0;
+			Codec.availableBytesIn = 0;
 		}
 		private DomainOptions Codec
 		{
@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.NetStandard
 					}
 					else
 					{
-						codec.idList = (int)strategy;
+						codec.strategy = (int)strategy;
 						int status = codec.InitializeDeflate(level, true);
 					}
 				}
@@ -79,17 +79,17 @@ namespace Mivoza.Pdf.NetStandard
 				throw new ArgumentOutOfRangeException("count");
 			}
 			int result = 0;
-			codec.line = buffer;
-			codec.childWindow = offset;
-			codec.lineDisposed = count;
-			codec.captionHandle = WorkBuffer;
+			codec.outputBuffer = buffer;
+			codec.nextOut = offset;
+			codec.availableBytesOut = count;
+			codec.inputBuffer = WorkBuffer;
 			do
 			{
-				if (codec.filterSet == 0 && !endOfInput)
+				if (codec.availableBytesIn == 0 && !endOfInput)
 				{
-					codec.lastColor = 0;
-					codec.filterSet = stream.Read(workBuffer, 0, workBuffer.Length);
-					if (codec.filterSet == 0)
+					codec.nextIn = 0;
+					codec.availableBytesIn = stream.Read(workBuffer, 0, workBuffer.Length);
+					if (codec.availableBytesIn == 0)
 					{
 						endOfInput = true;
 					}
@@ -103,12 +103,12 @@ namespace Mivoza.Pdf.NetStandard
 				{
 					return 0;
 				}
-				if ((endOfInput || result == 1) && codec.lineDisposed == count)
+				if ((endOfInput || result == 1) && codec.availableBytesOut == count)
 				{
 					break;
 				}
-			} while (codec.lineDisposed > 0 && (!endOfInput && result == 0));
-			if (codec.lineDisposed > 0)
+			} while (codec.availableBytesOut > 0 && (!endOfInput && result == 0));
+			if (codec.availableBytesOut > 0)
 			{
 				if (endOfInput && (int)mode == 0)
 				{
@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.NetStandard
 					}
 				}
 			}
-			result = count - codec.lineDisposed;
+			result = count - codec.availableBytesOut;
 			return result;
 		}
 		internal int ConnectGroup(byte[] buffer, int offset, int count)
@@ -128,25 +128,25 @@ namespace Mivoza.Pdf.NetStandard
 			{
 				return 0;
 			}
-			Codec.captionHandle = buffer;
-			codec.lastColor = offset;
-			codec.filterSet = count;
+			Codec.inputBuffer = buffer;
+			codec.nextIn = offset;
+			codec.availableBytesIn = count;
 			bool done = false;
 			do
 			{
-				codec.line = WorkBuffer;
-				codec.childWindow = 0;
-				codec.lineDisposed = workBuffer.Length;
+				codec.outputBuffer = WorkBuffer;
+				codec.nextOut = 0;
+				codec.availableBytesOut = workBuffer.Length;
 				int status = (int)mode == 0 ? codec.Deflate(flushMode) : codec.Inflate(flushMode);
 				if (status != 0 && status != 1)
 				{
 					return 0;
 				}
-				stream.Write(workBuffer, 0, workBuffer.Length - codec.lineDisposed);
-				done = ((codec.filterSet == 0 && codec.lineDisposed != 0) || workBuffer.Length - codec.lineDisposed == 0);
+				stream.Write(workBuffer, 0, workBuffer.Length - codec.availableBytesOut);
+				done = ((codec.availableBytesIn == 0 && codec.availableBytesOut != 0) || workBuffer.Length - codec.availableBytesOut == 0);
 			}
 			while (!done);
-			return codec.filterSet;
+			return codec.availableBytesIn;
 		}
 		internal void AttachXmlFile()
 		{
@@ -157,19 +157,19 @@ namespace Mivoza.Pdf.NetStandard
 			bool done = false;
 			do
 			{
-				codec.line = WorkBuffer;
-				codec.childWindow = 0;
-				codec.lineDisposed = workBuffer.Length;
+				codec.outputBuffer = WorkBuffer;
+				codec.nextOut = 0;
+				codec.availableBytesOut = workBuffer.Length;
 				int status = (int)mode == 0 ? codec.Deflate(QueueLayout.line) : codec.Inflate(QueueLayout.line);
 				if (status != 1 && status != 0)
 				{
 					return;
 				}
-				if (workBuffer.Length - codec.lineDisposed > 0)
+				if (workBuffer.Length - codec.availableBytesOut > 0)
 				{
-					stream.Write(workBuffer, 0, workBuffer.Length - codec.lineDisposed);
+					stream.Write(workBuffer, 0, workBuffer.Length - codec.availableBytesOut);
 				}
-				done = ((codec.filterSet == 0 && codec.lineDisposed != 0) || workBuffer.Length - codec.lineDisposed == 0);
+				done = ((codec.availableBytesIn == 0 && codec.availableBytesOut != 0) || workBuffer.Length - codec.availableBytesOut == 0);
 			}
 			while (!done);
 		}
