@@ -161,7 +161,7 @@ namespace Mivoza.Pdf.NetStandard
 				dummy = stream.Seek(-1, SeekOrigin.Current);
 			}
 
-		} // ExtGStateResourceName
+		} // SkipWhitespace
 
 		/// <summary>
 		/// Consumes a comment up to and including the first CR or LF; a CR LF pair leaves the LF
@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.NetStandard
 
 			} while (input != '\r' && input != -1);
 
-		} // Merge
+		} // SkipComment
 
 		/// <summary>
 		/// Reads a number into the buffer. After a leading sign or digit, signs and digits are
@@ -310,7 +310,7 @@ namespace Mivoza.Pdf.NetStandard
 
 			return n;
 
-		} // ReadByte
+		} // ReadNumber
 
 		/// <summary>
 		/// Reads a name up to a delimiter or whitespace, which is pushed back. "#41" decodes to the
@@ -468,7 +468,7 @@ namespace Mivoza.Pdf.NetStandard
 
 			return n;
 
-		} // BaseStream
+		} // ReadName
 
 		/// <summary>
 		/// Reads a literal string after its opening '('. Nesting is counted, so only the ')' that
@@ -632,7 +632,7 @@ namespace Mivoza.Pdf.NetStandard
 			// holding the full buffer length.
 			return lengthToRead;
 
-		} // ReadBytes
+		} // ReadLiteralString
 
 		/// <summary>
 		/// Reads a hex string until '&gt;' or end of stream. Whitespace and other non-hex bytes are
@@ -715,7 +715,7 @@ namespace Mivoza.Pdf.NetStandard
 			} // while
 
 			return lengthToWrite;
-		} // Name
+		} // ReadHexString
 
 		/// <summary>
 		/// Returns the next token's length and sets its type; whitespace and comments are skipped
@@ -864,6 +864,6 @@ namespace Mivoza.Pdf.NetStandard
 			tokenType = DirectoryService.previousLock;
 			return -1;
 
-		} // Value
+		} // NextToken
 	} // OptionsQueue
 }
