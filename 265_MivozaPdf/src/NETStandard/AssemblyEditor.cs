@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.NetStandard
 
 			return builder.ToString();
 
-		} // ToVisualPoint
+		} // GenerateContext
 
 		private static bool ContainsAny
 		(
