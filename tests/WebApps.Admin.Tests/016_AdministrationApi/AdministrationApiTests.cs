@@ -14,6 +14,7 @@ using PriraTor.WebApps.Administration.API.Models;
 using PriraTor.WebApps.Administration.API.Models.Authentication;
 using PriraTor.WebApps.Administration.API.Models.Notifications;
 using PriraTor.WebApps.Administration.API.Models.Reporting.Configuration;
+using PriraTor.WebApps.Administration.API.Requests.Authentication;
 using PriraTor.WebApps.Administration.API.Requests.Authentication.LocalUsers;
 using PriraTor.WebApps.Administration.API.Requests.Authentication.ServiceKeys;
 using PriraTor.WebApps.Administration.API.Requests.General;
@@ -120,6 +121,17 @@ public class AdministrationApiTests : IDisposable
         Assert.Equal(["1", "3"], stored.RemindDays);
         Assert.Equal(("07:45", "09:00", 2526), (saved.ReminderTime, saved.DigestTime, saved.SmtpPort));
         Assert.Null(saved.SmtpPassword);
+    }
+
+    [Fact]
+    public async Task Provider_settings_store_a_new_openid_secret_encrypted_like_the_binding_password()
+    {
+        await send(new SetProviderSettings(new AdminAuthenticationSettings { BindingPassword = "Bind#Pass", OpenIdSecret = "Client#Secret" }));
+
+        var stored = reloaded().AuthenticationSettings;
+        var encryption = _services.GetRequiredService<IEncryptionHelper>();
+        Assert.NotEqual("Client#Secret", stored.OpenIdSecret);
+        Assert.Equal(("Bind#Pass", "Client#Secret"), (encryption.Decrypt(stored.BindingPassword), encryption.Decrypt(stored.OpenIdSecret)));
     }
 
     [Fact]

@@ -42,11 +42,10 @@ public class SetProviderSettingsHandler : IRequestHandler<SetProviderSettings, U
         settings.OpenIdTenant = request.Settings.OpenIdTenant;
         settings.OAuthProviderId = request.Settings.OAuthProviderId;
         settings.InheritProviderManagers = request.Settings.InheritProviderManagers;
-        // Same rule for the OpenID secret: empty keeps the stored value, but a new value is stored
-        // as given, without encryption.
+        // Same rule for the OpenID secret: empty keeps the stored value; a new value is encrypted.
         if (!string.IsNullOrEmpty(request.Settings.OpenIdSecret))
         {
-            settings.OpenIdSecret = request.Settings.OpenIdSecret;
+            settings.OpenIdSecret = _encryption.Encrypt(request.Settings.OpenIdSecret);
         }
         // Persists all fields at once after every assignment above.
         await _settingsManager.Save(true);
