@@ -3,9 +3,12 @@ using System.Net;
 using System.Security.Claims;
 using System.Security.Principal;
 using MediatR;
+using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
+using PriraTor.WebApps.Administration.API.Controllers.Apps;
+using PriraTor.WebApps.Administration.API.Models.Apps.Classification;
 using PriraTor.WebApps.Administration.API.Requests.Pages;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
@@ -14,6 +17,7 @@ using PriraTor.WebApps.Administration.Infrastructure.Services;
 using PriraTor.WebApps.Authorization;
 using PriraTor.WebApps.Authorization.Executors;
 using PriraTor.WebApps.Authorization.PermissionService;
+using PriraTor.WebApps.License;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;
 
 namespace WebApps.Admin.Tests.AdministrationApi;
@@ -48,6 +52,7 @@ public sealed class PagesTests : IDisposable
             .AddSingleton<IPageCloner<IAppPage>, IndexingPageCloner>()
             .AddSingleton<IPageCloner, PageCloner>()
             .AddSingleton<IPageService, LegacyPageService>()
+            .AddSingleton<ILicenseService, UnlicensedService>()
             .AddMediatR(cfg => cfg.RegisterServicesFromAssembly(typeof(GetAppPagesRequest).Assembly))
             .BuildServiceProvider();
     }
@@ -74,5 +79,22 @@ public sealed class PagesTests : IDisposable
         Assert.Equal([("invoices", "Invoices"), ("leave", "Leave")], listed.Select(p => (p.Id, p.Name)));
         var stored = new SettingsManager(Path.Combine(_root, "settings.xml"), Path.Combine(_root, "settings.bak"), new FileSystem(), null).Cached;
         Assert.Equal(["invoices"], stored.AppPages.Select(p => p.Id));
+    }
+
+    [Fact]
+    public async Task A_classification_page_created_with_an_id_already_used_is_a_bad_request()
+    {
+        var created = await new AdministrationAppsClassificationController(mediator).CreatePage(new ClassificationPage { Id = "invoices", Name = "Sorting" });
+
+        Assert.IsType<BadRequestObjectResult>(created);
+        Assert.Equal(["Invoices", "Leave"], (await mediator.Send(new GetAppPagesRequest())).Select(p => p.Name));
+    }
+
+    private sealed class UnlicensedService : ILicenseService
+    {
+        public bool EnabledPagesOverModuleLimit(string moduleType) => true;
+        public IModuleLicense GetModuleLicense(IModule module) => throw new NotSupportedException();
+        public int GetUsedInstances(IModule module, bool enabledOnly = false) => throw new NotSupportedException();
+        public (IModuleLicense license, int used) GetModuleLicenceAndEnabledUsedInstanceCount(string moduleType) => throw new NotSupportedException();
     }
 }

@@ -45,14 +45,14 @@ namespace PriraTor.WebApps.Administration.API.Requests.Apps.Classification.Handl
 
         public async Task<DomainOperationResult> Handle(CreateClassificationPageRequest request, CancellationToken cancellationToken)
         {
-            // Throws InvalidOperationException on a duplicate id before validate runs its own
-            // duplicate check.
-            await guardExisting(request);
+            // A duplicate id gives validate's error result; guardExisting throws only if the pages
+            // change in between.
             var result = validate(request);
             if (result.NotSuccessful)
             {
                 return result.WithValue<Models.Apps.Classification.ClassificationPage>(null);
             }
+            await guardExisting(request);
 
             // The page goes into the cached AppPages list before Save, so Save writes it along
             // with the other settings.
