@@ -3,6 +3,7 @@ using System.Security.Claims;
 using System.Security.Principal;
 using MediatR;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
@@ -122,6 +123,24 @@ public sealed class IndexingPageActionsTests : IDisposable
         var storedImport = Assert.IsType<StoredImports.FileSystemImportConfiguration>(Assert.Single(stored.Imports));
         Assert.Equal((import.Id, "/data/inbox", StoredImports.FileSystemDepthModeConfig.Root), (storedImport.Id, storedImport.ImportDirectory, storedImport.Depth));
         Assert.Equal("/data/done", Assert.IsType<StoredImports.Cleanups.MoveCleanupConfiguration>(storedImport.Cleanup).MoveDestination);
+    }
+
+    [Fact]
+    public async Task An_action_template_asked_for_two_pages_in_turn_gives_each_page_its_own_output_folder()
+    {
+        using var services = new ServiceCollection()
+            .AddSingleton(new ConfigurationService(new ConfigurationBuilder().Build(), newSettings()))
+            .AddMediatR(cfg => cfg.RegisterServicesFromAssembly(typeof(AdministrationAppsIndexingController).Assembly))
+            .BuildServiceProvider();
+        var controller = new AdministrationAppsIndexingController(services.GetRequiredService<IMediator>());
+        var templates = (IndexingCustomActionSummary[])((OkObjectResult)await controller.GetActionTemplates(default)).Value!;
+        var submit = templates.Single(t => t.Name == "Submit").Id;
+
+        var invoices = (IndexingCustomAction)((OkObjectResult)await controller.GetActionTemplate(submit, new IndexingPage { Id = "invoices" }, default)).Value!;
+        var receipts = (IndexingCustomAction)((OkObjectResult)await controller.GetActionTemplate(submit, new IndexingPage { Id = "receipts" }, default)).Value!;
+
+        Assert.Equal("~/App_Data/RIA/invoices/submit", invoices.Stages!.OfType<IndexingCustomActionFilesystemStage>().Single().Directory);
+        Assert.Equal("~/App_Data/RIA/receipts/submit", receipts.Stages!.OfType<IndexingCustomActionFilesystemStage>().Single().Directory);
     }
 
     private sealed class RecordingQueueCreator : IQueueCreator

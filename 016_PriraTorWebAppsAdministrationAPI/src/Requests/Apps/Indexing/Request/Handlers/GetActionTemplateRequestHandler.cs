@@ -1,4 +1,5 @@
 using MediatR;
+using Newtonsoft.Json;
 using System.Net;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;
 using PriraTor.WebApps.Administration.Infrastructure.Services;
@@ -20,13 +21,15 @@ public class GetActionTemplateRequestHandler : IRequestHandler<GetActionTemplate
     public Task<IndexingCustomAction> Handle(GetActionTemplateRequest request, CancellationToken cancellationToken)
     {
         // Templates come from a static array shared by every request, so the stage changes below
-        // are made on that shared instance and remain for later requests.
+        // are made on a copy of the template, leaving the shared instance as built.
         var template = GetActionTemplatesRequestHandler.ActionTemplates.FirstOrDefault(a => a.Id == request.Id);
 
         if (template == null)
         {
             return Task.FromException<IndexingCustomAction>(new HttpResponseException(HttpStatusCode.NotFound));
         }
+
+        template = JsonConvert.DeserializeObject<IndexingCustomAction>(JsonConvert.SerializeObject(template))!;
         
         if (template.Stages.Any(y => y is IndexingCustomActionFilesystemStage))
         {
