@@ -9,6 +9,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 using Newtonsoft.Json;
 using PriraTor.WebApps.Administration.API.Controllers;
 using PriraTor.WebApps.Administration.API.Controllers.Features;
+using PriraTor.WebApps.Administration.API.Models.Features.Quota;
 using PriraTor.WebApps.Administration.API.Models.Features.QuotaBreakdown;
 using PriraTor.WebApps.Administration.API.Models.Reporting;
 using PriraTor.WebApps.Administration.API.Requests.Reporting.Handlers;
@@ -18,19 +19,22 @@ using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Reporting;
 using PriraTor.WebApps.Administration.Storage;
 using PriraTor.WebApps.Administration.Storage.Dto.Reports;
+using PriraTor.WebApps.Indexing.Throughput;
+using PriraTor.WebApps.Indexing.Throughput.Queries;
 using PriraTor.WebApps.License;
 using PriraTor.WebApps.Reporting.Core;
 using PriraTor.WebApps.Reporting.Service;
 using PriraTor.WebApps.Seedwork.API.Mime;
 using FormPool = PriraTor.WebApps.Administration.Storage.Dto.Throughput.Forms.PoolDto;
 using FormQuota = PriraTor.WebApps.Administration.Storage.Dto.Throughput.Forms.QuotaEntryDto;
+using IndexingPool = PriraTor.WebApps.Administration.Storage.Dto.Throughput.Indexing.PoolDto;
 
 namespace WebApps.Admin.Tests.AdministrationApi;
 
 /// <summary>
 /// The reports the reporting service (080) stored, listed, viewed and downloaded through the administration
-/// API's reporting controller, and the forms quota of a period broken down per page through its quota
-/// controller, over the settings store (019) on SQLite.
+/// API's reporting controller, and the forms quota of a period broken down per page and the indexing pools
+/// listed a page at a time through its quota controller, over the settings store (019) on SQLite.
 /// </summary>
 public sealed class StoredReportsAndQuotaTests : IDisposable
 {
@@ -121,4 +125,52 @@ public sealed class StoredReportsAndQuotaTests : IDisposable
         Assert.All(breakdown.Results, r => Assert.Equal(pool.Id, r.PoolId));
         Assert.Null(none);
     }
+
+    [Fact]
+    public async Task Expired_indexing_pools_since_a_day_are_paged_over_the_pools_expiring_after_it()
+    {
+        var expiries = new[] { 2020, 2021, 2022, 2023, 2024 }.Select(year => new DateTime(year, 6, 30)).ToArray();
+        _storage.IndexingPools.AddRange(expiries.Select(expiry => new IndexingPool { Id = Guid.NewGuid(), Expiry = expiry, Quota = 100 }));
+        await _storage.SaveChangesAsync();
+        using var services = new ServiceCollection()
+            .AddSingleton(_storage)
+            .AddSingleton<ILicenseManager>(new IndexingQuotaLicence(new DateTime(2026, 6, 30)))
+            .AddTransient<IQuotaFacade>(sp => new QuotaFacade(sp.GetRequiredService<ILicenseManager>(), sp.GetRequiredService<IMediator>(), null!, null!))
+            .AddMediatR(cfg => cfg.RegisterServicesFromAssemblies(typeof(AdministrationQuotaController).Assembly, typeof(GetPoolsQueryHandler).Assembly))
+            .BuildServiceProvider();
+        var quota = new AdministrationQuotaController(services.GetRequiredService<IMediator>());
+
+        var page = (IndexingPoolSummary[])Assert.IsType<OkObjectResult>(
+            await quota.GetIndexingQuota(default, expired: true, since: new DateTimeOffset(2022, 1, 1, 0, 0, 0, TimeSpan.Zero), take: 2)).Value!;
+
+        Assert.Equal(expiries[2..4], page.Select(p => p.Expiry));
+    }
+}
+
+/// <summary>A licence whose indexing quota period ends on the given day; it licenses nothing else.</summary>
+internal sealed class IndexingQuotaLicence(DateTime indexingQuotaExpiry) : ILicenseManager, ILicenseQuota
+{
+    public void Load(Stream stream) => throw new NotSupportedException();
+    public PriraTor.WebApps.Licensing.License License => null!;
+    public ILicenseQuota LicenseQuota => this;
+    public ILicenseStatus Status => null!;
+    public string HostName => "localhost";
+    public bool TryGetModule(string name, out PriraTor.WebApps.Licensing.Module module)
+    {
+        module = null!;
+        return false;
+    }
+
+    public DateTime? IndexingQuotaExpiry => indexingQuotaExpiry;
+    public DateTime? FormsQuotaExpiry => null;
+    public DateTime? AppCreditQuotaExpiry => null;
+    public DateTime? CaptureQuotaExpiry => null;
+    public string IndexingQuotaPeriod => null!;
+    public string FormsQuotaPeriod => null!;
+    public string AppCreditQuotaPeriod => null!;
+    public string CaptureQuotaPeriod => null!;
+    public bool AppCreditQuotaOverageAllowed => false;
+    public bool CaptureQuotaOverageAllowed => false;
+    public bool FormsQuotaOverageAllowed => false;
+    public bool IndexingQuotaOverageAllowed => false;
 }

@@ -61,16 +61,16 @@ namespace PriraTor.WebApps.Administration.API.Requests.Features.Quota.Handlers
             // Expired selects which pool set is read; the two sets are never merged.
             var pools = request.Expired ? await _facade.ExpiredPools() : await _facade.ActivePools();
 
-            pools = pools.OrderBy(summary => summary.Expiry);
-            pools = pools.Skip(request.Skip);
-            // Paging runs before the Since filter, so a page can hold fewer items than Take; with
-            // Skip 20, Take 0 the result is items 21 to 40, then filtered.
-            pools = pools.Take(request.Take > 0 && request.Take <= 20 ? request.Take : 20);
-
             if (request.Since.HasValue)
             {
                 pools = pools.Where(p => p.Expiry > request.Since.Value);
             }
+
+            pools = pools.OrderBy(summary => summary.Expiry);
+            pools = pools.Skip(request.Skip);
+            // Paging runs after the Since filter; with Skip 20, Take 0 the result is the filtered
+            // items 21 to 40.
+            pools = pools.Take(request.Take > 0 && request.Take <= 20 ? request.Take : 20);
 
             return pools;
         }

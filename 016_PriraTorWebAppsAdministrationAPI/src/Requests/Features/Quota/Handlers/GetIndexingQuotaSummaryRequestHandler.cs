@@ -60,16 +60,15 @@ namespace PriraTor.WebApps.Administration.API.Requests.Features.Quota.Handlers
         {
             var pools = request.Expired ? await _facade.ExpiredPools() : await _facade.ActivePools();
 
-            pools = pools.OrderBy(summary => summary.Expiry);
-            pools = pools.Skip(request.Skip);
-            // Paging runs before the Since filter, so a page can hold fewer items than Take; Take
-            // 0 or above 20 yields up to 20.
-            pools = pools.Take(request.Take > 0 && request.Take <= 20 ? request.Take : 20);
-
             if (request.Since.HasValue)
             {
                 pools = pools.Where(p => p.Expiry > request.Since.Value);
             }
+
+            pools = pools.OrderBy(summary => summary.Expiry);
+            pools = pools.Skip(request.Skip);
+            // Take 0 or above 20 yields up to 20.
+            pools = pools.Take(request.Take > 0 && request.Take <= 20 ? request.Take : 20);
 
             return pools;
         }
