@@ -36,6 +36,9 @@ public class IntegrationProviderFactory : IIntegrationProviderFactory
         return new IntegrationProvider(instance, _client.Value);
     }
 
+    /// <summary>The provider of the instance as given, with its settings as they stand, whether or not the service holds it.</summary>
+    public IIntegrationProvider Create(IIntegrationInstance instance) => new IntegrationProvider(instance, _client.Value);
+
     private sealed class IntegrationProvider : IIntegrationProvider
     {
         private readonly IIntegrationInstance _instance;

@@ -4,9 +4,10 @@
 // instances configured on it (GET integrations, GET integrations/{id}; 404 for another id), an integration type's
 // upload actions (GET integrations/{id}/upload) and their default properties
 // (POST integrations/{id}/upload/{action}/properties/default), and upload tasks (POST tasks, POST
-// tasks/{id}/files?fileName=, POST tasks/{id}/start, GET tasks/{id}, GET tasks?after=). A started task with a file
-// is handed to the route's import queue (status AwaitingImport); one without a file fails. With an API key set,
-// a request must carry it in "X-Api-Key" or gets 401. What it receives is recorded.
+// tasks/{id}/files?fileName=, POST tasks/{id}/start, GET tasks/{id}, GET tasks?after=), and a user's sign-in check
+// (POST integrations/{id}/auth/check, answered SUCCESS). A started task with a file is handed to the route's import
+// queue (status AwaitingImport); one without a file fails. With an API key set, a request must carry it in
+// "X-Api-Key" or gets 401. What it receives is recorded.
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
@@ -32,6 +33,9 @@ public sealed class IntegrationServicesServer : IAsyncDisposable
     public List<IntegrationType> Types { get; } = new();
 
     public List<IntegrationDescription> Integrations { get; } = new();
+
+    /// <summary>The sign-in checks received: the integration id of the path and the request.</summary>
+    public List<(string Id, CheckUserAuthRequest Request)> AuthChecks { get; } = new();
 
     /// <summary>The files received, by task id.</summary>
     public Dictionary<Guid, (string Name, byte[] Content)> Files { get; } = new();
@@ -97,6 +101,12 @@ public sealed class IntegrationServicesServer : IAsyncDisposable
         });
         _app.MapGet("/tasks/{id:guid}", (Guid id) => _tasks.TryGetValue(id, out var task) ? Json(task) : Results.NotFound());
         _app.MapGet("/tasks", (DateTime? after) => Json(_tasks.Values.Where(t => after == null || t.Updated >= after).ToList()));
+        _app.MapPost("/integrations/{id}/auth/check", async (string id, HttpRequest request) =>
+        {
+            var check = JsonConvert.DeserializeObject<CheckUserAuthRequest>(await new StreamReader(request.Body).ReadToEndAsync(), _json)!;
+            lock (AuthChecks) AuthChecks.Add((id, check));
+            return Json(new CheckUserAuthResponse { StatusCode = StatusCode.SUCCESS, Errors = [] });
+        });
     }
 
     private static IResult Json(object value) => Results.Content(JsonConvert.SerializeObject(value, _json), "application/json");

@@ -27,6 +27,7 @@ public class BrilelinModule : Module
         // IIntegrationProviderFactory.
         builder.RegisterType<IntegrationProviderFactory>()
                .As<IIntegrationProviderFactory>()
+               .AsSelf()
                .InstancePerLifetimeScope();
 
         builder.RegisterType<AuthenticationIntegrationHandlerFactory>()

@@ -34,7 +34,7 @@ namespace PriraTor.WebApps.Administration.API.Requests.Integrations.BRILELIN.Han
     /// </summary>
     public class CheckIntegrationLoginRequestHandler : IRequestHandler<CheckIntegrationLoginRequest, CheckIntegrationLoginResponse>
     {
-        private readonly IIntegrationProviderFactory _integrationProviderFactory;
+        private readonly IntegrationProviderFactory _integrationProviderFactory;
         private readonly IProfileService _profileService;
         private readonly System.Security.Principal.IPrincipal _user;
         private readonly Session.ISessionAccessor _sessionAccessor;
@@ -42,7 +42,7 @@ namespace PriraTor.WebApps.Administration.API.Requests.Integrations.BRILELIN.Han
         private readonly IConnectionStringService _connectionStringService;
         private readonly SettingsModel _settingsModel;
 
-        public CheckIntegrationLoginRequestHandler(IIntegrationProviderFactory integrationProviderFactory,
+        public CheckIntegrationLoginRequestHandler(IntegrationProviderFactory integrationProviderFactory,
             IProfileService profileService,
             System.Security.Principal.IPrincipal user,
             Session.ISessionAccessor sessionAccessor,
@@ -130,9 +130,9 @@ namespace PriraTor.WebApps.Administration.API.Requests.Integrations.BRILELIN.Han
             WebApps.Integrations.Authentication.ClientAuthorisation clientAuthorisation, IDictionary<string, string>? overrides, IFilterContext passwordFilter)
         {
             var options = new IntegrationOptions(filter, clientAuthorisation, overrides, passwordFilter);
-            // The provider is created from the instance Id, not from the edited settings assembled
-            // above.
-            var integrationProvider = await _integrationProviderFactory.CreateAsync(instance.Id, cancellationToken);
+            // The provider is created from the instance assembled above, so its edited settings are
+            // checked, whether or not it has been saved.
+            var integrationProvider = _integrationProviderFactory.Create(instance);
             
             var response = await integrationProvider.CheckUserAuth(options, cancellationToken);
 
