@@ -3,12 +3,16 @@ using System.Net;
 using MediatR;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
+using PriraTor.WebApps.Administration.API.Models.Integrations.Connectors;
 using PriraTor.WebApps.Administration.API.Requests.Indexing;
 using PriraTor.WebApps.Administration.API.Requests.Integrations.Connectors;
+using PriraTor.WebApps.Administration.API.Requests.Integrations.Connectors.Handlers;
 using PriraTor.WebApps.Administration.Fields.Integration;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
 using PriraTor.WebApps.Connectors;
+using PriraTor.WebApps.Encryption;
 using PriraTor.WebApps.Indexing.Processing.ProcessingV2;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;
 using PriraTor.WebApps.Seedwork.API.TemporaryFiles;
@@ -78,5 +82,31 @@ public sealed class ProcessingAndConnectorsTests : IDisposable
         var refused = await Assert.ThrowsAsync<HttpResponseException>(() => mediator.Send(new DeleteConnectorInstanceRequest { Id = connector }));
 
         Assert.Equal((int)HttpStatusCode.BadRequest, refused.Status);
+    }
+
+    [Fact]
+    public async Task A_created_connector_instance_comes_back_with_its_password_as_entered()
+    {
+        // The connectors folder holds one folder per plug-in, named as its assembly: this test assembly.
+        var testAssembly = typeof(SecretConnector).Assembly.Location;
+        var connectorsFolder = Directory.CreateDirectory(Path.Combine(_root, "connectors")).FullName;
+        Directory.CreateSymbolicLink(Path.Combine(connectorsFolder, Path.GetFileNameWithoutExtension(testAssembly)), Path.GetDirectoryName(testAssembly)!);
+        var catalogue = new CatalogueFile(Path.Combine(_root, "catalogue.json"), NullLogger.Instance);
+        catalogue.Refresh(connectorsFolder);
+        using var manager = new ConnectorsManager(NullLoggerFactory.Instance, TimeSpan.FromMinutes(10));
+        Assert.True(manager.LoadFromCatalogue(catalogue.Assemblies));
+        var encryption = new LegacyEncryptionHelper(new FileSystem(), Path.Combine(_root, "key"));
+        var handler = new CreateConnectorInstanceHandler(encryption, new ConnectorsService(NullLoggerFactory.Instance, manager),
+            _services.GetRequiredService<ConnectorInstancesManager>());
+
+        var created = await handler.Handle(new CreateConnectorInstanceRequest
+        {
+            Name = "Archive", Description = "", ConnectorId = "test-secret",
+            ConnectionSettings = [new ConnectorSetting { Id = "UserName", Value = "archivist" }, new ConnectorSetting { Id = "Password", Value = "s3cret" }]
+        }, default);
+
+        Assert.Equal([("UserName", "archivist"), ("Password", "s3cret")], created.ConnectionSettings.Select(s => (s.Id, s.Value)));
+        var stored = _services.GetRequiredService<ConnectorInstancesRepository>().GetById(created.Id)!;
+        Assert.Equal("s3cret", encryption.Decrypt(stored.ConnectionSettings.Single(s => s.Id == "Password").Value));
     }
 }

@@ -52,11 +52,11 @@ public class CreateConnectorInstanceHandler : IRequestHandler<CreateConnectorIns
             ConnectionSettings = mapper.Map(request.ConnectionSettings)
         };
 
-        var encryptor2 = new ConnectorPasswordSettingEncryptor(_encryptionHelper);
-        mapper = new ConnectorInstaceMapper(connector, connectionTemplate, encryptor2);
+        var decryptor = new ConnectorPasswordSettingDecryptor(_encryptionHelper);
+        mapper = new ConnectorInstaceMapper(connector, connectionTemplate, decryptor);
         
         // The response is mapped from what AddAsync returns, through the second mapper built with
-        // the encryptor.
+        // the decryptor, so passwords go back readable.
         var result = await _instancesManager.AddAsync(instance);
         return mapper.Map(result);
     }
