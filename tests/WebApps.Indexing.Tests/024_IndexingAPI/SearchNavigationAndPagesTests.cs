@@ -1,5 +1,10 @@
 using System.Security.Claims;
 using System.Security.Principal;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Abstractions;
+using Microsoft.AspNetCore.Mvc.Routing;
+using Microsoft.AspNetCore.Routing;
 using Microsoft.Extensions.DependencyInjection;
 using PriraTor.WebApps.Account;
 using PriraTor.WebApps.Account.Profile;
@@ -21,6 +26,9 @@ using PriraTor.WebApps.Indexing.PermissionCache;
 using PriraTor.WebApps.Indexing.Services;
 using PriraTor.WebApps.IndexingPermissions;
 using PriraTor.WebApps.Seedwork.API.Mime;
+using ExecuteConstraint = PriraTor.WebApps.App.Indexing.API.Models.ExecuteConstraint;
+using ExecuteSearchRequest = PriraTor.WebApps.App.Indexing.API.Models.ExecuteSearchRequest;
+using ExecuteSubject = PriraTor.WebApps.App.Indexing.API.Models.ExecuteSubject;
 using CustomAction = PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.CustomAction;
 
 namespace WebApps.Indexing.Tests.IndexingApi;
@@ -52,6 +60,7 @@ public class SearchNavigationAndPagesTests : IDisposable
             .AddScoped<IIndexingCountCache, IndexingCountCache>()
             .AddSingleton<IIndexingSortCache, IndexingSortCache>()
             .AddSingleton<IMimeMappingService, MimeMappingService>()
+            .AddSingleton<IUrlHelper>(new UrlHelper(new ActionContext(new DefaultHttpContext(), new RouteData(), new ActionDescriptor())))
             .AddSingleton(sp => new SettingsManager(Path.Combine(_store!.Folder, "settings.xml"), Path.Combine(_store.Folder, "backups"), new System.IO.Abstractions.FileSystem(), null))
             .AddMediatR(c => c.RegisterServicesFromAssembly(typeof(IndexingSearchRequest).Assembly)));
     }
@@ -76,6 +85,23 @@ public class SearchNavigationAndPagesTests : IDisposable
         Assert.Equal(1, response.TotalCount);
         var found = Assert.Single(response.Results);
         Assert.Equal((invoice.ToString(), "invoice-2041.pdf", "invoices"), (found.Item.Id, found.Item.Name, found.Page.Id));
+    }
+
+    [Fact]
+    public async Task A_search_of_items_at_a_stage_skips_an_item_whose_file_storage_does_not_hold()
+    {
+        var inbox = await queue(_invoices);
+        var invoice = await item(inbox, "invoice-2041.pdf");
+        var lost = await _store.Send(new CreateItemCommand("importer", inbox, Guid.NewGuid(), "invoice-lost.pdf", 4));
+        await _store.Send(new EnqueueItemCommand(lost));
+        await _store.Send(new DequeueItemCommand(invoice));
+        await _store.Send(new DequeueItemCommand(lost));
+        await _store.Project();
+
+        var found = await _store.Send(new ExecuteSearch(new ExecuteSearchRequest
+            { Subjects = new[] { new ExecuteSubject { Id = "invoices" } }, Constraints = new[] { new ExecuteConstraint { Type = "file", Id = "name", Value = "invoice" } } }));
+
+        Assert.Equal(invoice, Assert.Single(Assert.Single(Assert.Single(found.Pages).Queues).Items).Id);
     }
 
     [Fact]

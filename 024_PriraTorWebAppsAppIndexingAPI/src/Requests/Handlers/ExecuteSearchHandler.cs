@@ -191,8 +191,9 @@ class ExecuteSearchHandler : IRequestHandler< ExecuteSearch, SearchResults>
       var constraint = modelConstraints.First();
       var filesEnum = await _fileManagement.Get( items.Select( dto => dto.File.Id ).ToArray(), FileDetailInclusions.All, cancellationToken );
       var files     = filesEnum.ToDictionary( f => f.Id, f => f );
-      // An item whose file was not returned by storage is paired with a null file.
-      var results   = items.Select( item => new ResultPair( item, getFileForItem( item, files ) ) ).ToList();
+      // An item whose file was not returned by storage is paired with a null file and left out,
+      // since it has no file details to match.
+      var results   = items.Select( item => new ResultPair( item, getFileForItem( item, files ) ) ).Where( p => p.File != null ).ToList();
 
       switch ( constraint.Type )
       {
