@@ -426,16 +426,16 @@ internal class UploadActionProvider : IIntegrationUploadActionProvider
     
     private static ValueRequiredTypes GetValueRequiredDefault(UploadMetadataField sourceField)
     {
-        // The user default is checked first, so a field flagged both ways gets
-        // MandatoryByUserSelection and not AlwaysMandatory.
-        if (sourceField.UserMandatoryDefault)
-        {
-            return ValueRequiredTypes.MandatoryByUserSelection;
-        }
-
+        // The system flag is checked first, so a field flagged both ways gets
+        // AlwaysMandatory and not MandatoryByUserSelection.
         if (sourceField.SystemMandatory)
         {
             return ValueRequiredTypes.AlwaysMandatory;
+        }
+
+        if (sourceField.UserMandatoryDefault)
+        {
+            return ValueRequiredTypes.MandatoryByUserSelection;
         }
         
         return ValueRequiredTypes.NotRequired;
