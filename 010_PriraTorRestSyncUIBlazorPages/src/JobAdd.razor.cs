@@ -78,11 +78,12 @@ namespace PriraTor.RestSync.UI.Blazor.Pages
         private bool IsCsvFileSource()
         {
             // Both file types count when the path ends in ".csv" in any case, so "data.CSV" gives
-            // true. The extension is only checked once the source is a file type.
+            // true. The extension is only checked once the source is a file type, and a file
+            // source with no path yet gives false.
             return _job.SourceType
                 is JobSourceTypes.LocalFile
                 or JobSourceTypes.RemoteFile
-                && Path.GetExtension(_job.FilePath).ToLower() == ".csv";
+                && Path.GetExtension(_job.FilePath)?.ToLower() == ".csv";
         }
     }
 }

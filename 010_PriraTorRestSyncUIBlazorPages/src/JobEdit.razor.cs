@@ -68,9 +68,10 @@ namespace PriraTor.RestSync.UI.Blazor.Pages
         private bool IsCsvFileSource()
         {
             // Local file sources count too; ".CSV" matches because the extension is lowercased.
+            // A file source with no path yet is no CSV source.
             return (_job.SourceType == JobSourceTypes.RemoteFile ||
                     _job.SourceType == JobSourceTypes.LocalFile) &&
-                   Path.GetExtension(_job.FilePath).ToLower() == ".csv";
+                   Path.GetExtension(_job.FilePath)?.ToLower() == ".csv";
         }
     }
 }

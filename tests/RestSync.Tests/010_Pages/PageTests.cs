@@ -98,6 +98,29 @@ public class PageTests : IClassFixture<HostFixture>
     }
 
     [Fact]
+    public async Task Local_file_job_with_no_path_yet_shows_its_column_mappings()
+    {
+        using var context = CreateContext();
+        var http = _host.CreateClient();
+        var project = await (await http.PostAsJsonAsync("api/projects", new ProjectModel { Name = "Files", Authentication = new NoneAuthenticationModel() }))
+            .Content.ReadFromJsonAsync<ProjectModel>();
+
+        var add = context.Render<JobAdd>(p => p.Add(x => x.ProjectId, project!.Id.ToString()));
+        await add.InvokeAsync(() => add.Find("#NameInputText").Change("Import rota"));
+        await add.InvokeAsync(() => add.Find("#TableNameInputText").Change("Rota"));
+        await add.InvokeAsync(() => add.Find("#SourceTypeSelect").Change(JobSourceTypes.LocalFile.ToString()));
+        await add.InvokeAsync(() => add.FindAll("li.nav-item").Single(tab => tab.TextContent.Contains("Column Mappings")).Click());
+        Assert.Equal("Item Property", add.Find("th").TextContent);
+        await Click(add, "Save Changes");
+
+        var job_id = context.Services.GetRequiredService<NavigationManager>().Uri.Split('/').Last();
+        var edit = context.Render<JobEdit>(p => p.Add(x => x.ProjectId, project.Id.ToString()).Add(x => x.JobId, job_id));
+        edit.WaitForAssertion(() => Assert.Equal("Import rota", edit.Find("#NameInputText").GetAttribute("value")), TimeSpan.FromSeconds(30));
+        await edit.InvokeAsync(() => edit.FindAll("li.nav-item").Single(tab => tab.TextContent.Contains("Column Mappings")).Click());
+        Assert.Equal("Item Property", edit.Find("th").TextContent);
+    }
+
+    [Fact]
     public async Task Job_that_the_service_refuses_leaves_the_add_page_open()
     {
         using var context = CreateContext();
