@@ -22,6 +22,7 @@ public sealed class IxlevanAuthorityAltitudeTests : IAsyncLifetime, IDisposable
     {
         _server = await IxlevanAuthorityServer.StartAsync("apclerk", "s3cret", "prirator", "client-secret");
         _server.Add("creditorcategorysites", new JsonObject { ["creditorId"] = 501, ["categoryCode"] = 1, ["siteNumber"] = 1, ["creditorName"] = "Harbour Plumbing" });
+        _server.Add("creditorcategorysites", new JsonObject { ["creditorId"] = 503, ["categoryCode"] = 1, ["siteNumber"] = 1, ["creditorName"] = "O'Brien Electrical" });
         const string NAMES = "api/v2/nameregister/names/search";
         _server.Add(NAMES, new JsonObject { ["id"] = 7001, ["familyName"] = "Smith", ["givenName1"] = "Ann", ["fullName"] = new JsonObject { ["name"] = "Ann Smith" } });
         _server.Add(NAMES, new JsonObject { ["id"] = 7002, ["familyName"] = "Jones", ["givenName1"] = "Bob", ["fullName"] = new JsonObject { ["name"] = "Bob Jones" } });
@@ -105,5 +106,19 @@ public sealed class IxlevanAuthorityAltitudeTests : IAsyncLifetime, IDisposable
         Assert.Equal(ActionResult.Error, result);
         Assert.Equal("Post invoice failed - Creditor 502 has no category 1", Assert.Single(context.UserErrors));
         Assert.Empty(_server.HeldInvoices);
+    }
+
+    [Fact]
+    public void A_captured_creditor_name_with_a_quote_is_validated_as_the_literal_it_is()
+    {
+        var context = new ApplicationContext(_connector.Services.CreateScope().ServiceProvider, new Dictionary<string, string> { ["F1"] = "O'Brien Electrical" });
+        var validation = _connector.Action<IValidation>("ValidateCreditor");
+        var errors = new List<string>();
+
+        var result = validation.ValidateValues(context, Connection(context, "client-secret"),
+            Settings.Of(validation.SettingDefinitions, context, ("LookupQuery", "creditorName eq '<<F1>>'")), ["O'Brien Electrical"], errors, out var is_valid);
+
+        Assert.True(result == ActionResult.Success, string.Join("; ", context.UserErrors));
+        Assert.True(is_valid);
     }
 }

@@ -6,9 +6,10 @@ namespace Connectors.Tests.Shared;
 
 /// <summary>
 /// The context an application hands a connector action while it runs unattended (routing): no
-/// dialogs, placeholders left as they are, progress items and user errors recorded.
+/// dialogs, placeholders left as they are unless values are given (each value then passes through the
+/// action's value mutation, as the application's replacer does), progress items and user errors recorded.
 /// </summary>
-internal sealed class ApplicationContext(IServiceProvider? services = null) : IContext
+internal sealed class ApplicationContext(IServiceProvider? services = null, IReadOnlyDictionary<string, string>? placeholders = null) : IContext
 {
     public List<string> UserErrors { get; } = [];
 
@@ -21,7 +22,9 @@ internal sealed class ApplicationContext(IServiceProvider? services = null) : IC
     public string ConnectionId => "test";
     public ActionResult SystemValue(string value_name, ref string system_value) => ActionResult.Error;
     public ActionResult SystemValueEx(IExtendedParameters parameters_in, IExtendedParameters values_out) => ActionResult.Error;
-    public string? ReplacePlaceholders(string? input_text, ReplacePlaceholderOptions? options = null, Func<string, string>? value_mutate = null) => input_text;
+    public string? ReplacePlaceholders(string? input_text, ReplacePlaceholderOptions? options = null, Func<string, string>? value_mutate = null) =>
+        placeholders is null || input_text is null ? input_text
+            : placeholders.Aggregate(input_text, (text, placeholder) => text.Replace("<<" + placeholder.Key + ">>", value_mutate is null ? placeholder.Value : value_mutate(placeholder.Value)));
     public IntPtr OwnerWindowHandle => IntPtr.Zero;
     public IProgressItems ProgressItems => Progress;
     public IDocumentReferenceCollection PreviousDocumentReferences => new PriraTor.ConnectorHost.Client.DocumentReferences();

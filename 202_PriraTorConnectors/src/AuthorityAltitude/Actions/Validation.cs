@@ -80,8 +80,9 @@ internal class Validation<TDataModel> : IValidation
         try
         {
             // Placeholders such as <<F1>> are replaced before the blank check, so a query made
-            // only of placeholders that resolve to nothing is treated as blank.
-            var odata_filter_expression      = context.ReplacePlaceholders(validation_settings[LOOKUP_QUERY].Value);
+            // only of placeholders that resolve to nothing is treated as blank. Each value has its
+            // quotes doubled, so it stays inside the OData string literal that encloses it.
+            var odata_filter_expression      = context.ReplacePlaceholders(validation_settings[LOOKUP_QUERY].Value, null, value => value?.Replace("'", "''"));
             var validation_mode              = validation_settings[VALIDATION_MODE].Value.GetValue<ValidationModes>();
 
             if (string.IsNullOrEmpty(odata_filter_expression))
