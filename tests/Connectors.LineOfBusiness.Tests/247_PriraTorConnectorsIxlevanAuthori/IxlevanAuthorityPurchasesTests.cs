@@ -28,6 +28,7 @@ public sealed class IxlevanAuthorityPurchasesTests : IAsyncLifetime, IDisposable
         _server.Add("creditorcategorysites", new JsonObject { ["creditorId"] = 501, ["categoryCode"] = 1, ["siteNumber"] = 1, ["creditorName"] = "Harbour Plumbing", ["activeFlag"] = "Y" });
         _server.Add("creditorcategorysites", new JsonObject { ["creditorId"] = 502, ["categoryCode"] = 2, ["siteNumber"] = 1, ["creditorName"] = "Hillside Electrical", ["activeFlag"] = "Y" });
         _server.Add("creditorcategorysites", new JsonObject { ["creditorId"] = 503, ["categoryCode"] = 1, ["siteNumber"] = 2, ["creditorName"] = "Harbour Lights", ["activeFlag"] = "N" });
+        _server.Add("creditorcategorysites", new JsonObject { ["creditorId"] = 504, ["categoryCode"] = 2, ["siteNumber"] = 1, ["creditorName"] = "O'Brien Electrical", ["activeFlag"] = "Y" });
         _server.Add("memotypes", new JsonObject { ["type"] = 4, ["description"] = "Scanned" });
     }
 
@@ -107,5 +108,19 @@ public sealed class IxlevanAuthorityPurchasesTests : IAsyncLifetime, IDisposable
         Assert.Equal("UploadDocumentAsync Ex: Login failed.", Assert.Single(context.UserErrors));
         Assert.Empty(_server.HeldInvoices);
         Assert.Equal(["/api/v1/login"], _server.Requests);
+    }
+
+    [Fact]
+    public void A_captured_creditor_name_with_a_quote_is_validated_as_the_literal_it_is()
+    {
+        var context = new ApplicationContext(null, new Dictionary<string, string> { ["F1"] = "O'Brien Electrical" });
+        var validation = _connector.Action<IValidation>("ValidateCreditor");
+        var errors = new List<string>();
+
+        var result = validation.ValidateValues(context, Connection(context, "s3cret"),
+            Settings.Of(validation.SettingDefinitions, context, ("LookupQuery", "creditorName eq '<<F1>>'")), ["O'Brien Electrical"], errors, out var is_valid);
+
+        Assert.True(result == ActionResult.Success, string.Join("; ", context.UserErrors));
+        Assert.True(is_valid);
     }
 }

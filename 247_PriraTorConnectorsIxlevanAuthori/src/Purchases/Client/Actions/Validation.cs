@@ -60,8 +60,9 @@ internal class Validation<TDataModel> : IValidation
         try
         {
             // Placeholders are replaced before the blank check, so a query made only of
-            // placeholders that resolve to nothing is still rejected.
-            var lookupQueryString = context.ReplacePlaceholders(validation_settings[LOOKUP_QUERY].Value);
+            // placeholders that resolve to nothing is still rejected. Each value has its quotes
+            // doubled, so it stays inside the OData string literal that encloses it.
+            var lookupQueryString = context.ReplacePlaceholders(validation_settings[LOOKUP_QUERY].Value, null, value => value?.Replace("'", "''"));
             var validationMode = validation_settings[VALIDATION_MODE].Value.GetValue<ValidationModes>();
 
             if (string.IsNullOrEmpty(lookupQueryString))
