@@ -411,7 +411,7 @@ internal partial class BarcodePrinting_Form : FenveTia
             {
                 if (InputBox_Dialog.InputBox("Please enter a value for " + sz, sz, ref field_value) == DialogResult.OK)
                 {
-                    sql_string = sql_string.Replace("<<<" + sz + ">>>", field_value);
+                    sql_string = sql_string.Replace("<<<" + sz + ">>>", field_value.Replace("'", "''"));
                     count += 1;
                     finished = false;
                 }
