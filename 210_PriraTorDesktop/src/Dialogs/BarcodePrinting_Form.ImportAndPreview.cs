@@ -356,7 +356,7 @@ internal partial class BarcodePrinting_Form : FenveTia
             {
                 if (InputBox_Dialog.InputBox("Please enter a value for " + text, text, ref resp) == DialogResult.OK)
                 {
-                    sql_string = sql_string.Replace("<<<" + text + ">>>", resp);
+                    sql_string = sql_string.Replace("<<<" + text + ">>>", resp.Replace("'", "''"));
                     i += 1;
                     do_query = false;
                 }
