@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Ganss.Xss;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.UI;
 using PriraTor.Connectors.Shared.Core.Environment;
@@ -258,7 +259,7 @@ namespace ImapConnector.Forms
 
             if (use_html)
             {
-                HTMLMessage_WebBrowser.DocumentText = body_text;
+                HTMLMessage_WebBrowser.DocumentText = new HtmlSanitizer().Sanitize(body_text);
                 EmailBodyPane_TableLayoutPanel.ColumnStyles[1].Width = 0;
                 EmailBodyPane_TableLayoutPanel.ColumnStyles[0].Width = 100;
                 HTMLMessage_WebBrowser.Visible = true;
