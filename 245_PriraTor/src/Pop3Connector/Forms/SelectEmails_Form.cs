@@ -7,6 +7,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Ganss.Xss;
 
 using Microsoft.Extensions.Logging;
 
@@ -277,7 +278,7 @@ namespace Pop3Connector.Forms
 
             if (use_html)
             {
-                HTMLMessage_WebBrowser.DocumentText = body_text;
+                HTMLMessage_WebBrowser.DocumentText = new HtmlSanitizer().Sanitize(body_text);
                 EmailBodyPane_TableLayoutPanel.ColumnStyles[1].Width = 0;
                 EmailBodyPane_TableLayoutPanel.ColumnStyles[0].Width = 100;
                 HTMLMessage_WebBrowser.Visible = true;
