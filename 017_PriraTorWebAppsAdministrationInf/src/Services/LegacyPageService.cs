@@ -483,16 +483,19 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Services
                     pages.Insert(destinationIndex,page);
                 }
                 // The page list used here comes from GetPages. For an owner-filtered principal it
-                // holds only that principal's pages, and it replaces the whole stored list.
-                _settings.Cached.AppPages = pages.Cast<AppPage>().ToList();
+                // holds only that principal's pages, so they take back their own places in the stored
+                // list in the new order and every other page keeps its place.
+                var moved = new Queue<IAppPage>(pages);
+                _settings.Cached.AppPages = _settings.Cached.AppPages.Select(p => pages.Contains(p) ? (AppPage)moved.Dequeue() : p).ToList();
                 _settings.Save(true).ConfigureAwait(false).GetAwaiter().GetResult();
             }
             return true;
         }
 
         /// <summary>
-        /// Only ids found in GetPages are kept, in the order of orderedIds. Pages whose ids are not
-        /// listed are dropped from the stored list.
+        /// Only ids found in GetPages are kept, in the order of orderedIds, in the places those pages
+        /// held. Pages from GetPages whose ids are not listed are dropped from the stored list; pages
+        /// that GetPages leaves out for an owner-filtered principal keep their places.
         /// </summary>
         public override bool ReorderPages(string[] orderedIds)
         {
@@ -506,7 +509,10 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Services
                     sortedPages.Add(page);
                 }
             }
-            _settings.Cached.AppPages = sortedPages.Cast<AppPage>().ToList();
+            var sorted = new Queue<IAppPage>(sortedPages);
+            _settings.Cached.AppPages = _settings.Cached.AppPages
+                .Select(p => !pages.Contains(p) ? p : sorted.Count > 0 ? (AppPage)sorted.Dequeue() : null)
+                .Where(p => p != null).ToList();
             _settings.Save(true).ConfigureAwait(false).GetAwaiter().GetResult();
             return true;
         }

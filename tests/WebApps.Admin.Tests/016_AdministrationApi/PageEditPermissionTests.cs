@@ -8,6 +8,8 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using PriraTor.WebApps.Administration.API.Controllers.Apps;
+using PriraTor.WebApps.Administration.API.Models.Pages;
+using PriraTor.WebApps.Administration.API.Requests.Pages;
 using PriraTor.WebApps.Administration.API.Models.Shared.Fields;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
@@ -52,7 +54,7 @@ public sealed class PageEditPermissionTests : IDisposable
     private SettingsManager newSettings() =>
         new(Path.Combine(_root, "settings.xml"), Path.Combine(_root, "settings.bak"), new FileSystem(), null);
 
-    private ServiceProvider servicesFor(string userId)
+    private ServiceProvider servicesFor(string userId, params string[] roles)
     {
         var settings = newSettings();
         var admins = new AdminPermissionService(settings);
@@ -61,7 +63,8 @@ public sealed class PageEditPermissionTests : IDisposable
             .AddSingleton<IFileSystem>(new FileSystem())
             .AddSingleton<ILoggerFactory>(NullLoggerFactory.Instance)
             .AddTransient(typeof(ILogger<>), typeof(Logger<>))
-            .AddSingleton<IPrincipal>(new ClaimsPrincipal(new ClaimsIdentity([new Claim(ClaimTypes.NameIdentifier, userId)], "test")))
+            .AddSingleton<IPrincipal>(new ClaimsPrincipal(new ClaimsIdentity(
+                [new Claim(ClaimTypes.NameIdentifier, userId), .. roles.Select(r => new Claim(ClaimTypes.Role, r))], "test")))
             .AddSingleton<IAdminPermissionService>(admins)
             .AddSingleton<IPermissionsService>(new IntrospectivePermissionsService(
                 [new AppPageOwnerPermissionExecutor(settings, admins)]))
@@ -117,5 +120,24 @@ public sealed class PageEditPermissionTests : IDisposable
 
         var stored = Assert.Single(Assert.IsType<RIAPage>(newSettings().Cached.AppPages.Single(p => p.Id == "claims")).Fields);
         Assert.Equal(("Lodged on", true), (stored.DisplayName, stored.ShowInSummary));
+    }
+
+    [Fact]
+    public async Task An_edit_owner_admin_reordering_or_moving_its_pages_keeps_the_pages_it_does_not_own()
+    {
+        var settings = newSettings();
+        var travel = new DFAPage { Id = "travel", Name = "Travel" };
+        travel.Permissions.AllowedUsers.Add(new AllowedUsers { UserName = "clerk", Permission = PermissionLevel.Owner });
+        settings.Cached.AppPages.Add(travel);
+        await settings.Save(true);
+        const string editOwner = "http://norvetra.prirator.com.au/security/roles/administratorEditOwner";
+
+        using (var clerk = servicesFor("clerk", editOwner))
+            await clerk.GetRequiredService<IMediator>().Send(new SetPagesOrderRequest([new AppPageModel { Id = "travel" }, new AppPageModel { Id = "leave" }]));
+        Assert.Equal(["invoices", "travel", "leave"], newSettings().Cached.AppPages.Select(p => p.Id));
+
+        using (var clerk = servicesFor("clerk", editOwner))
+            Assert.True(clerk.GetRequiredService<IPageService>().MovePage("leave", "travel"));
+        Assert.Equal(["invoices", "leave", "travel"], newSettings().Cached.AppPages.Select(p => p.Id));
     }
 }
