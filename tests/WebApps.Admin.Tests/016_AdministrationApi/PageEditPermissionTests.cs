@@ -11,6 +11,7 @@ using PriraTor.WebApps.Administration.API.Controllers.Apps;
 using PriraTor.WebApps.Administration.API.Models.Pages;
 using PriraTor.WebApps.Administration.API.Requests.Pages;
 using PriraTor.WebApps.Administration.API.Models.Shared.Fields;
+using PriraTor.WebApps.Administration.API.Models.Shared.Fields.Validation;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
@@ -22,6 +23,7 @@ using PriraTor.WebApps.Authorization.PermissionService;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;
 using ApiFields = PriraTor.WebApps.Administration.API.Models.Shared.Fields.Models;
 using StoredFields = PriraTor.WebApps.Administration.Fields;
+using StoredRules = PriraTor.WebApps.Administration.Validation.Fields;
 
 namespace WebApps.Admin.Tests.AdministrationApi;
 
@@ -139,5 +141,26 @@ public sealed class PageEditPermissionTests : IDisposable
         using (var clerk = servicesFor("clerk", editOwner))
             Assert.True(clerk.GetRequiredService<IPageService>().MovePage("leave", "travel"));
         Assert.Equal(["invoices", "leave", "travel"], newSettings().Cached.AppPages.Select(p => p.Id));
+    }
+
+    [Fact]
+    public async Task A_fields_confidence_likert_rating_and_comparison_rules_are_saved_and_read_back()
+    {
+        var field = new ApiFields.DateField { Id = "due", Name = "Due" };
+        field.FieldValidationSettings.Rules.AddRange([
+            new ConfidenceFieldValidationModel { Name = "Sure", Enabled = true, MinimumConfidenceLevel = 0.8m },
+            new LikertFieldValidationModel { Name = "Agree", Validator = "agree" },
+            new RatingFieldValidationModel { Name = "Stars", Validator = "3" },
+            new ComparisonFieldValidationModel { Name = "After", ComparisonChecks = [new ComparisonValidationModel { Input = "due", Comparison = ">", Target = "today" }] }]);
+        using (var admin = servicesFor("admin"))
+        {
+            var apps = new AdministrationAppsController(admin.GetRequiredService<IMediator>());
+            Assert.Equal(true, ((OkObjectResult)await apps.UpdateFieldedPageField("invoices", 0, field, default)).Value);
+        }
+
+        var rules = Assert.Single(Assert.IsType<RIAPage>(newSettings().Cached.AppPages.Single(p => p.Id == "invoices")).Fields).FieldValidationSettings.Rules;
+        Assert.Equal(["Sure", "Agree", "Stars", "After"], rules.Select(r => r.Name));
+        Assert.Equal(0.8m, Assert.IsType<StoredRules.ConfidenceFieldValidation>(rules[0]).MinimumConfidenceLevel);
+        Assert.Equal(">", Assert.Single(Assert.IsType<StoredRules.ComparisonFieldValidation>(rules[3]).ComparisonChecks).Comparison);
     }
 }

@@ -23,6 +23,10 @@ namespace PriraTor.WebApps.Administration.Validation.Fields
     [XmlInclude(typeof(QueryFieldValidation))]
     [XmlInclude(typeof(ConnectorFieldValidation))]
     [XmlInclude(typeof(DateFormatFieldValidation))]
+    [XmlInclude(typeof(ComparisonFieldValidation))]
+    [XmlInclude(typeof(ConfidenceFieldValidation))]
+    [XmlInclude(typeof(LikertFieldValidation))]
+    [XmlInclude(typeof(RatingFieldValidation))]
     public abstract class FieldValidation
     {
 
