@@ -8,6 +8,8 @@ using PriraTor.WebApps.Administration.Fields;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Migrations.PreloadMigrations;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms.OutputConfigurations;
 using PriraTor.WebApps.Administration.Validation.Fields;
 using PriraTor.WebApps.Encryption;
 
@@ -93,5 +95,40 @@ public sealed class SettingsMigratorTests : IDisposable
         var rules = migrated.AppPages.OfType<RIAPage>().Single().Fields.Single().FieldValidationSettings.Rules;
         Assert.Equal(1.5f, rules.OfType<NumericMinFieldValidation>().Single().MinValue);
         Assert.Equal(2000.75f, rules.OfType<NumericMaxFieldValidation>().Single().MaxValue);
+    }
+
+    [Fact]
+    public async Task A_forms_page_already_moved_to_generated_outputs_is_left_as_it_is_when_the_migration_runs_again()
+    {
+        Directory.CreateDirectory(_root);
+        var path = Path.Combine(_root, "settings.xml");
+        var fileSystem = new FileSystem();
+        var old = new SettingsManager(path, Path.Combine(_root, "backups"), fileSystem, null);
+        old.Cached.Version = "3.9.0";
+        old.Cached.AppPages.Add(new DFAPage { Id = "leave", Name = "Leave",
+            OutputSettings = { Artefacts = [new PdfArtefactConfiguration()], Outputs = [new IndexingOutputConfiguration()] } });
+        await old.Save(true);
+
+        // A 3.9 file gives its artefacts no Id, and names an indexing output's subject and attachments on the output.
+        var xml = XDocument.Load(path);
+        xml.Descendants("ArtefactConfiguration").Single().Element("Id")!.Remove();
+        var output = xml.Descendants("OutputConfiguration").Single();
+        output.Element("Items")?.Remove();
+        output.Add(new XElement("SubjectName", "Leave request"), new XElement("IncludeAttachments", "true"));
+        xml.Save(path);
+
+        var builder = new ContainerBuilder();
+        builder.RegisterInstance<IFileSystem>(fileSystem);
+        builder.RegisterType<FormsGeneratedOutputsMigration>().AsSelf();
+        await using var container = builder.Build();
+        await new SettingsMigrator(path, fileSystem, container, null).RunPreloadMigrations();
+        var migrated = File.ReadAllText(path);
+        // A start that stops before a later migration stamps the version runs the preload migrations again.
+        await new SettingsMigrator(path, fileSystem, container, null).RunPreloadMigrations();
+
+        Assert.Equal(migrated, File.ReadAllText(path));
+        var items = ((IndexingOutputConfiguration)new SettingsManager(path, Path.Combine(_root, "backups"), fileSystem, null)
+            .Cached.AppPages.OfType<DFAPage>().Single().OutputSettings.Outputs.Single()).Items;
+        Assert.Equal(2, items.Length);
     }
 }

@@ -38,14 +38,15 @@ public class FormsGeneratedOutputsMigration : IPreloadMigrationRunner
         // URI, or the @xsi:type tests would not resolve.
         _nsManager.AddNamespace("xsi", "http://www.w3.org/2001/XMLSchema-instance");
         // Only DFAPage pages are converted. Pages of other xsi:type, or pages without
-        // OutputSettings, are left as they are.
+        // OutputSettings, are left as they are, and so are artefacts that already have an Id and
+        // outputs that already have a DestinationName (converted on an earlier start).
         foreach (XmlNode appPage in xmlDocument.SelectNodes("SettingsModel/AppPages/AppPage[@xsi:type='DFAPage']", _nsManager))
         {
             var outputSettingsNode = appPage.SelectSingleNode("OutputSettings", _nsManager);
             if (outputSettingsNode == null) continue;
             
             // Add artefact configurations and naming
-            var pdfConfigNode = outputSettingsNode.SelectSingleNode("Artefacts/ArtefactConfiguration[@xsi:type='PdfArtefactConfiguration']", _nsManager);
+            var pdfConfigNode = outputSettingsNode.SelectSingleNode("Artefacts/ArtefactConfiguration[@xsi:type='PdfArtefactConfiguration'][not(Id)]", _nsManager);
             
             if (pdfConfigNode != null)
             {
@@ -60,7 +61,7 @@ public class FormsGeneratedOutputsMigration : IPreloadMigrationRunner
                 pdfConfigNode.AppendChild(pdfArtefactNameNode);
             }
 
-            var pdfHtmlConfigNode = outputSettingsNode.SelectSingleNode("Artefacts/ArtefactConfiguration[@xsi:type='PdfHtmlArtefactConfiguration']", _nsManager);
+            var pdfHtmlConfigNode = outputSettingsNode.SelectSingleNode("Artefacts/ArtefactConfiguration[@xsi:type='PdfHtmlArtefactConfiguration'][not(Id)]", _nsManager);
 
             if (pdfHtmlConfigNode != null)
             {
@@ -76,36 +77,36 @@ public class FormsGeneratedOutputsMigration : IPreloadMigrationRunner
 
             
             // Handle output node types
-            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='FilesystemOutputConfiguration']", _nsManager))
+            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='FilesystemOutputConfiguration'][not(DestinationName)]", _nsManager))
             {
                 this.addDestinationNameNode("Output to Filesystem", output, xmlDocument);
                 this.migrateFileSystem(output, xmlDocument);
             }
-            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='EmailOutputConfiguration']", _nsManager))
+            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='EmailOutputConfiguration'][not(DestinationName)]", _nsManager))
             {
                 this.addDestinationNameNode("Output to Email", output, xmlDocument);
                 this.migrateEmail(output, xmlDocument);
             }
             
-            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='IndexingOutputConfiguration']", _nsManager))
+            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='IndexingOutputConfiguration'][not(DestinationName)]", _nsManager))
             {
                 this.addDestinationNameNode("Output to Indexing Page", output, xmlDocument);
                 this.migrateIndexing(output, xmlDocument);
             }
             
-            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='IntegrationServerOutputConfiguration']", _nsManager))
+            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='IntegrationServerOutputConfiguration'][not(DestinationName)]", _nsManager))
             {
                 this.addDestinationNameNode("Output to PriraTor Integration Server", output, xmlDocument);
                 this.migrateIntegration(output, xmlDocument);
             }
             
-            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='PriraTorServerOutputConfiguration']", _nsManager))
+            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='PriraTorServerOutputConfiguration'][not(DestinationName)]", _nsManager))
             {
                 this.addDestinationNameNode("Output to PriraTor Server", output, xmlDocument);
                 this.migratePriraTor(output, xmlDocument);
             }
             
-            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='AzureBlobStorageOutputConfiguration']", _nsManager))
+            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='AzureBlobStorageOutputConfiguration'][not(DestinationName)]", _nsManager))
             {
                 this.addDestinationNameNode("Output to Azure Blob Storage", output, xmlDocument);
                 this.migrateAzure(output, xmlDocument);
@@ -113,17 +114,17 @@ public class FormsGeneratedOutputsMigration : IPreloadMigrationRunner
             
             // API endpoint, dispatch and SQL Server outputs only receive a DestinationName. Their
             // other children are left unchanged.
-            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='ApiEndpointOutputConfiguration']", _nsManager))
+            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='ApiEndpointOutputConfiguration'][not(DestinationName)]", _nsManager))
             {
                 this.addDestinationNameNode("Output to API Endpoint", output, xmlDocument);
             }
             
-            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='DispatchOutputConfiguration']", _nsManager))
+            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='DispatchOutputConfiguration'][not(DestinationName)]", _nsManager))
             {
                 this.addDestinationNameNode("Dispatch Digital Form", output, xmlDocument);
             }
             
-            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='SqlServerOutputConfiguration']", _nsManager))
+            foreach (XmlNode output in outputSettingsNode.SelectNodes("Outputs/OutputConfiguration[@xsi:type='SqlServerOutputConfiguration'][not(DestinationName)]", _nsManager))
             {
                 this.addDestinationNameNode("Output to SQL Server", output, xmlDocument);
             }
