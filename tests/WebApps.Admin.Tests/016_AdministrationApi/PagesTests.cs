@@ -9,6 +9,8 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using PriraTor.WebApps.Administration.API.Controllers.Apps;
 using PriraTor.WebApps.Administration.API.Models.Apps.Classification;
+using PriraTor.WebApps.Administration.API.Models.Apps.Dashboard;
+using PriraTor.WebApps.Administration.API.Models.Shared.Fields;
 using PriraTor.WebApps.Administration.API.Requests.Pages;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
@@ -53,6 +55,7 @@ public sealed class PagesTests : IDisposable
             .AddSingleton<IPageCloner, PageCloner>()
             .AddSingleton<IPageService, LegacyPageService>()
             .AddSingleton<ILicenseService, UnlicensedService>()
+            .AddSingleton<IFieldPostMapStrategy, FieldPostMapStrategy>()
             .AddMediatR(cfg => cfg.RegisterServicesFromAssembly(typeof(GetAppPagesRequest).Assembly))
             .BuildServiceProvider();
     }
@@ -82,11 +85,13 @@ public sealed class PagesTests : IDisposable
     }
 
     [Fact]
-    public async Task A_classification_page_created_with_an_id_already_used_is_a_bad_request()
+    public async Task A_classification_or_dashboard_page_created_with_an_id_already_used_is_a_bad_request()
     {
         var created = await new AdministrationAppsClassificationController(mediator).CreatePage(new ClassificationPage { Id = "invoices", Name = "Sorting" });
+        var dashboard = await new AdministrationAppsDashboardController(mediator).CreatePage(new DashboardPage { Id = "leave", Name = "Figures" });
 
         Assert.IsType<BadRequestObjectResult>(created);
+        Assert.IsType<BadRequestObjectResult>(dashboard);
         Assert.Equal(["Invoices", "Leave"], (await mediator.Send(new GetAppPagesRequest())).Select(p => p.Name));
     }
 

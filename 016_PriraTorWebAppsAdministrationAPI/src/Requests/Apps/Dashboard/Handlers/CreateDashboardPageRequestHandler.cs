@@ -31,16 +31,15 @@ internal class CreateDashboardPageRequestHandler : IRequestHandler<CreateDashboa
 
     public async Task<DomainOperationResult> Handle(CreateDashboardPageRequest request, CancellationToken cancellationToken)
     {
-        // Throws on a duplicate id before validate runs, so the error result from validate is only
-        // reached if the pages change in between.
-        await guardExisting(request);
-        
+        // A duplicate id gives validate's error result; guardExisting throws only if the pages
+        // change in between.
         var validation = validate(request);
 
         if (validation.NotSuccessful)
         {
             return validation.WithValue<DashboardPage>(null);
         }
+        await guardExisting(request);
 
         var page = await createPage(request);
 
