@@ -80,6 +80,19 @@ public class ProcessorRequestsTests : IDisposable
     }
 
     [Fact]
+    public async Task A_failed_run_is_not_retried_for_a_user_who_may_only_view_its_queue()
+    {
+        var (_, failed) = await run(failLastStage: true);
+
+        var refused = await Assert.ThrowsAsync<HttpResponseException>(() => send(p => new RetryProcessorRequestHandler(p.GetRequiredService<IMediator>(),
+            p.GetRequiredService<IndexingReadContext>(), new QueueViewer(), principal(), new LegacyPageManagementService(_settings)), new RetryProcessorRequest(failed)));
+        await _store.Project();
+
+        Assert.Equal((int)HttpStatusCode.Forbidden, refused.Status);
+        Assert.NotEqual(StageStatus.Queued, processor(failed).Stages.Single().Status);
+    }
+
+    [Fact]
     public async Task A_cancelled_pre_processor_is_skipped_for_a_page_manager_only()
     {
         var queue = await _store.Send(new CreateQueueCommand(new OpenSharedQueueConfiguration(new SharedQueueType { Id = _invoices.Id, Name = "Invoices" }, "Inbox")));

@@ -81,14 +81,13 @@ public class RetryProcessorRequestHandler : IRequestHandler<RetryProcessorReques
         if (queue == null)
             throw new HttpResponseException(HttpStatusCode.NotFound);
 
-        // The enabled indexing page for the queue's type is looked up here, but the authorization
-        // below does not depend on it.
+        // Retrying needs manage rights on the enabled indexing page for the queue's type.
         var page = _pageManagement.GetPages().Where(p => p.Enabled).OfType<IIndexingPage>()
             .FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == queue.TypeId));
 
-        if (!_authz.Authorize(_user,
-                IndexingResource.ForQueue(queue.Id),
-                "http://webapps.prirator.com/authorization/operations/indexing/queue#view"))
+        if (page == null || !_authz.Authorize(_user,
+                IndexingResource.ForPage(page.Id),
+                "http://webapps.prirator.com/authorization/operations/indexing/page#manage"))
             throw new HttpResponseException(HttpStatusCode.Forbidden);
     }
 }
