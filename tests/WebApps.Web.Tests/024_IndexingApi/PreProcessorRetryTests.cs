@@ -33,16 +33,52 @@ public class PreProcessorRetryTests(WebApp app)
     [Fact]
     public async Task A_failed_pre_processor_shows_its_log_and_is_retried_at_its_failed_stage()
     {
+        var (queueId, run, stage) = await failedRun("retry-invoices");
+
+        await using (var scope = RunUsers.AdminScope(app))
+        {
+            using (var log = await scope.Resolve<IMediator>().Send(new ViewPreProcessorLogRequest(run)))
+                Assert.Contains("export refused", System.Text.Encoding.UTF8.GetString(log.Stream.ToArray()));
+            Assert.Equal(queueId, await scope.Resolve<IMediator>().Send(new RetryPreProcessorRequest(run)));
+        }
+
+        var events = root.Resolve<IEventStorage<IDomainEvent>>().GetEvents(run).ToList();
+        var failed = events.FindIndex(e => e is StageFailed f && f.StageId == stage);
+        Assert.True(failed >= 0);
+        Assert.Contains(events.Skip(failed + 1), e => e is StageQueued q && q.StageId == stage);
+    }
+
+    [Fact]
+    public async Task A_failed_pre_processor_is_not_retried_for_a_user_who_may_view_its_queue_but_not_manage_its_page()
+    {
+        await RunUsers.Ensure(app, "retry-clerk", "Clerk-Pass-1");
+        var (_, run, _) = await failedRun("retry-receipts", new AllowedUsers { UserName = "retry-clerk", Permission = PermissionLevel.User });
+        Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("retry-clerk", "Clerk-Pass-1", out var clerk));
+        root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)clerk };
+
+        await using (var scope = root.BeginLifetimeScope())
+            await Assert.ThrowsAsync<InvalidOperationException>(() => scope.Resolve<IMediator>().Send(new RetryPreProcessorRequest(run)));
+
+        var events = root.Resolve<IEventStorage<IDomainEvent>>().GetEvents(run).ToList();
+        Assert.DoesNotContain(events.Skip(events.FindIndex(e => e is StageFailed) + 1), e => e is StageQueued);
+    }
+
+    /// <summary>A run of an item in the queue of a new page (whose users are those given), failed at its one stage after
+    /// logging "export refused".</summary>
+    private async Task<(Guid Queue, Guid Run, Guid Stage)> failedRun(string pageId, params AllowedUsers[] users)
+    {
         var typeId = Guid.NewGuid();
         await using (var scope = RunUsers.AdminScope(app))
         {
-            scope.Resolve<IPageService>().CreatePage(new RIAPage
+            var page = new RIAPage
             {
-                Id = "retry-invoices", Name = "Retry invoices", Enabled = true, Actions = Array.Empty<CustomAction>(),
+                Id = pageId, Name = pageId, Enabled = true, Actions = Array.Empty<CustomAction>(),
                 Queues = { new PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.SharedQueue { Id = typeId, Name = "Inbox", Default = true } },
                 DeleteId = Guid.NewGuid(), DownloadId = Guid.NewGuid(), ExceptionId = Guid.NewGuid(), RouteId = Guid.NewGuid(), SaveId = Guid.NewGuid(), SubmitId = Guid.NewGuid()
-            });
-            await scope.Resolve<IQueueCreator>().EnsureQueuesCreatedForPage("retry-invoices");
+            };
+            page.Permissions.AllowedUsers.AddRange(users);
+            scope.Resolve<IPageService>().CreatePage(page);
+            await scope.Resolve<IQueueCreator>().EnsureQueuesCreatedForPage(pageId);
         }
         var queueId = Guid.Empty;
         await until(async () =>
@@ -75,18 +111,7 @@ public class PreProcessorRetryTests(WebApp app)
             return await scope.Resolve<IndexingReadContext>().PreProcessors.Where(p => p.Id == run && p.Item.Queue.Id == queueId)
                 .SelectMany(p => p.Stages).AnyAsync(s => s.Status == StageStatus.Failed);
         }, "The failed run never reached the read model");
-
-        await using (var scope = RunUsers.AdminScope(app))
-        {
-            using (var log = await scope.Resolve<IMediator>().Send(new ViewPreProcessorLogRequest(run)))
-                Assert.Contains("export refused", System.Text.Encoding.UTF8.GetString(log.Stream.ToArray()));
-            Assert.Equal(queueId, await scope.Resolve<IMediator>().Send(new RetryPreProcessorRequest(run)));
-        }
-
-        var events = root.Resolve<IEventStorage<IDomainEvent>>().GetEvents(run).ToList();
-        var failed = events.FindIndex(e => e is StageFailed f && f.StageId == stage);
-        Assert.True(failed >= 0);
-        Assert.Contains(events.Skip(failed + 1), e => e is StageQueued q && q.StageId == stage);
+        return (queueId, run, stage);
     }
 
     private ILifetimeScope root => app.Host.Services.GetRequiredService<ILifetimeScope>();

@@ -3,6 +3,8 @@ using System.Linq;
 using System.Security.Principal;
 using System.Threading;
 using System.Threading.Tasks;
+using PriraTor.WebApps.Administration.Pages;
+using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Authorization;
 using PriraTor.WebApps.Authorization.Contracts.Pages.Indexing;
 using PriraTor.WebApps.Indexing.Domain.Commands.PreProcessor;
@@ -23,14 +25,16 @@ namespace PriraTor.WebApps.Web.Requests.Apps.Indexing.Handlers
         private readonly IndexingReadContext _readModel;
         private readonly IMediator _mediator;
         private readonly IPrincipal _user;
+        private readonly IPageManagementService _pageManagement;
 
         public RetryPreProcessorHandler(IPermissionsService permissions, IndexingReadContext readModel,
-            IMediator mediator, IPrincipal user)
+            IMediator mediator, IPrincipal user, IPageManagementService pageManagement)
         {
             _permissions = permissions;
             _readModel = readModel;
             _mediator = mediator;
             _user = user;
+            _pageManagement = pageManagement;
         }
 
         public async Task<Guid> Handle(RetryPreProcessor request, CancellationToken cancellationToken)
@@ -59,7 +63,10 @@ namespace PriraTor.WebApps.Web.Requests.Apps.Indexing.Handlers
                 .FirstOrDefaultAsync()
                 ?? throw new InvalidOperationException("Cannot find appropriate queue");
 
-            if (!_permissions.Authorize(_user, IndexingResource.ForQueue(queue.Id), "http://webapps.prirator.com/authorization/operations/indexing/queue#view"))
+            // Manage rights are needed on the indexing page that lists the queue's type, as for a skip.
+            var page = _pageManagement.GetPages().OfType<IIndexingPage>().FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == queue.TypeId));
+
+            if (page == null || !_permissions.Authorize(_user, IndexingResource.ForPage(page.Id), "http://webapps.prirator.com/authorization/operations/indexing/page#manage"))
             {
                 // A denied permission and "nothing to retry" both throw the same exception without
                 // a message, so callers cannot tell them apart.
