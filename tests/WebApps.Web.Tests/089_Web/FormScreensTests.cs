@@ -20,6 +20,8 @@ using Newtonsoft.Json.Linq;
 using PriraTor.WebApps.App.Forms.API.Models.Templates;
 using PriraTor.WebApps.App.Forms.API.Requests.Templates;
 using PriraTor.WebApps.Administration.Fields;
+using PriraTor.WebApps.Administration.Infrastructure;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
 using PriraTor.WebApps.Administration.Infrastructure.Services;
 using PriraTor.WebApps.Authentication;
@@ -187,6 +189,38 @@ public class FormScreensTests(WebApp app)
         var savedId = QueryHelpers.ParseQuery(new Uri(new Uri("http://127.0.0.1"), saved).Query)["savedId"];
         var message = JObject.Parse(await page(scope, $"/api/page/{link.Alias}/messages/save?token={Uri.EscapeDataString(token)}&savedId={savedId}"));
         Assert.Equal($"Keep {token}", (string?)message["content"]);
+    }
+
+    [Fact]
+    public async Task A_submitted_forms_PDF_is_downloaded_by_a_user_of_its_page_and_through_its_public_link_but_not_by_a_visitor_who_may_not_view_it()
+    {
+        // A page that asks for sign-in and lists one reader (so a visitor may not view it), with a PDF of the form.
+        var link = new SharingLink { Alias = "screens-download-link", Public = true };
+        var pageId = created("screens-download", links: [link]);
+        await using (var scope = RunUsers.AdminScope(app))
+        {
+            var settings = scope.Resolve<SettingsManager>();
+            var restricted = settings.Cached.AppPages.OfType<DFAPage>().Single(p => p.Id == pageId);
+            restricted.RequiresAuthentication = true;
+            restricted.Permissions.AllowedUsers.Add(new AllowedUsers { UserName = "screens-reader", Permission = PermissionLevel.ReadOnly });
+            restricted.OutputSettings.Artefacts.Add(new PdfArtefactConfiguration());
+            await settings.Save();
+        }
+        static string download(string submitted) => submitted.Replace("/submitted?", "/submitted/download?");
+        string submitted;
+        await using (var scope = signedIn())
+        {
+            var (action, form) = filled(await page(scope, $"/app/forms/page/{pageId}"), "submit", ("leaveType", "Annual leave"), ("days", "3"));
+            submitted = await redirected(scope, action, form);
+            Assert.Equal(StatusCodes.Status200OK, (await send(scope, HttpMethods.Get, download(submitted))).StatusCode);
+        }
+
+        await using (var scope = signedIn(anonymous: true))
+        {
+            await Assert.ThrowsAsync<UnauthorizedAccessException>(() => send(scope, HttpMethods.Get, download(submitted)));
+            var (action, form) = filled(await page(scope, $"/app/forms/publicForm/{link.Alias}"), "submit", ("leaveType", "Study leave"), ("days", "2"));
+            Assert.Equal(StatusCodes.Status200OK, (await send(scope, HttpMethods.Get, download(await redirected(scope, action, form)))).StatusCode);
+        }
     }
 
     [Fact]

@@ -254,7 +254,7 @@ public class FormsController : Controller
     [HttpGet("forms/{pageId}/submitted/download")]
     public async Task<ActionResult> DownloadForm(string pageId, Guid submissionId,  CancellationToken ct)
     {
-        var request = new DownloadFormRequest(submissionId);
+        var request = new DownloadFormRequest(submissionId, pageId);
         var result = await _mediator.Send(request, ct);
         if (result.Data == null)
         {

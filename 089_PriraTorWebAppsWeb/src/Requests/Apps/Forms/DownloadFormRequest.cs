@@ -6,10 +6,13 @@ namespace PriraTor.WebApps.Web.Requests.Apps.Forms;
 public class DownloadFormRequest : IRequest<DownloadFormResponse>
 {
     public Guid SubmissionId { get; }
+
+    public string PageId { get; }
     
-    public DownloadFormRequest(Guid submissionId)
+    public DownloadFormRequest(Guid submissionId, string pageId)
     {
         SubmissionId = submissionId;
+        PageId = pageId;
     }
 
 }

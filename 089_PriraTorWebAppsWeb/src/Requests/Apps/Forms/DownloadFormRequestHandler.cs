@@ -7,6 +7,7 @@ using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Administration.Pages.Forms;
 using PriraTor.WebApps.Forms.Forms;
 using PriraTor.WebApps.Forms.Generators;
+using PriraTor.WebApps.Authorization.Contracts.Pages.Forms;
 using PriraTor.WebApps.Authorization.PermissionService;
 using PriraTor.WebApps.Bundle;
 using PriraTor.WebApps.Forms.Submissions.Queries;
@@ -48,7 +49,7 @@ public class DownloadFormRequestHandler : IRequestHandler<DownloadFormRequest, D
     {
         var submission = await _mediator.Send(new SubmissionQuery(message.SubmissionId), cancellationToken);
 
-        guard(submission);
+        guard(submission, message.PageId);
         
         _logger.Debug("Found submission {submissionId} for token {token}", submission.Id, message.SubmissionId);
 
@@ -90,7 +91,17 @@ public class DownloadFormRequestHandler : IRequestHandler<DownloadFormRequest, D
         };
     }
 
-    private void guard(ISubmission? submission)
+    private void guard(ISubmission? submission, string pageId)
     {
+        // The page named by the address must hold the submission, and be a public link or a page the user may view.
+        var page = _pageLocator.GetPage(pageId);
+        if (submission != null && page != null && page.GetBasePage().Id == submission.Form.PageId &&
+            (page is ILinkedFormsPage { Link.IsPublic: true } ||
+             _authz.Authorize(_user, FormsResource.ForPage(page.GetBasePage().Id), FormsOperations.Page.View)))
+        {
+            return;
+        }
+
+        throw new UnauthorizedAccessException();
     }
 }
