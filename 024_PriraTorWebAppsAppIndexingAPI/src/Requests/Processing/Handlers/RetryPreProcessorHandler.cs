@@ -1,5 +1,6 @@
 using System.Security.Principal;
 using PriraTor.WebApps.App.Indexing.API.Requests.Gen2;
+using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Authorization.Contracts.Pages.Indexing;
 using PriraTor.WebApps.Authorization.PermissionService;
@@ -12,8 +13,9 @@ using Microsoft.EntityFrameworkCore;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Processing.Handlers;
 /// <summary>
-/// Retries a failed pre-processing run. The caller must be allowed to view the run's queue, and the
-/// run must have a stage in Error or FatalError. The queue's id is returned.
+/// Retries a failed pre-processing run. The caller must be allowed to manage the indexing page of
+/// the run's queue type, and the run must have a stage in Error or FatalError. The queue's id is
+/// returned.
 /// </summary>
 public class RetryPreProcessorHandler : IRequestHandler<RetryPreProcessorRequest, Guid>
 {
@@ -21,13 +23,15 @@ public class RetryPreProcessorHandler : IRequestHandler<RetryPreProcessorRequest
     private readonly IndexingReadContext _readModel;
     private readonly IMediator _mediator;
     private readonly IPrincipal _user;
+    private readonly IPageManagementService _pageManagement;
 
-    public RetryPreProcessorHandler(IPermissionsService permissions, IndexingReadContext readModel, IMediator mediator, IPrincipal user)
+    public RetryPreProcessorHandler(IPermissionsService permissions, IndexingReadContext readModel, IMediator mediator, IPrincipal user, IPageManagementService pageManagement)
     {
         _permissions = permissions;
         _readModel = readModel;
         _mediator = mediator;
             _user = user;
+        _pageManagement = pageManagement;
     }
 
     public async Task<Guid> Handle(RetryPreProcessorRequest request, CancellationToken cancellationToken)
@@ -54,11 +58,12 @@ public class RetryPreProcessorHandler : IRequestHandler<RetryPreProcessorRequest
         if (queue == null)
             throw new InvalidOperationException("Cannot find appropriate queue");
 
-        // The permission is checked against the queue and not the run, so view rights on the queue
-        // are enough to retry.
-        if (!_permissions.Authorize(_user,
-                IndexingResource.ForQueue(queue.Id),
-                "http://webapps.prirator.com/authorization/operations/indexing/queue#view"))
+        // Manage rights are needed on the indexing page that lists the queue's type, as for a skip.
+        var page = _pageManagement.GetPages().OfType<IIndexingPage>().FirstOrDefault(pg => pg.QueueTypes.Any(t => t.Id == queue.TypeId));
+
+        if (page == null || !_permissions.Authorize(_user,
+                IndexingResource.ForPage(page.Id),
+                "http://webapps.prirator.com/authorization/operations/indexing/page#manage"))
             throw new InvalidOperationException();
 
         // 2. Determine if there are any errored stages, must be errored stages
