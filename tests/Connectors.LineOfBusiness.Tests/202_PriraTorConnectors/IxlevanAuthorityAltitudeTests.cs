@@ -113,10 +113,9 @@ public sealed class IxlevanAuthorityAltitudeTests : IAsyncLifetime, IDisposable
     {
         var context = new ApplicationContext(_connector.Services.CreateScope().ServiceProvider, new Dictionary<string, string> { ["F1"] = "O'Brien Electrical" });
         var validation = _connector.Action<IValidation>("ValidateCreditor");
-        var errors = new List<string>();
 
         var result = validation.ValidateValues(context, Connection(context, "client-secret"),
-            Settings.Of(validation.SettingDefinitions, context, ("LookupQuery", "creditorName eq '<<F1>>'")), ["O'Brien Electrical"], errors, out var is_valid);
+            Settings.Of(validation.SettingDefinitions, context, ("LookupQuery", "creditorName eq '<<F1>>'")), ["O'Brien Electrical"], [], out var is_valid);
 
         Assert.True(result == ActionResult.Success, string.Join("; ", context.UserErrors));
         Assert.True(is_valid);
