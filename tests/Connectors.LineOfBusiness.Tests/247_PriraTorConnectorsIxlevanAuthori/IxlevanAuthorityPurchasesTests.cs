@@ -115,10 +115,9 @@ public sealed class IxlevanAuthorityPurchasesTests : IAsyncLifetime, IDisposable
     {
         var context = new ApplicationContext(null, new Dictionary<string, string> { ["F1"] = "O'Brien Electrical" });
         var validation = _connector.Action<IValidation>("ValidateCreditor");
-        var errors = new List<string>();
 
         var result = validation.ValidateValues(context, Connection(context, "s3cret"),
-            Settings.Of(validation.SettingDefinitions, context, ("LookupQuery", "creditorName eq '<<F1>>'")), ["O'Brien Electrical"], errors, out var is_valid);
+            Settings.Of(validation.SettingDefinitions, context, ("LookupQuery", "creditorName eq '<<F1>>'")), ["O'Brien Electrical"], [], out var is_valid);
 
         Assert.True(result == ActionResult.Success, string.Join("; ", context.UserErrors));
         Assert.True(is_valid);
