@@ -23,8 +23,8 @@ public class BrilelinModule : Module
                .As<IIntegrationService>()
                .InstancePerLifetimeScope();
 
-        // Same registration as in ConnectorsModule; the module loaded last wins for
-        // IIntegrationProviderFactory.
+        // Registered as in ConnectorsModule, and also as itself for its Create(instance); the module
+        // loaded last wins for IIntegrationProviderFactory.
         builder.RegisterType<IntegrationProviderFactory>()
                .As<IIntegrationProviderFactory>()
                .AsSelf()
