@@ -1,7 +1,8 @@
 // Written for the build: the provider factory of the BRILELIN integration that 089's BrilelinModule registers (not
-// shipped). An instance is one the integration service holds (IntegrationsRepository); its provider hands each kind of
-// action to the action-provider collections here, over the service's client, and asks the service for the user's
-// authorisation. The service offers no table-query or validation actions: those collections list none.
+// shipped). An instance is one the integration service holds (IntegrationsRepository), or one given as it stands
+// (Create); its provider hands each kind of action to the action-provider collections here, over the service's client,
+// and asks the service for the user's authorisation. The service offers no table-query or validation actions: those
+// collections list none.
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Integrations.Abstractions;
 using PriraTor.WebApps.Integrations.Authentication;
