@@ -17,7 +17,6 @@ using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Storage;
 using PriraTor.WebApps.Encryption;
 using PriraTor.WebApps.IndexingPermissions;
-using PriraTor.WebApps.Integrations.Abstractions;
 using PriraTor.WebApps.Integrations.BRILELIN;
 using PriraTor.WebApps.Session;
 using PriraTor.WebApps.Util.Query;
@@ -52,15 +51,13 @@ public sealed class BrilelinLoginTests : IAsyncLifetime
         storage.Database.EnsureCreated();
         var fileSystem = new FileSystem();
         var settings = new SettingsManager(Path.Combine(_root, "settings.xml"), Path.Combine(_root, "settings.bak"), fileSystem, null);
-        settings.Cached.IntegrationSettings.Endpoint = _server.BaseUrl;
         var client = new IntegrationServicesClient(_server.BaseUrl, _http);
-        var factory = new IntegrationProviderFactory(settings, new(() => new IntegrationsRepository(client)), new(() => client));
+        var repository = new IntegrationsRepository(client);
         _services = new ServiceCollection()
             .AddSingleton(settings)
             .AddSingleton(settings.Cached)
-            .AddSingleton(new IntegrationsRepository(client))
-            .AddSingleton(factory)
-            .AddSingleton<IIntegrationProviderFactory>(factory)
+            .AddSingleton(repository)
+            .AddSingleton(new IntegrationProviderFactory(settings, new(() => repository), new(() => client)))
             .AddSingleton<IEncryptionHelper>(new LegacyEncryptionHelper(fileSystem, Path.Combine(_root, "key.bin")))
             .AddSingleton<IConnectionStringService, ConnectionStringService>()
             .AddSingleton<IProfileService>(new ProfileService(storage, new NoPermissionCache(), settings.Cached,
