@@ -18,6 +18,7 @@ using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Permissions;
 using PriraTor.WebApps.Administration.Infrastructure.Services;
 using PriraTor.WebApps.Authorization;
+using PriraTor.WebApps.Authorization.Contracts;
 using PriraTor.WebApps.Authorization.Executors;
 using PriraTor.WebApps.Authorization.PermissionService;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;
@@ -132,13 +133,12 @@ public sealed class PageEditPermissionTests : IDisposable
         travel.Permissions.AllowedUsers.Add(new AllowedUsers { UserName = "clerk", Permission = PermissionLevel.Owner });
         settings.Cached.AppPages.Add(travel);
         await settings.Save(true);
-        const string editOwner = "http://norvetra.prirator.com.au/security/roles/administratorEditOwner";
 
-        using (var clerk = servicesFor("clerk", editOwner))
+        using (var clerk = servicesFor("clerk", NorvetraRoles.AdministratorEditOwner))
             await clerk.GetRequiredService<IMediator>().Send(new SetPagesOrderRequest([new AppPageModel { Id = "travel" }, new AppPageModel { Id = "leave" }]));
         Assert.Equal(["invoices", "travel", "leave"], newSettings().Cached.AppPages.Select(p => p.Id));
 
-        using (var clerk = servicesFor("clerk", editOwner))
+        using (var clerk = servicesFor("clerk", NorvetraRoles.AdministratorEditOwner))
             Assert.True(clerk.GetRequiredService<IPageService>().MovePage("leave", "travel"));
         Assert.Equal(["invoices", "leave", "travel"], newSettings().Cached.AppPages.Select(p => p.Id));
     }
