@@ -29,9 +29,10 @@ using StoredRules = PriraTor.WebApps.Administration.Validation.Fields;
 namespace WebApps.Admin.Tests.AdministrationApi;
 
 /// <summary>
-/// The apps controller's page field endpoints (AdministrationAppsController) through their handlers, with
-/// the page edit permission decided by 017's AppPageOwnerPermissionExecutor over a settings file made
-/// for the test: the built-in admin edits any page, an edit-owner admin only the pages it owns.
+/// The apps controller's page field endpoints (AdministrationAppsController) and the page order (the set
+/// order request and the page service's move) through their handlers, with the page edit permission
+/// decided by 017's AppPageOwnerPermissionExecutor over a settings file made for the test: the built-in
+/// admin edits any page, an edit-owner admin only the pages it owns.
 /// </summary>
 public sealed class PageEditPermissionTests : IDisposable
 {
