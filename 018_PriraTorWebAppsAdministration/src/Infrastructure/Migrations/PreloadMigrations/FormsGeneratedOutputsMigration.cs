@@ -50,7 +50,8 @@ public class FormsGeneratedOutputsMigration : IPreloadMigrationRunner
             
             if (pdfConfigNode != null)
             {
-                // A new GUID is generated each time a matching configuration is visited.
+                // Only a configuration without an Id is matched, so its GUID is made once and a later
+                // run keeps it.
                 var pdfConfigId = Guid.NewGuid();
                 var pdfArtefactId = pdfConfigId.ToString();
                 var pdfArtefactIdNode = xmlDocument.CreateNode(XmlNodeType.Element, "Id", "");
