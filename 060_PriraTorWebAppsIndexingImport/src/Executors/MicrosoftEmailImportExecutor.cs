@@ -114,6 +114,7 @@ public class MicrosoftEmailImportExecutor : IndexingImportExecutorBase<Microsoft
                 continue;
             }
 
+            var imported = false;
             try
             {
                 var isMultipleEmailMode = false;
@@ -196,7 +197,7 @@ public class MicrosoftEmailImportExecutor : IndexingImportExecutorBase<Microsoft
                     }
                 }
 
-
+                imported = true;
             }
             catch (Exception exeption)
             {
@@ -204,7 +205,10 @@ public class MicrosoftEmailImportExecutor : IndexingImportExecutorBase<Microsoft
             }
             finally
             {
-                await handleCleanup(email, importConfig, mailboxFolderClient);
+                if (imported)
+                {
+                    await handleCleanup(email, importConfig, mailboxFolderClient);
+                }
 
                 _logger.LogInformation("Import completed");
             }
@@ -520,9 +524,9 @@ public class MicrosoftEmailImportExecutor : IndexingImportExecutorBase<Microsoft
     }
 
     /// <summary>
-    /// Cleanup runs from the per-email finally block, so it fires even when the import failed or
-    /// nothing was enqueued. An email that failed to import is still deleted or moved. Any cleanup
-    /// type other than delete or move falls through to delete.
+    /// Cleanup runs from the per-email finally block once the import went through, even when
+    /// nothing was enqueued. An email that failed to import stays in the folder for the next run.
+    /// Any cleanup type other than delete or move falls through to delete.
     /// </summary>
     private async Task handleCleanup(Message email, MicrosoftEmailImport importConfig, MailFolderItemRequestBuilder mailbox)
     {
