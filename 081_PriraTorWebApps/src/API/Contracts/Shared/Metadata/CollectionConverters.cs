@@ -32,7 +32,8 @@ namespace PriraTor.WebApps.API.Contracts.Shared.Metadata
         {
             return new CollectionMetadataItem(source.Id, context.Mapper.Map<IMetaDataItem[]>(source.Values ?? new MetadataItemModel[0]))
             {
-                Name = source.Name
+                Name = source.Name,
+                Attributes = context.Mapper.Map<List<IMetaDataItemAttribute>>(source.Attributes)
             };
         }
     }

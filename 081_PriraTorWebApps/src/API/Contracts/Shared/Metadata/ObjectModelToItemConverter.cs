@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using AutoMapper;
 using PriraTor.WebApps.Metadata;
 using PriraTor.WebApps.Metadata.Values;
@@ -14,7 +15,8 @@ namespace PriraTor.WebApps.API.Contracts.Shared.Metadata
         {
             var result = new ObjectMetadataItem(source.Id)
             {
-                Name = source.Name
+                Name = source.Name,
+                Attributes = context.Mapper.Map<List<IMetaDataItemAttribute>>(source.Attributes)
             };
             // Children are mapped through the mapper so each keeps its own concrete item type.
             foreach (var child in context.Mapper.Map<IMetaDataItem[]>(source.Values))
