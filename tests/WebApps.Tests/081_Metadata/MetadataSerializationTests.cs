@@ -93,6 +93,20 @@ public class MetadataSerializationTests
         assertSample(back, attributes: true);
     }
 
+    [Fact]
+    public void Api_models_of_objects_and_collections_keep_their_attributes_back_to_items()
+    {
+        var mapper = new MapperConfiguration(c => c.AddProfile<MetadataProfile>()).CreateMapper();
+        var address = new ObjectMetadataItem("address") { EntityType = "contact" };
+        var lines = new CollectionMetadataItem("lines");
+        lines.Attributes.Add(new MetaDataItemAttribute("source", "ocr"));
+
+        var back = mapper.Map<IMetadataCollection>(mapper.Map<MetadataItemModel[]>(new IMetaDataItem[] { address, lines }).AsEnumerable());
+
+        Assert.Equal("contact", Assert.IsType<ObjectMetadataItem>(back["address"]).EntityType);
+        Assert.Equal("ocr", back["lines"].Attributes.Single(a => a.Key == "source").Value);
+    }
+
     private static void assertSample(IMetadataCollection read, bool attributes = true)
     {
         Assert.Equal(3, read.Count);
