@@ -490,9 +490,9 @@ public class MicrosoftEmailImportExecutor : IndexingImportExecutorBase<Microsoft
 
         foreach (var attachment in fileAttachments)
         {
-            // Names are sanitised but not made unique. Two attachments whose names sanitise to the
-            // same value resolve to the same file path.
-            var attachmentOutFile = directory._directory.CreateFile(sanitiseFileName(attachment.Name));
+            // Names are sanitised and made unique, so two attachments whose names sanitise to the
+            // same value, or one named like the subject PDF, each keep a file of their own.
+            var attachmentOutFile = directory._directory.CreateFile(sanitiseFileName(attachment.Name), true);
             await using var outStream = attachmentOutFile.OpenWrite();
             await outStream.WriteAsync(attachment.ContentBytes);
         }
