@@ -6,8 +6,8 @@ using PriraTor.WebApps.Metadata;
 namespace PriraTor.WebApps.Forms.Domain.Entities
 {
     /// <summary>
-    /// The constructor registers no handlers, so the FormHistoryAdded raised by Create does not set
-    /// FormId or HistoryEvent here.
+    /// The constructor registers the FormHistoryAdded handler, which sets FormId; the event holds the
+    /// history entry only as its DTO, so Create keeps HistoryEvent itself.
     /// </summary>
     public class FormHistory : AggregateRoot<IDomainEvent>
     {
@@ -20,11 +20,13 @@ namespace PriraTor.WebApps.Forms.Domain.Entities
             // A new random Id is given every time an object is built, even before any event is
             // applied.
             Id = Guid.NewGuid();
+            Handle<FormHistoryAdded>(e => FormId = e.HistoryDto.FormId);
         }
 
         private FormHistory(Guid FormId, IHistoryEvent historyEvent)
             : this()
         {
+            HistoryEvent = historyEvent;
             Apply(new FormHistoryAdded(FormId, historyEvent));
         }
 
