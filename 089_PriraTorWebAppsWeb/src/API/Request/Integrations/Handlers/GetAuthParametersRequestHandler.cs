@@ -36,7 +36,7 @@ public class GetAuthParametersRequestHandler : IRequestHandler<GetAuthParameters
 
     public GetAuthParametersRequestHandler(ISessionService sessionService, IHttpContextAccessor httpContextAccessor, 
         IntegrationProviderResolver integrationProviderResolver, System.Security.Principal.IPrincipal user, IProfileService profileService, 
-        IConnectionStringService connectionStringService)
+        IConnectionStringService connectionStringService, SettingsModel settingsModel)
     {
         _sessionService = sessionService;
         _httpContextAccessor = httpContextAccessor;
@@ -44,6 +44,7 @@ public class GetAuthParametersRequestHandler : IRequestHandler<GetAuthParameters
         _user = user;
         _profileService = profileService;
         _connectionStringService = connectionStringService;
+        _settingsModel = settingsModel;
     }
 
     public async Task<GetAuthorisationParamsResponse> Handle(GetAuthParametersRequest request, CancellationToken cancellationToken)
