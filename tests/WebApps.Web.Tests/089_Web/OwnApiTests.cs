@@ -1,11 +1,16 @@
 using System.Net;
 using Autofac;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
 using Newtonsoft.Json.Linq;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.QuickLinks;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Upload;
 using PriraTor.WebApps.Administration.Infrastructure.Models.ScanProfiles;
+using PriraTor.WebApps.Administration.Integrations;
+using PriraTor.WebApps.Connectors;
+using PriraTor.WebApps.Connectors.Sdk;
+using PriraTor.WebApps.Connectors.Sdk.Authorisation;
 
 namespace WebApps.Web.Tests;
 
@@ -141,6 +146,41 @@ public class OwnApiTests(WebApp app)
     }
 
     [Fact]
+    public async Task The_sign_in_parameters_of_an_integration_fill_its_settings_from_the_global_placeholders()
+    {
+        // The connector plug-in: this test assembly, found through a folder named as it, as the app's catalogue lists it.
+        var folder = Directory.CreateTempSubdirectory("own-sign-in-").FullName;
+        var plugins = Directory.CreateDirectory(Path.Combine(folder, "connectors")).FullName;
+        var testAssembly = typeof(SignInConnector).Assembly.Location;
+        Directory.CreateSymbolicLink(Path.Combine(plugins, Path.GetFileNameWithoutExtension(testAssembly)), Path.GetDirectoryName(testAssembly)!);
+        var catalogue = new CatalogueFile(Path.Combine(folder, "catalogue.json"), NullLogger.Instance);
+        catalogue.Refresh(plugins);
+        var root = app.Host.Services.GetRequiredService<ILifetimeScope>();
+        ((ConnectorsManager)root.Resolve<IConnectorsManager>()).LoadFromCatalogue(catalogue.Assemblies);
+        var settings = root.Resolve<SettingsManager>();
+        settings.Cached.GlobalPlaceholderConfiguration.GlobalPlaceholders.Add(new() { Id = Guid.NewGuid(), Name = "Sign-in client", Key = "signInClient", Value = "client-7" });
+        await settings.Save();
+        Guid instanceId;
+        await using (var scope = root.BeginLifetimeScope())
+            instanceId = scope.Resolve<ConnectorInstancesRepository>().Add(new ConnectorInstance
+            {
+                Id = Guid.Empty, ConnectorId = SignInConnector.ID, Name = "Sign-in", Description = "",
+                ConnectionSettings = [new ConnectorInstanceSetting { Id = "ClientId", Value = "{{ global.signInClient }}" }]
+            });
+
+        var (client, cookies) = await RunUsers.SignedIn(app, "sign-in-user", "Sign-In-Pass-1");
+        using (client)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await client.GetAsync($"/api/integrations/{instanceId}/authParameters")).StatusCode);
+            var token = cookies.GetCookies(app.Address)[PriraTor.WebApps.Session.Session.SessionKey]!.Value;
+            Assert.True(root.Resolve<PriraTor.WebApps.Session.ISessionService>().TryGet(token, out var session, false));
+            Assert.True(session.TryGetIntegration(instanceId, out var integration));
+            Assert.Equal("client-7", Assert.IsType<PriraTor.WebApps.Integrations.Authentication.InteractiveAuthenticationOptions>(integration.AuthenticationOptions).OAuth.ClientId);
+        }
+        try { Directory.Delete(folder, true); } catch (IOException) { }
+    }
+
+    [Fact]
     public async Task An_administrator_sets_and_resets_the_log_level_and_a_user_is_refused()
     {
         var (user, _) = await RunUsers.SignedIn(app, "log-user", "Log-Pass-1");
@@ -211,4 +251,39 @@ public class OwnApiTests(WebApp app)
             Assert.Contains("not%20licensed%20for%20module%20%22FUA%22", upload.Headers.Location.OriginalString);
         }
     }
+}
+
+/// <summary>
+/// The connector plug-in OwnApiTests loads: its OAuth2 sign-in takes the client id from its connection setting.
+/// </summary>
+public class SignInConnector : IConnector
+{
+    public const string ID = "test-own-sign-in";
+
+    public string Id => ID;
+    public string DisplayName => "Sign-in";
+    public string Description => "Signs in through OAuth2";
+
+    public void RegisterActions(IContext context, IConnectorActions actions) { }
+
+    public bool Load(IContext context, IServiceCollection services) => true;
+
+    public bool SettingDefinitions(IContext context, ISettings settingDefinitions)
+        => settingDefinitions.AddTextSetting("ClientId", "Client id", "The OAuth2 client", TextBoxValidations.None, "");
+
+    public bool InteractiveAuthorisationParameters(IContext context, ISettings connectionSettings,
+        InteractiveAuthorisationParameters authorisationParameters)
+    {
+        authorisationParameters.OAuth2.ClientId = connectionSettings["ClientId"].Value;
+        authorisationParameters.OAuth2.AuthorizationEndpointUri = new Uri("http://127.0.0.1:9/authorize");
+        return true;
+    }
+
+    public Task<ActionResult> CheckUserAuthAsync(IContext context, ISettings connectionSettings,
+        ClientAuthorisation clientAuthorisation, CancellationToken cancellationToken)
+        => Task.FromResult(new ActionResult(StatusCodes.Ok));
+
+    public bool Heartbeat(IContext context) => true;
+
+    public bool Unload(IContext context) => true;
 }
