@@ -26,8 +26,8 @@ public class SearchServiceIndexJob : IJob
         {
             if (isFirstRun)
             {
-                isFirstRun = false;
                 await _searchService.IndexAllItems();
+                isFirstRun = false;
             }
             else
             {
