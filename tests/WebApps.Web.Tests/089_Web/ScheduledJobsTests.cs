@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Security.Claims;
 using Autofac;
 using MailKit.Net.Smtp;
@@ -5,6 +6,7 @@ using MediatR;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
 using MimeKit;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
@@ -28,6 +30,10 @@ using PriraTor.WebApps.Indexing.Services;
 using PriraTor.WebApps.Metadata;
 using PriraTor.WebApps.Metadata.Values;
 using Quartz;
+using Quartz.Impl;
+using Quartz.Spi;
+using PriraTor.WebApps.Search;
+using PriraTor.WebApps.Web.Scheduler.Jobs;
 using WebApps.Admin.Tests.Shared;
 
 namespace WebApps.Web.Tests;
@@ -221,6 +227,49 @@ public class ScheduledJobsTests(WebApp app)
         await storage.Commit(CancellationToken.None);
 
         await WebApp.Until(() => itemIn(typeId, "unheard.pdf", PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Enqueued), "The unheard item never reached its queue");
+    }
+
+    [Fact]
+    public async Task A_search_index_job_whose_first_full_index_fails_runs_the_full_index_again_on_its_next_run()
+    {
+        // The app's own search index job is held while this one takes the first-run flag that all its runs share.
+        var scheduler = app.Host.Services.GetRequiredService<IScheduler>();
+        var appJob = new JobKey("searchServiceIndex");
+        await scheduler.PauseJob(appJob);
+        try
+        {
+            await WebApp.Until(async () => !(await scheduler.GetCurrentlyExecutingJobs()).Any(j => j.JobDetail.Key.Equals(appJob)), "The app's search index job never ended");
+            await scheduler.PauseJob(appJob);
+            typeof(SearchServiceIndexJob).GetField("isFirstRun", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, true);
+            // The read model can't be reached on the first run, as a search backend briefly away at the start.
+            var search = new SearchService(new UnreachableOnceScopeFactory(app.Host.Services.GetRequiredService<IServiceScopeFactory>()));
+            var job = new SearchServiceIndexJob(search, NullLogger<SearchServiceIndexJob>.Instance);
+            var detail = JobBuilder.Create<SearchServiceIndexJob>().WithIdentity("searchServiceIndexRetry").Build();
+            var trigger = (IOperableTrigger)TriggerBuilder.Create().WithIdentity("searchServiceIndexRetry").ForJob(detail).StartNow().Build();
+            IJobExecutionContext run() => new JobExecutionContextImpl(scheduler, new TriggerFiredBundle(detail, trigger, null, false, DateTimeOffset.UtcNow, null, null, null), job);
+
+            await Assert.ThrowsAsync<InvalidOperationException>(() => job.Execute(run()));
+            Assert.Null((await search.GetStatus()).LastFullIndex);
+            await job.Execute(run());
+            Assert.NotNull((await search.GetStatus()).LastFullIndex);
+        }
+        finally
+        {
+            await scheduler.ResumeJob(appJob);
+        }
+    }
+
+    private sealed class UnreachableOnceScopeFactory(IServiceScopeFactory inner) : IServiceScopeFactory
+    {
+        private bool _refused;
+
+        public IServiceScope CreateScope()
+        {
+            if (_refused)
+                return inner.CreateScope();
+            _refused = true;
+            throw new InvalidOperationException("The read model can't be reached");
+        }
     }
 
     private ILifetimeScope root => app.Host.Services.GetRequiredService<ILifetimeScope>();
