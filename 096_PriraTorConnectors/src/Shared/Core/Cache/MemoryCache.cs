@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace PriraTor.Connectors.Shared.Core.Cache;
 
 /// <summary>
-/// Holds a list that expires after CacheLifetime; the Invalidated flag is tracked separately from
-/// the time-based expiry.
+/// Holds a list that expires after CacheLifetime or once invalidated; the Invalidated flag is also
+/// kept on its own.
 /// </summary>
 internal class MemoryCache<T> : ICacheProvider<T>, ICacheProvider
 {
@@ -43,7 +43,7 @@ internal class MemoryCache<T> : ICacheProvider<T>, ICacheProvider
             var now = DateTime.Now;
             var cacheExpiry = now.Subtract(LastUpdated.Value);
             // With the default 20 minutes, items set at 10:00 expire after 10:20.
-            return cacheExpiry > CacheLifetime;
+            return Invalidated || cacheExpiry > CacheLifetime;
         }
     }
 
