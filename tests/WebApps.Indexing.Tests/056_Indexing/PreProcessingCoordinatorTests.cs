@@ -75,7 +75,7 @@ public class PreProcessingCoordinatorTests : IDisposable
         builder.Register(_ => new IndexingSqliteReadContext(read)).As<IndexingReadContext>();
         builder.RegisterInstance<IPageManagementService>(pages);
         builder.RegisterType<DefaultPreProcessorStageExecutorFactory>().As<IPreProcessorStageExecutorFactory>();
-        builder.Register(_ => new AddNotePreProcessingStageExecutor(resolver, NullLogger<AddNotePreProcessingStageExecutor>.Instance, files, mediator))
+        builder.Register(_ => new AddNotePreProcessingStageExecutor(resolver, NullLogger<AddNotePreProcessingStageExecutor>.Instance, files, mediator, settings))
             .As<IPreProcessorStageExecutor<AddNoteStage>>();
         builder.RegisterGeneric(typeof(NullLogger<>)).As(typeof(ILogger<>));
         await using var container = builder.Build();

@@ -32,12 +32,13 @@ namespace PriraTor.WebApps.Indexing.Processing.PreProcessing.Executors
         private readonly ILogger<AddNotePreProcessingStageExecutor> _logger;
         private readonly SettingsManager _settingsManager;
 
-        public AddNotePreProcessingStageExecutor(IStageResolverHelper stageResolver, ILogger<AddNotePreProcessingStageExecutor> logger, IFileStorageRepository fileStorage, IMediator mediator)
+        public AddNotePreProcessingStageExecutor(IStageResolverHelper stageResolver, ILogger<AddNotePreProcessingStageExecutor> logger, IFileStorageRepository fileStorage, IMediator mediator, SettingsManager settingsManager)
         {
             _stageResolver = stageResolver;
             _logger = logger;
             _fileStorage = fileStorage;
             _mediator = mediator;
+            _settingsManager = settingsManager;
         }
 
         public override async Task<PreProcessorStageExecutionResult> Execute(PreProcessorStageContext context, AddNoteStage configuration, CancellationToken cancellationToken)
