@@ -2,6 +2,7 @@ using PriraTor.WebApps.Common.Domain;
 using PriraTor.WebApps.Indexing.Domain.Item.Events;
 using PriraTor.WebApps.Indexing.Infrastructure.ProcessManagers;
 using Enqueued = PriraTor.WebApps.Indexing.Domain.Item.Events.Enqueued;
+using Indexed = PriraTor.WebApps.Indexing.Domain.Item.Events.Indexed;
 
 namespace PriraTor.WebApps.Indexing.ProcessManagers.CreateNewItem
 {
@@ -41,6 +42,14 @@ namespace PriraTor.WebApps.Indexing.ProcessManagers.CreateNewItem
         }
 
         public async Task Handle(Enqueued e)
+        {
+            var processManager=await _repository.FindForItem(e.AggregateId);
+            if (processManager == null) return;
+            processManager.Handle(e);
+            await _repository.Save(processManager);
+        }
+
+        public async Task Handle(Indexed e)
         {
             var processManager=await _repository.FindForItem(e.AggregateId);
             if (processManager == null) return;
