@@ -20,6 +20,7 @@ public class MemoryIndexingManagerUnitOfWork : IIndexingManagerUnitOfWork
     private readonly ILogger                        _logger          = Log.ForContext<MemoryIndexingManagerUnitOfWork>();
     private          bool                           _active          = false;
     private          bool                           _disposed        = false;
+    private          bool                           _locked          = false;
     private static readonly SemaphoreSlim           Lock             = new(1);
     private readonly IMediator                      _mediator;
     private readonly MemoryPreProcessingItemManagerRepository _preProcessingRepository;
@@ -61,9 +62,9 @@ public class MemoryIndexingManagerUnitOfWork : IIndexingManagerUnitOfWork
 
     public async Task Begin()
     {
-        // The wait result is ignored: after 30 seconds without the lock, the unit of work becomes
-        // active anyway.
-        await Lock.WaitAsync(TimeSpan.FromSeconds(30));
+        // After 30 seconds without the lock, the unit of work fails to begin.
+        _locked = await Lock.WaitAsync(TimeSpan.FromSeconds(30));
+        if (!_locked) throw new TimeoutException("Timed out waiting for the process manager lock");
         _active = true;
     }
 
@@ -138,8 +139,8 @@ public class MemoryIndexingManagerUnitOfWork : IIndexingManagerUnitOfWork
     }
 
     /// <summary>
-    /// Releases the shared lock only once per instance, so calling Dispose twice cannot free a slot
-    /// this instance does not hold.
+    /// Releases the shared lock only once per instance, and only when Begin took it, so Dispose
+    /// cannot free a slot this instance does not hold.
     /// </summary>
     public void Dispose()
     {
@@ -150,6 +151,6 @@ public class MemoryIndexingManagerUnitOfWork : IIndexingManagerUnitOfWork
         
         _active = false;
         _disposed = true;
-        Lock.Release();
+        if (_locked) Lock.Release();
     }
 }
