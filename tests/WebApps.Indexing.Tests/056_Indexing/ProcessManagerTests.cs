@@ -28,4 +28,24 @@ public class ProcessManagerTests
 
         Assert.IsType<IssueNewItemAddedNotificationCommand>(commands.Last());
     }
+
+    [Fact]
+    public async Task A_unit_of_work_that_waits_too_long_for_the_lock_does_not_begin()
+    {
+        using (var first = new MemoryIndexingManagerUnitOfWork(null))
+        {
+            await first.Begin();
+            using var second = new MemoryIndexingManagerUnitOfWork(null);
+            await Assert.ThrowsAsync<TimeoutException>(second.Begin);
+        }
+
+        // The lock is free again, for one unit of work at a time.
+        using var third = new MemoryIndexingManagerUnitOfWork(null);
+        await third.Begin();
+        using var fourth = new MemoryIndexingManagerUnitOfWork(null);
+        var waiting = fourth.Begin();
+        Assert.False(waiting.IsCompleted);
+        third.Dispose();
+        await waiting;
+    }
 }
