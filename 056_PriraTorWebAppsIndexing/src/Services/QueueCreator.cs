@@ -51,15 +51,15 @@ public class QueueCreator : IQueueCreator
   public async Task EnsureQueuesCreatedForPage(string pageId, CancellationToken cancellationToken = default, IPrincipal? user = null,
     bool skipLock = false)
   {
+    // Callers that already hold Slim pass skipLock; the finally block releases only when this
+    // call took the lock.
+    if (!skipLock)
+    {
+      await Slim.WaitAsync(cancellationToken);
+    }
+
     try
     {
-      // Callers that already hold Slim pass skipLock; the finally block releases only when this
-      // call took the lock.
-      if (!skipLock)
-      {
-        await Slim.WaitAsync(cancellationToken);
-      }
-
       var page = _pageManagement.GetPages().GetPage<IIndexingPage>(pageId);
 
       if (page == null)
@@ -118,10 +118,10 @@ public class QueueCreator : IQueueCreator
   /// </summary>
   public async Task EnsureQueuesCreatedForAllPages(IPrincipal user, CancellationToken cancellationToken = default)
   {
+    await Slim.WaitAsync(cancellationToken);
+
     try
     {
-      await Slim.WaitAsync(cancellationToken);
-
       var pages = getPagesForUser(user).ToList();
 
       _logger.LogDebug("Found pages; {pages}", pages.Select(p => p.Id));
@@ -245,10 +245,10 @@ public class QueueCreator : IQueueCreator
   /// <remarks>When calling this method, you don't need to call EnsureQueuesCreated, this is taken care of</remarks>
   public async Task<Guid> CreateQueueForType(IQueueType type, string queueName, CancellationToken cancellationToken)
   {
+    await Slim.WaitAsync(cancellationToken);
+
     try
     {
-      await Slim.WaitAsync(cancellationToken);
-
       // The check runs after the wait, so the finally block releases a permit this call really
       // holds.
       if (type == null) throw new ArgumentNullException(nameof(type));
