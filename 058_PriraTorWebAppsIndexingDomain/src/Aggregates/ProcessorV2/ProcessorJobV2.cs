@@ -26,6 +26,11 @@ public class ProcessorJobV2 : EntityBase
             Status = JobStatus.Failed;
         });
         
+        Handle<StageSkipped>(skipped =>
+        {
+            Status = JobStatus.Skipped;
+        });
+        
         Handle<StageCancelled>(cancelled =>
         {
             Status = JobStatus.Cancelled;
