@@ -57,6 +57,18 @@ public class ProcessorV2Tests
     }
 
     [Fact]
+    public void A_skipped_stage_marks_its_job_skipped()
+    {
+        var processor = running();
+        processor.QueueStage(StageA);
+        var job = processor.StartStage(StageA);
+        processor.SkipStage(StageA, job, StageB);
+
+        Assert.Equal(StageStatus.Skipped, processor.CurrentStage.Status);
+        Assert.Equal(JobStatus.Skipped, processor.CurrentStage.CurrentJob.Status);
+    }
+
+    [Fact]
     public void Steps_out_of_sequence_are_refused()
     {
         var processor = running();
