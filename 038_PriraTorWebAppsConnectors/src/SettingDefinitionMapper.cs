@@ -34,6 +34,8 @@ namespace PriraTor.WebApps.Connectors
             return input switch
             {
                 TextBoxValidations.Numeric => IntegrationServices.Client.TextBoxValidations.Numeric,
+                TextBoxValidations.Integer => IntegrationServices.Client.TextBoxValidations.Numeric,
+                TextBoxValidations.PositiveInteger => IntegrationServices.Client.TextBoxValidations.Numeric,
                 TextBoxValidations.None => IntegrationServices.Client.TextBoxValidations.None,
                 TextBoxValidations.Text => IntegrationServices.Client.TextBoxValidations.Text,
                 TextBoxValidations.UpperCase => IntegrationServices.Client.TextBoxValidations.UpperCase,
