@@ -94,6 +94,9 @@ public class ConnectorUploadTests : IDisposable
         Assert.Contains("exists", again.StatusMessage);
 
         var browse = provider.BrowseActions.CreateActionProvider("browse")!;
+        // A whole-number setting is offered to the integration service as a numeric one.
+        var maxResults = Assert.Single(await browse.SettingsDefinitions(CancellationToken.None));
+        Assert.Equal(("MaxResults", TextBoxValidations.Numeric), (maxResults.Id, maxResults.TextBoxValidation));
         var children = await browse.GetNodeChildren(new Dictionary<string, string>(), "", CancellationToken.None);
         Assert.Equal(StatusCode.Ok, children.StatusCode);
         Assert.Equal("invoice.txt", Assert.Single(children.Children).Name);

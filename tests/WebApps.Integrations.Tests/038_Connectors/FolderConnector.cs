@@ -74,7 +74,8 @@ public class FolderConnector : IConnector
 
     private sealed class FolderBrowse : IBrowse
     {
-        public bool SettingDefinitions(IContext context, ISettings settings) => true;
+        public bool SettingDefinitions(IContext context, ISettings settings)
+            => settings.AddTextSetting("MaxResults", "Max Results", "How many files to list", TextBoxValidations.Integer, "200");
 
         public Task<GetChildrenResult> GetChildrenAsync(IContext context, ISettings connectionSettings, ClientAuthorisation clientAuthorisation, ISettings browseSettings, string nodeId, CancellationToken cancellationToken)
         {
