@@ -92,8 +92,11 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Forms
                         while (reader.Read())
                         {
                             // A NULL data column gives an empty stream; the first row found is
-                            // used.
-                            return reader.IsDBNull(0) ? new MemoryStream() : new MemoryStream(reader.GetFieldValue<byte[]>(0));
+                            // used. The stored bytes are copied into a stream that can grow.
+                            var stream = new MemoryStream();
+                            if (!reader.IsDBNull(0)) stream.Write(reader.GetFieldValue<byte[]>(0));
+                            stream.Position = 0;
+                            return stream;
                         }
                     }
 
@@ -131,14 +134,16 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Forms
 
             public override void Flush()
             {
-                // The whole buffer is written regardless of position, so rewinding here only
-                // changes where later reads start.
+                // The whole buffer is written regardless of position, and the position is
+                // restored, so reading or writing goes on where it left off.
+                var position = _stream.Position;
                 _stream.Position = 0;
                 var command = new SqliteCommand("UPDATE artefacts SET data = @data WHERE id = @id", _connection);
                 // The blob parameter size is cast to int, which limits a single write to
                 // int.MaxValue bytes.
                 command.Parameters.Add(new SqliteParameter("@data", SqliteType.Blob, (int)_stream.Length) { Value = _stream.ToArray() });
                 command.Parameters.Add(new SqliteParameter("@id", SqliteType.Text) { Value = _id });
+                _stream.Position = position;
 
                 try
                 {
@@ -187,10 +192,11 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Forms
 
             /// <summary>
             /// Close flushes before disposing the buffer, so disposing the stream saves its
-            /// contents.
+            /// contents; a second Close does nothing.
             /// </summary>
             public override void Close()
             {
+                if (!_stream.CanRead) return;
                 Flush();
                 _stream.Dispose();
                 base.Close();

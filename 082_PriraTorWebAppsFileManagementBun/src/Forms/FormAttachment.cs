@@ -139,7 +139,10 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Forms
                         {
                             // A NULL blob and a missing row both give an empty buffer, so a new
                             // attachment reads as zero bytes.
-                            return reader.IsDBNull(0) ? new MemoryStream() : new MemoryStream(reader.GetFieldValue<byte[]>(0));
+                            var stream = new MemoryStream();
+                            if (!reader.IsDBNull(0)) stream.Write(reader.GetFieldValue<byte[]>(0));
+                            stream.Position = 0;
+                            return stream;
                         }
                     }
 

@@ -90,7 +90,10 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Indexed
                     {
                         while (reader.Read())
                         {
-                            return reader.IsDBNull(0) ? new MemoryStream() : new MemoryStream(reader.GetFieldValue<byte[]>(0));
+                            var stream = new MemoryStream();
+                            if (!reader.IsDBNull(0)) stream.Write(reader.GetFieldValue<byte[]>(0));
+                            stream.Position = 0;
+                            return stream;
                         }
                     }
 
