@@ -92,6 +92,66 @@ public class BundleTests
     [Theory]
     [InlineData("indexed")]
     [InlineData("form")]
+    public void An_artefact_keeps_what_is_written_after_a_flush_and_may_be_closed_twice(string kind)
+    {
+        var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ewb");
+        try
+        {
+            using (var bundle = (IDisposable)Open(kind, path))
+            {
+                var stream = ((IBundle)bundle).Artefacts.Create("form.pdf").Open();
+                var writer = new StreamWriter(stream);
+                writer.Write("first ");
+                writer.Flush();
+                writer.Write("second");
+                writer.Dispose();
+                stream.Dispose();
+            }
+
+            using (var reopened = (IDisposable)Open(kind, path))
+                Assert.Equal("first second", ReadAll(Assert.Single(((IBundle)reopened).Artefacts).Open()));
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
+    [Theory]
+    [InlineData("indexed", "artefact")]
+    [InlineData("form", "artefact")]
+    [InlineData("indexed", "attachment")]
+    [InlineData("form", "attachment")]
+    public void A_stored_artefact_or_attachment_grows_when_more_is_written(string kind, string part)
+    {
+        var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ewb");
+        Stream open(IBundle bundle, bool create) => part == "artefact"
+            ? (create ? bundle.Artefacts.Create("form.pdf") : Assert.Single(bundle.Artefacts)).Open()
+            : (create ? bundle.Attachments.Create("note.txt") : Assert.Single(bundle.Attachments)).Open();
+        try
+        {
+            using (var bundle = (IDisposable)Open(kind, path))
+                Write(open((IBundle)bundle, true), "stored");
+
+            using (var reopened = (IDisposable)Open(kind, path))
+            {
+                var stream = open((IBundle)reopened, false);
+                stream.Seek(0, SeekOrigin.End);
+                Write(stream, " and more");
+            }
+
+            using (var reopened = (IDisposable)Open(kind, path))
+                Assert.Equal("stored and more", ReadAll(open((IBundle)reopened, false)));
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
+    [Theory]
+    [InlineData("indexed")]
+    [InlineData("form")]
     public void Setting_metadata_by_an_existing_id_replaces_the_item(string kind)
     {
         var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ewb");
