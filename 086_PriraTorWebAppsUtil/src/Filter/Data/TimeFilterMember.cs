@@ -3,7 +3,7 @@ using System;
 namespace PriraTor.WebApps.Util.Filter.Data
 {
     /// <summary>
-    /// Current server-local time. "hh" is 12-hour, so 13:05:09 renders as 010509.
+    /// Current server-local time on the 24-hour clock, so 13:05:09 renders as 130509.
     /// </summary>
     public class TimeFilterMember : IFilterPrimitive<DateTimeOffset>, IFilterStringable
     {
@@ -15,7 +15,7 @@ namespace PriraTor.WebApps.Util.Filter.Data
 
         public override string ToString()
         {
-            return Value.ToString("hhmmss");
+            return Value.ToString("HHmmss");
         }
 
     }
