@@ -239,7 +239,6 @@ public class ScheduledJobsTests(WebApp app)
         try
         {
             await WebApp.Until(async () => !(await scheduler.GetCurrentlyExecutingJobs()).Any(j => j.JobDetail.Key.Equals(appJob)), "The app's search index job never ended");
-            await scheduler.PauseJob(appJob);
             typeof(SearchServiceIndexJob).GetField("isFirstRun", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, true);
             // The read model can't be reached on the first run, as a search backend briefly away at the start.
             var search = new SearchService(new UnreachableOnceScopeFactory(app.Host.Services.GetRequiredService<IServiceScopeFactory>()));
