@@ -47,15 +47,26 @@ namespace PriraTor.Connectors.Leap.Service.Actions
 
         public async Task<(IEnumerable<SearchNode>?, SearchNodesResult?)> Search(SearchQuery search_query, SearchSettings search_settings, LeapClient client, CancellationToken cancellation_token)
         {
-            var query = QueryConvert(search_query);
+            // An Or query is sent as one And query per filter (one with no filters when it has
+            // none) and the matches are merged.
+            var queries = search_query.Operator == LogicalOperators.And ? [search_query]
+                : search_query.Filters.Select(filter => new SearchQuery { Filters = { filter } }).DefaultIfEmpty(new SearchQuery()).ToList();
 
-            var result = await client.CardsSearchPostAsync(query).ConfigureAwait(false);
+            var cards = new List<CloudSearchCardDetails>();
+            var result = default(ClientResult<List<CloudSearchCardDetails>>);
+            foreach (var query in queries)
+            {
+                result = await client.CardsSearchPostAsync(QueryConvert(query)).ConfigureAwait(false);
+                if (!result.Success)
+                    break;
+                cards.AddRange(result.Value);
+            }
 
             if (result.Success)
             {
                 // The projection is deferred, so cards are mapped only when the caller enumerates
                 // the results.
-                return (result.Value.Select(card => new SearchNode()
+                return (cards.DistinctBy(card => card.CardId).Select(card => new SearchNode()
                 {
                     Id = card.CardId,
                     IsContainer = false,
@@ -113,8 +124,7 @@ namespace PriraTor.Connectors.Leap.Service.Actions
                 return search_query_terms;
             }
 
-            // An Or query yields null, and that null is passed to the cards search call as the
-            // query body.
+            // An Or query yields null; Search passes only And queries here.
             return null;
         }
 
