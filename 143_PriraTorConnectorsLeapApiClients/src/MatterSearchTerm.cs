@@ -145,7 +145,7 @@ public  class MatterSearchTerm {
   /// </summary>
   [DataMember(Name="termName", EmitDefaultValue=false)]
   [JsonConverter(typeof(AliasedEnumConverter))]
-  public TermNameEnum TermName { get; set; }
+  public TermNameEnum? TermName { get; set; }
 
   /// <summary>
   /// Gets or Sets TermValue
