@@ -124,10 +124,11 @@ namespace PriraTor.Connectors.Norvetra.Client.Actions
 
                 var options = LoadBrowseOptions(context, kfi_field_settings);
 
-                // The queue types listed are those under the stored page.
+                // The queue types listed are those under the stored page. With no page stored,
+                // PageId here is null.
                 var breadcrumbs = new NorvetraRiaBreadcrumbs
                 {
-                    PageId = options.PageId.Id
+                    PageId = options.PageId?.Id
                 };
 
                 var mediator = new NorvetraBrowseWindowMediator(context.Logger, client, breadcrumbs, [BrowseTypes.QUEUE_TYPE]);
