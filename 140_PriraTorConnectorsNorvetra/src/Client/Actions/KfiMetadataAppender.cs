@@ -313,8 +313,8 @@ namespace PriraTor.Connectors.Norvetra.Client.Actions
 			// Remove any known prefixes
 			name = Regex.Replace(name, @"^xml", "", RegexOptions.IgnoreCase);
 
-			// Remove any leading digits
-			name = Regex.Replace(name, @"^\d+", "", RegexOptions.IgnoreCase);
+			// Remove any leading digits, with any symbols before them
+			name = Regex.Replace(name, @"^[^a-zA-Z ]*\d+", "", RegexOptions.IgnoreCase);
 
 			// Remove all illegal chars
 			name = Regex.Replace(name, @"[^a-zA-Z0-9 ]", "");
