@@ -7,7 +7,8 @@
 // answers them; POST matters/{id}/folders/{folderId}/documents files the documents named in "docs" into that folder;
 // POST matters/search answers the matters whose fields match every search term (termName, the matter's field;
 // termOption "ExactMatch" compares whole values, "AllowWildcard" looks for the value inside, case ignored; any other
-// option gets 400). A request without the API key in x-api-key and the access token as its bearer gets 401; an
+// option gets 400); POST cards/search answers the cards whose fields hold every search term's value (TermName, the
+// card's field; TermValue, case ignored). A request without the API key in x-api-key and the access token as its bearer gets 401; an
 // unknown matter or folder gets 404.
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
@@ -26,6 +27,15 @@ public sealed class LeapServer : IAsyncDisposable
         {
             ["matterId"] = MatterId.ToString(), ["firmid"] = FirmId.ToString(), ["filenumber"] = FileNumber, ["firstdesc"] = FirstDescription,
             ["firstdesclong"] = FirstDescription, ["customdesc"] = CustomDescription, ["mattertype"] = MatterType, ["matterstatus"] = MatterStatus, ["state"] = State,
+        };
+    }
+
+    public record Card(Guid CardId, string Fullname, string Emailaddress)
+    {
+        /// <summary>The card's fields under the API's names (those of the search terms and the search items).</summary>
+        public Dictionary<string, string> Fields => new(StringComparer.OrdinalIgnoreCase)
+        {
+            ["cardid"] = CardId.ToString(), ["fullname"] = Fullname, ["emailaddress"] = Emailaddress,
         };
     }
 
@@ -51,6 +61,7 @@ public sealed class LeapServer : IAsyncDisposable
 
     private readonly object _lock = new();
     private readonly List<Matter> _matters = new();
+    private readonly List<Card> _cards = new();
     private readonly Dictionary<Guid, List<Folder>> _folders = new();
     private readonly List<StoredDocument> _documents = new();
     private readonly string _apiKey;
@@ -156,7 +167,20 @@ public sealed class LeapServer : IAsyncDisposable
                 return (JsonNode)item;
             }).ToArray()));
         })));
+        _app.MapPost("/cards/search", (Func<HttpContext, Task<IResult>>)(c => Answer(c, async () =>
+        {
+            var terms = ((await JsonNode.ParseAsync(c.Request.Body))?["SearchTerms"] as JsonArray)?.OfType<JsonObject>().ToList() ?? [];
+            List<Card> found;
+            lock (_lock)
+                found = _cards.Where(card => terms.All(term => Holds(card, term))).ToList();
+
+            return Json(new JsonArray(found.Select(card => (JsonNode)new JsonObject(card.Fields.Select(field => KeyValuePair.Create(field.Key, (JsonNode?)field.Value)))).ToArray()));
+        })));
     }
+
+    private static bool Holds(Card card, JsonObject term)
+        => card.Fields.TryGetValue((string?)term["TermName"] ?? string.Empty, out var field) &&
+           field.Contains((string?)term["TermValue"] ?? string.Empty, StringComparison.OrdinalIgnoreCase);
 
     private static bool Matches(Matter matter, JsonObject term)
     {
@@ -180,6 +204,11 @@ public sealed class LeapServer : IAsyncDisposable
     public void Add(Matter matter)
     {
         lock (_lock) _matters.Add(matter);
+    }
+
+    public void Add(Card card)
+    {
+        lock (_lock) _cards.Add(card);
     }
 
     private async Task<IResult> Answer(HttpContext context, Func<Task<IResult>> result)

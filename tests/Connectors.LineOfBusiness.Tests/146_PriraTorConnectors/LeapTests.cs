@@ -107,6 +107,25 @@ public sealed class LeapTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task Card_search_with_or_finds_only_the_cards_that_match_a_filter()
+    {
+        var smith = new LeapServer.Card(Guid.NewGuid(), "Ann Smith", "ann@smith.example");
+        var jones = new LeapServer.Card(Guid.NewGuid(), "Bob Jones", "bob@jones.example");
+        _server.Add(smith);
+        _server.Add(jones);
+        _server.Add(new LeapServer.Card(Guid.NewGuid(), "Cy Brown", "cy@brown.example"));
+        var search = _service.Action<ISearch>("SearchCards");
+        var query = new SearchQuery("Cards", LogicalOperators.Or,
+            [new SearchFilter("Fullname", FilterOperators.Equals, "Smith"), new SearchFilter("Emailaddress", FilterOperators.Equals, "bob@")]);
+
+        var found = await search.SearchNodesAsync(_service.Context, _service.ConnectionSettings(("ApiDomain", DOMAIN)),
+            new ClientAuthorisation { OAuth = new OAuth2ClientAuthorisation { AccessToken = Token } }, _service.ActionSettings(search), query, string.Empty, CancellationToken.None);
+
+        Assert.True(found.Status == StatusCodes.Success, string.Join("; ", found.Errors ?? []));
+        Assert.Equal([smith.CardId.ToString(), jones.CardId.ToString()], found.Nodes!.Cast<SearchNode>().Select(card => card.Id));
+    }
+
+    [Fact]
     public async Task Document_type_lookup_answers_the_upload_models_document_types()
     {
         var lookup = _service.Action<ILookup>("LookupDocTypes");
