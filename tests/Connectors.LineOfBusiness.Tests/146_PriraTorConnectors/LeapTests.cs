@@ -107,6 +107,19 @@ public sealed class LeapTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task Matter_search_by_matter_id_finds_that_matter()
+    {
+        var search = _service.Action<ISearch>("SearchMatters");
+        var query = new SearchQuery("Matters", LogicalOperators.And, [new SearchFilter("MatterId", FilterOperators.Contains, Lease.ToString())]);
+
+        var found = await search.SearchNodesAsync(_service.Context, _service.ConnectionSettings(("ApiDomain", DOMAIN)),
+            new ClientAuthorisation { OAuth = new OAuth2ClientAuthorisation { AccessToken = Token } }, _service.ActionSettings(search), query, string.Empty, CancellationToken.None);
+
+        Assert.True(found.Status == StatusCodes.Success, string.Join("; ", found.Errors ?? []));
+        Assert.Equal([Lease.ToString()], found.Nodes!.Cast<SearchNode>().Select(matter => matter.Id));
+    }
+
+    [Fact]
     public async Task Card_search_with_or_finds_only_the_cards_that_match_a_filter()
     {
         var smith = new LeapServer.Card(Guid.NewGuid(), "Ann Smith", "ann@smith.example");
