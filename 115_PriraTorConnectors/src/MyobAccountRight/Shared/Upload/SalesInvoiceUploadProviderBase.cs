@@ -87,7 +87,7 @@ namespace PriraTor.Connectors.MyobAccountRight.Shared.Upload
 						{
 							context.Logger.LogInformation( "Displaying search form for employee lookup" );
 							MYOB.AccountRight.SDK.Contracts.Version2.Contact.Employee employee;
-							if ( form.ShowDialog( context, null, context.OwnerWindowHandle, "Search for Sales Person", (query,refresh) => connection.GetCustomers( query.Text, false, refresh, false ), false, connection.ServerAllowsToLowerMethod, null, out employee ) == DialogResult.OK )
+							if ( form.ShowDialog( context, null, context.OwnerWindowHandle, "Search for Sales Person", (query,refresh) => connection.GetEmployees( query.Text, false, refresh, false ), false, connection.ServerAllowsToLowerMethod, null, out employee ) == DialogResult.OK )
 							{
 								field_value = employee.UID.ToString();
 								return ActionResult.Success;
