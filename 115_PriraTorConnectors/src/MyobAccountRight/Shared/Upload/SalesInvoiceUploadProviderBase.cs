@@ -142,7 +142,7 @@ namespace PriraTor.Connectors.MyobAccountRight.Shared.Upload
 						using( ActivitySearch_Form form = new ActivitySearch_Form() )
 						{
 							context.Logger.LogInformation( "Displaying search form for activity lookup" );
-							MYOB.AccountRight.SDK.Contracts.Version2.GeneralLedger.Account account;
+							MYOB.AccountRight.SDK.Contracts.Version2.TimeBilling.Activity account;
 							if ( form.ShowDialog( context, null, context.OwnerWindowHandle, "Search for Activity", (query,refresh) => connection.GetActivities( query.Text, false, refresh, false ), false, connection.ServerAllowsToLowerMethod, null, out account ) == DialogResult.OK )
 							{
 								field_value = account.UID.ToString();
