@@ -310,9 +310,9 @@ internal class SearchWindowPresenter<TViewModel> : PresenterWindowBaseDeprecated
 				}
 			}
 
-			// With no valid clause the search runs with a null expression, and the preset query is
-			// not sent on its own.
-			SearchExpression search_expression = null;
+			// With no valid clause the search runs with the preset query's remaining statements
+			// (null when no query was preset).
+			SearchExpression search_expression = _initial_search_expression;
 
 			if (search_clause != null)
 			{
