@@ -14,9 +14,9 @@ namespace PriraTor.Connectors.TalnoRel.UI.Search.WorkOrders
         public SearchWorkOrdersWindowOptions(IReadOnlyList<WorkOrderFields> display_fields = null)
         {      
             WindowTitle = "Search for Work Orders";
-            // The default search field is the Label member path, so it must stay among the
+            // The default search field is the Description member path, so it must stay among the
             // searchable fields the search service offers.
-            DefaultSearchFieldId = _displayFields.Label.MemberPath;
+            DefaultSearchFieldId = _displayFields.Description.MemberPath;
             DefaultSearchOperatorId = SearchOperators.LikeOperator.Id;            
             
             // A null or empty list falls back to the fixed default columns below, so passing no
