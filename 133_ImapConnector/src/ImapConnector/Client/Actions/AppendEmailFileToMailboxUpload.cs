@@ -155,9 +155,9 @@ namespace ImapConnector.Client.Actions
                         return ActionResult.Error;
                     }
 
-                    // This reads from upload_settings, not upload_field_set; if Mailbox is missing
-                    // or empty there, the upload fails with the required-mailbox message.
-                    string mailbox_path = upload_settings[MAILBOX].Value;
+                    // The mailbox is the required Mailbox upload field; if it is empty, the upload
+                    // fails with the required-mailbox message.
+                    string mailbox_path = upload_field_set.Fields[MAILBOX].Value;
                     if (string.IsNullOrEmpty(mailbox_path))
                     {
                         context.Logger.LogWarning("A valid mailbox is required.");
