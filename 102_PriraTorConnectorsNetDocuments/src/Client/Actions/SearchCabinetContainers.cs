@@ -78,7 +78,7 @@ internal class SearchCabinetContainers : ISearchHandler
             {
                 RootRepository = cabinet_info.Value?.RepositoryId
             };
-            var search_attribute = new SearchRepositoryProfileAttributes();
+            var search_attribute = new SearchRepositoryProfileAttributes() { Profile = profile };
             var view_model = search_attribute.GenerateSearchViewModel();
             // Refresh is turned off for this picker.
             view_model.AllowRefresh = false;

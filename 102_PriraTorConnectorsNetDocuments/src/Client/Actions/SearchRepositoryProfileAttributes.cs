@@ -35,6 +35,12 @@ namespace PriraTor.Connectors.NetDocuments.Client.Actions
         public Type DisplayAndHiddenSearchType { get; } = typeof(ProfileAttributeModel);
 
         /// <summary>
+        /// The repository to search when it does not come from the action's settings, as in the
+        /// cabinet containers' custom key browse, which takes it from the chosen cabinet.
+        /// </summary>
+        internal KfiSearchRepositoryProfileAttributesSettings Profile { get; init; }
+
+        /// <summary>
         /// This method adds settings defined in this search handler to the Action
         /// </summary>
         /// <param name="action_settings"></param>
@@ -91,7 +97,7 @@ namespace PriraTor.Connectors.NetDocuments.Client.Actions
         public async Task<IEnumerable<object>> LookupItems(IContext context, NetDocumentsClient client, KfiSearchSettings search_settings, ISettings action_settings, SearchExpression query)
         {
             // load search settings
-            var loaded_settings = LoadKfiSearchRepositoryProfileAttributesSettings(context, action_settings);
+            var loaded_settings = Profile ?? LoadKfiSearchRepositoryProfileAttributesSettings(context, action_settings);
 
             // perform checks on data provided
             if (string.IsNullOrEmpty(loaded_settings.RootRepository))
