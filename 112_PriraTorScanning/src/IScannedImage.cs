@@ -16,6 +16,13 @@ public interface IScannedImage: IDisposable
     public int Width { get; }
 
     /// <summary>
+    /// The resolution stored in this scanned image, 0 where the scanner set none
+    /// </summary>
+    public float HorizontalResolution { get; }
+
+    public float VerticalResolution { get; }
+
+    /// <summary>
     /// This turns the image in place, for example a duplex back side read upside down.
     /// </summary>
     public void Rotate180();

@@ -186,8 +186,8 @@ internal class ScanningUtil(ILogger logger)
 	{
 		try
 		{
-			// Estimation and DPI update run only when width or height is zero.
-			if (image.Width == 0 || image.Height == 0)
+			// Estimation and DPI update run only when the horizontal or vertical DPI is zero.
+			if (image.HorizontalResolution == 0 || image.VerticalResolution == 0)
 			{
 				if (estimate_using_page_size)
 				{

@@ -27,6 +27,10 @@ internal sealed class ScannedImage : IScannedImage
 
     public int Width => Image.Width;
 
+    public float HorizontalResolution => Image.HorizontalResolution;
+
+    public float VerticalResolution => Image.VerticalResolution;
+
     public void Rotate180()
     {
         using var processor = new Processor(ImagXpress, Image);
