@@ -365,9 +365,9 @@ public class InputMaskValidator : IInputTextValidator
         }
 
         // Truncate The String To Mask's Length
-        var mask_length = validation_mask?.Length ?? 0;
-        // Example: mask "99" and input "123" gives "12"; shortening alone does not raise the
-        // warning.
+        var mask_length = validation_mask?.Length ?? input_value.Length;
+        // Example: mask "99" and input "123" gives "12"; with no mask nothing is cut. Shortening
+        // alone does not raise the warning.
         if (output_string.Length > mask_length)
         {
             output_string.Remove(mask_length, output_string.Length - mask_length);
