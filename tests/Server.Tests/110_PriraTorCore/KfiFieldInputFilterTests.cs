@@ -66,6 +66,14 @@ public class KfiFieldInputFilterTests
         Assert.True(result.IsValid);
     }
 
+    [Fact]
+    public void Captured_text_cleansed_with_no_mask_is_kept_whole()
+    {
+        var result = InputMaskValidator.CleanseCapturedTextBeforeFormat(null, "INV-0042");
+
+        Assert.Equal("INV-0042", result.CleansedText);
+    }
+
     private static InputTextValidationContext ContextFor(KfiFieldConfiguration field) =>
         new(null!, null!, field, null!, null!, null, true, null, null, null);
 }
