@@ -19,5 +19,6 @@ internal enum AutoDetectPageSizeModes
 internal enum PhotometricInterpretation
 {
     PHOTOMETRIC_BILEVEL = 0,
+    PHOTOMETRIC_GRAYSCALE = 1,
     PHOTOMETRIC_RGB = 2
 }

@@ -97,7 +97,7 @@ namespace PriraTor.Scanning.Isis
                     _settings.SetLong(TagIds.TAG_BITSPERSAMPLE, nameof(TagIds.TAG_BITSPERSAMPLE), 8);
                     if (_settings.IsSupported(TagIds.TAG_PHOTOMETRICINTERPRETATION))
                     {
-                        _settings.SetLong(TagIds.TAG_PHOTOMETRICINTERPRETATION, nameof(TagIds.TAG_PHOTOMETRICINTERPRETATION), (int)PhotometricInterpretation.PHOTOMETRIC_BILEVEL);
+                        _settings.SetLong(TagIds.TAG_PHOTOMETRICINTERPRETATION, nameof(TagIds.TAG_PHOTOMETRICINTERPRETATION), (int)PhotometricInterpretation.PHOTOMETRIC_GRAYSCALE);
                     }
 
                     break;
