@@ -141,6 +141,7 @@ namespace PriraTor.Core.Routing.Managers
                     // The error file is attached as an ancillary file only when the index file
                     // also still exists. If only the error file exists, output runs without
                     // attaching it.
+                    PriraTor.Documents.OutputDocumentResult? output_result = null;
                     if (File.Exists(index_file_location))
                     {
                         if (File.Exists(error_file))
@@ -151,13 +152,17 @@ namespace PriraTor.Core.Routing.Managers
                             }
                             document_output_state.AncillaryFiles.Add(error_file);
                         }
-                        // The result of the output call is discarded, so the returned success
-                        // reflects only the folder upload.
-                        await document_output_manager.OutputDocumentToTargets(document_output_state, options, null, placeholder_replacer, _exceptionHandler);
+                        // A failed output fails the route as a failed folder upload does.
+                        output_result = await document_output_manager.OutputDocumentToTargets(document_output_state, options, null, placeholder_replacer, _exceptionHandler);
                     }
                     else if (File.Exists(error_file))
                     {
-                        await document_output_manager.OutputDocumentToTargets(document_output_state, options, null, placeholder_replacer, _exceptionHandler);
+                        output_result = await document_output_manager.OutputDocumentToTargets(document_output_state, options, null, placeholder_replacer, _exceptionHandler);
+                    }
+                    if (output_result is { Success: false })
+                    {
+                        route_success = false;
+                        errors.Add(new Error(output_result.ErrorMessage));
                     }
                     progress.Complete("Upload Folder - " + (result.Succeeded ? "success" : "failure"));
                     return new RouteDocumentResult

@@ -163,6 +163,7 @@ namespace PriraTor.Core.Routing.RouteByMethods
                     // If the index file still exists, it is output and carries the error file with
                     // it. If only the error file remains, the output still runs. If neither
                     // exists, nothing is output.
+                    PriraTor.Documents.OutputDocumentResult? output_result = null;
                     if (File.Exists(index_file_location))
                     {
                         if (File.Exists(error_file))
@@ -173,18 +174,24 @@ namespace PriraTor.Core.Routing.RouteByMethods
                             document_output_state.AncillaryFiles.Add(error_file);
                         }
 
-                        // The output result is ignored; success depends only on the upload.
-                        await document_manager.OutputDocumentToTargets(document_output_state, output_options, string.Empty, placeholder_replacer, _exceptionHandler);
+                        // A failed output fails the route as a failed upload does.
+                        output_result = await document_manager.OutputDocumentToTargets(document_output_state, output_options, string.Empty, placeholder_replacer, _exceptionHandler);
                     }
                     else if (File.Exists(error_file))
                     {
-                        await document_manager.OutputDocumentToTargets(document_output_state, output_options, string.Empty, placeholder_replacer, _exceptionHandler);
+                        output_result = await document_manager.OutputDocumentToTargets(document_output_state, output_options, string.Empty, placeholder_replacer, _exceptionHandler);
+                    }
+
+                    if (output_result is { Success: false })
+                    {
+                        route_success = false;
+                        route_upload_errors.Add(new Error(output_result.ErrorMessage));
                     }
 
                     progress.Complete("Upload Folder - " + (route_success ? "success" : "failure" ));
 
-                    // On failure, the reason joins all collected upload error messages with
-                    // commas, and is empty if no errors were collected.
+                    // On failure, the reason joins all collected upload and output error messages
+                    // with commas, and is empty if no errors were collected.
                     return new RouteDocumentResult
                     {
                         Success = route_success,
