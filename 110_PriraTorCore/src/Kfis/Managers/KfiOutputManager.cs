@@ -102,6 +102,7 @@ public static class KfiOutputManager
                 {
                     Success = false,
                     IndexFiles = index_files,
+                    ExceptionIndexFile = build_exception_index_files_result.exception_index_file,
                     FailureReason = build_exception_index_files_result.error_message
                 };
             }
@@ -110,7 +111,7 @@ public static class KfiOutputManager
         // ----------------------------------------------------------------------------
         if (!KfiOutputUtil.MoveZoneImageFiles(kfi_output.KfiConfiguration, kfi_output.Fields, output_settings.DestinationFolder, output_settings.ZoneFileNameConflictHandler, replacePlaceholdersCallback, owner, logger))
         {
-            return new KfiOutputResult { Success = false, FailureReason = "Move zone images failed" };
+            return new KfiOutputResult { Success = false, IndexFiles = index_files, GridIndexFiles = grid_index_files, ExceptionIndexFile = exceptions_index_file, FailureReason = "Move zone images failed" };
         }
 
 
@@ -579,7 +580,8 @@ public static class KfiOutputManager
             if (!string.IsNullOrEmpty(output_index_files_result.error_message))
                 failure_reason = failure_reason + " due to the error '" + output_index_files_result.error_message.TrimEnd('\n', '\r') + "'";
             logger.LogWarning("{Reason}", failure_reason);
-            return (false, null, null, failure_reason);
+            // The index files written before the failure are returned for the caller to discard.
+            return (false, output_index_files_result.written_index_files.Select(f => new KfiOutputIndexFile(f.FileIndex, f.TargetPath)).ToArray(), null, failure_reason);
         }
 
         var index_files =
