@@ -2,12 +2,14 @@ using System.Reflection;
 using MediatR;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Common;
 using PriraTor.Core.Common.Notifications;
 using PriraTor.Core.Logging;
 using PriraTor.Core.Routing;
 using PriraTor.Core.StartupAndExit;
+using PriraTor.Kfis.Session.Extensions;
 using PriraTor.Routing;
 using PriraTor.Routing.Metrics;
 using PriraTor.Server.Events;
@@ -93,6 +95,27 @@ public sealed class RouteTests : IDisposable
         Assert.NotEmpty(Directory.GetFileSystemEntries(Path.Combine(run.CommonData, "Batches")));
     }
 
+    [Fact]
+    public void A_kfi_whose_second_index_file_cannot_be_written_hands_back_the_first_one_it_wrote()
+    {
+        using var run = new RouteRun(_root, RoutingModes.KFI);
+        var kfi = run.App.AppConfig.Kfis[0];
+        // The second index file's folder lies under a file, so it cannot be made.
+        File.WriteAllText(Path.Combine(_root, "Blocked"), string.Empty);
+        var blocked = Path.Combine(_root, "Blocked", "Index");
+        kfi.IndexFiles.Add(new KfiIndexFileConfiguration { OutputFolder = new PathSetting(blocked) { Value = blocked } });
+        var kfi_context = PriraTor.Core.Kfis.Contexts.KfiContext.FromKfi(kfi, new PriraTor.Kfis.Models.BatchSummary { BaseImportFolder = run.Input }, new PriraTor.Kfis.Models.DocumentSummary(1, null!, null!),
+            run.RouteContext.KfiSessions.GetOrAddFromKfi(kfi), null!, run.App.Integrations, run.App.DependencyGraphManager, new NullWindowReference(), null!, new PriraTor.Core.Settings.JobOrRoute(run.Route), NullLogger.Instance);
+
+        var result = PriraTor.Core.Kfis.Managers.KfiOutputManager.ProcessOutput(kfi_context, PriraTor.Core.Kfis.Managers.KfiOutputManager.CreateOutput(kfi_context),
+            new RoutePlaceholderReplacerFactory(run.App, NullLogger.Instance).Create(run.Route), new PriraTor.Kfis.KfiOutputSettings { RootFolderPath = run.Output, OutputBaseName = "Invoice-1",
+                ProfileExtension = ".tif", DestinationFolder = run.Output, SaveFileName = "Invoice-1.tif", IndexesOutputType = PriraTor.Kfis.Managers.IndexesOutputType.KfiOutputIndexFiles }, new NullWindowReference(), run.App, NullLogger.Instance);
+
+        Assert.False(result.Success);
+        Assert.Equal([Path.Combine(run.Output, "Invoice-1.txt")], result.IndexFilePathsCombined());
+        Assert.True(File.Exists(Path.Combine(run.Output, "Invoice-1.txt")));
+    }
+
     private static void WriteTiff(string path, int width, int height)
     {
         using var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(path, "w");
@@ -135,6 +158,7 @@ public sealed class RouteTests : IDisposable
         private readonly List<IDisposable> _owned = new();
         public readonly string Input, Output, Errors, CommonData;
         public readonly RouteConfiguration Route;
+        public readonly AppContext App;
         public readonly RouteLoop Loop;
         public readonly PriraTor.Core.Routing.Contexts.RouteContext RouteContext;
         public readonly IntegrationUnauthorisedAlertEventHandler IntegrationEvents;
@@ -155,7 +179,7 @@ public sealed class RouteTests : IDisposable
             // The start's own steps (RoutingConsole.Start / Initialise), up to where it loads the licence.
             ApplicationInstance.SetApplicationInfo("PriraTor", ExecutableInfo.GetCurrent());
             var logger = new ApplicationLoggerFactory(new NullEventLogPropertiesListener(), new ServerEventLoggersFactory()).Create("RouteTests");
-            var app_context = new AppContext { HasConsole = true, CommonDataFolder = CommonData };
+            var app_context = App = new AppContext { HasConsole = true, CommonDataFolder = CommonData };
             app_context.OnLoggingInitialised(logger, PriraTor.Core.AuthorityServer.AuthorityServerClientFactoryOptionsDefaults.ForServer());
             var event_notifier = new EventNotifierWithLogging(logger, new NullEventNotifier());
             // The start registers the licensing proxies and recognition engines once per process.
