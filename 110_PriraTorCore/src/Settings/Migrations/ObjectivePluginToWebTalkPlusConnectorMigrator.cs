@@ -107,13 +107,12 @@ public class ObjectivePluginToWebTalkPlusConnectorMigrator : IMigrationTool
 
             _logger.LogInformation("Applying configuration changes");
 
-            // The in-memory configuration is replaced before the save result is known. If the save
-            // fails, the running application already holds the migrated settings while the file
-            // does not.
-            _appContext.AppConfig = application_config;
+            // The in-memory configuration is replaced only once the save has succeeded, so a failed
+            // save leaves the running application on the settings the file still holds.
             var save_result = _configurationManager.Save(application_config, _appContext.ConfigFile);
             if (save_result.IsSuccess)
             {
+                _appContext.AppConfig = application_config;
                 return warnings;
             }
 
