@@ -139,7 +139,7 @@ namespace PriraTor.Core.LineItems
         public int FirstPage { get; private set; } = -1;
 
         // usually the last page but can change if there are 'page skips' defined before the last page 
-        internal int LastPage { get; private set; } = -1;
+        internal int LastPage { get; set; } = -1;
 
         internal int PageCount => LastPage - FirstPage + 1;
 

@@ -222,10 +222,10 @@ public static partial class LineItemsUtil
                         logger.LogInformation(
                             $"Skipping {grid_result.GridTables.EndPagesToSkip} pages from the end of the document"
                         );
-                        // Only the page count is reduced here, so the trailing pages are never
-                        // reached by the loop below; start pages are skipped on the grid document
-                        // itself instead.
+                        // The grid document's last page is moved back, so the loop below, which
+                        // stops on the document's last page, never reaches the trailing pages.
                         following_page_count -= grid_result.GridTables.EndPagesToSkip;
+                        grid_result.GridTables.LastPage -= grid_result.GridTables.EndPagesToSkip;
                     }
                     else
                     {
