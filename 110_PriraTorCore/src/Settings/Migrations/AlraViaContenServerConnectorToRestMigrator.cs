@@ -98,12 +98,14 @@ namespace PriraTor.Core.Settings.Migrations
                 // save changes
                 _logger.LogInformation("Applying configuration changes");
 
-                // The in-memory settings are replaced before the save, so they hold the migrated
-                // values even if the save then fails.
-                _appContext.AppConfig = clonedSettings;
+                // The in-memory settings are replaced only once the save has succeeded, so a failed
+                // save leaves them as the file holds them.
                 var saveResult = _configurationManager.Save(clonedSettings, _appContext.ConfigFile);
                 if (saveResult.IsSuccess)
+                {
+                    _appContext.AppConfig = clonedSettings;
                     return warnings;
+                }
 
                 return saveResult;
             }

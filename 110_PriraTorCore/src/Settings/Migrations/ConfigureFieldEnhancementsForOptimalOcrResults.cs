@@ -42,12 +42,14 @@ public class ConfigureFieldEnhancementsForOptimalOcrResults : IMigrationTool
             }
 
             _logger.LogInformation("Applying configuration changes");
-            // The in-memory configuration is replaced before saving, so it holds the new values
-            // even when the save then fails.
-            _appContext.AppConfig = app_config;
+            // The in-memory configuration is replaced only once saved, so it keeps the file's
+            // values when the save fails.
             var result = _configurationManager.Save(app_config, _appContext.ConfigFile);
             if(result.IsSuccess)
+            {
+                _appContext.AppConfig = app_config;
                 return Result.Ok<IReadOnlyList<MigrationWarning>>(Array.Empty<MigrationWarning>());
+            }
             return result;
         }
         catch (Exception ex)

@@ -72,12 +72,14 @@ public class HPRecordsManagerConnectorToTrimNetMigrator : IMigrationTool
             }
 
             _logger.LogInformation("Applying configuration changes");
-            // Replaced before saving, so memory holds the migrated values even if writing the file
+            // Replaced only once saved, so memory keeps the file's values if writing the file
             // fails.
-            _appContext.AppConfig = app_config;
             var result = _configurationManager.Save(app_config, _appContext.ConfigFile);
             if(result.IsSuccess)
+            {
+                _appContext.AppConfig = app_config;
                 return Result.Ok(warnings as IReadOnlyList<MigrationWarning>);
+            }
             return result;
         }
         catch (Exception ex)

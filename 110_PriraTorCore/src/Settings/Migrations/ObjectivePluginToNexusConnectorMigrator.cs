@@ -69,10 +69,11 @@ public class ObjectivePluginToNexusConnectorMigrator: IMigrationTool
             
             _logger.LogInformation("Applying configuration changes");
             
-            _appContext.AppConfig = app_config;
             var save_result = _configurationManager.Save(app_config, _appContext.ConfigFile);
-            // Warnings are returned only when the save succeeds. A failed save returns its own
-            // failure instead. Either way, the in-memory configuration has already been replaced.
+            // Warnings are returned only when the save succeeds, and only then is the in-memory
+            // configuration replaced. A failed save returns its own failure instead.
+            if (save_result.IsSuccess)
+                _appContext.AppConfig = app_config;
             return save_result.IsSuccess ? warnings : save_result;
         }
         catch (Exception ex)
