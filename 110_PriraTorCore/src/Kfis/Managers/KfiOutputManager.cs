@@ -574,6 +574,8 @@ public static class KfiOutputManager
         var output_index_files_result = OutputIndexFiles(target_document_path, target_index_files,
             p, lazy_imported_xml_document,
             logger);
+        var index_files =
+            output_index_files_result.written_index_files.Select(f => new KfiOutputIndexFile(f.FileIndex, f.TargetPath)).ToArray();
         if (!output_index_files_result.success)
         {
             var failure_reason = "Failed to output index files";
@@ -581,11 +583,8 @@ public static class KfiOutputManager
                 failure_reason = failure_reason + " due to the error '" + output_index_files_result.error_message.TrimEnd('\n', '\r') + "'";
             logger.LogWarning("{Reason}", failure_reason);
             // The index files written before the failure are returned for the caller to discard.
-            return (false, output_index_files_result.written_index_files.Select(f => new KfiOutputIndexFile(f.FileIndex, f.TargetPath)).ToArray(), null, failure_reason);
+            return (false, index_files, null, failure_reason);
         }
-
-        var index_files =
-            output_index_files_result.written_index_files.Select(f => new KfiOutputIndexFile(f.FileIndex, f.TargetPath)).ToArray();
 
         // ----------------------------------------------------------------------------
         IReadOnlyList<GridOutputIndexFile>? grid_index_files = null;
