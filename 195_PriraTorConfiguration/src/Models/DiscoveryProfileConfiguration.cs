@@ -348,6 +348,7 @@ namespace PriraTor.Configuration.Models
             // that edits to the clone do not reach the original. Any new reference-type property
             // needs its own line here.
             var clone = (DiscoveryProfileConfiguration)MemberwiseClone();
+            clone.CustomSearchArea = CustomSearchArea.DeepClone();
 
             // ToList makes a new list; the strings inside are immutable, so sharing them is
             // harmless.
