@@ -73,6 +73,17 @@ public class DiscoveryProfileComparerTests
     }
 
     [Fact]
+    public void Clone_as_new_has_its_own_custom_search_area()
+    {
+        var original = new DiscoveryProfileConfiguration();
+        var copy = original.CloneAsNew("Copy");
+
+        copy.CustomSearchArea.Left = 25;
+
+        Assert.Equal(0, original.CustomSearchArea.Left);
+    }
+
+    [Fact]
     public void Exactly_one_null_model_is_unequal_and_two_nulls_are_equal()
     {
         Assert.False(Comparer.AreEqual(new DiscoveryProfileConfiguration(), null));
