@@ -34,30 +34,29 @@ namespace PriraTor.Connectors.IxmeVex.Service.Actions
         }
 
         /// <summary>
-        /// The query is converted to an invoice search, so the nodes returned are invoices rather
-        /// than work items.
+        /// The query is converted to a work item search, and each work item is returned as a node.
         /// </summary>
         public async Task<(IEnumerable<SearchNode>?, SearchNodesResult?)> Search(SearchQuery search_query, SearchSettings search_settings, IxmeVexClient client)
         {
-            var request = SearchAction.QueryConvert<InvoiceSearchRequest>(search_query);
+            var request = SearchAction.QueryConvert<WorkitemSearchRequest>(search_query);
 
-            var invoice_list = await client.InvoiceSearchAsync(request).ConfigureAwait(false);
+            var workitem_list = await client.WorkitemSearchAsync(request).ConfigureAwait(false);
 
-            if (invoice_list.Success)
+            if (workitem_list.Success)
             {
                 // The sequence is lazy, so the rows are projected only when the caller enumerates
                 // it; a missing Value or Rows gives a null list.
-                var List = invoice_list.Value?.Rows?.Select(invoice => new SearchNode
+                var List = workitem_list.Value?.Rows?.Select(workitem => new SearchNode
                 {
-                    Id = $"{invoice.Id}",
+                    Id = $"{workitem.Id}",
                     IsContainer = false,
-                    Name = invoice.InvoiceNumber,
+                    Name = workitem.Title,
                     HasChildren = false,
                     Properties = new()
                     {
-                        { "Id", $"{invoice.Id}" },
-                        { "InvoiceNumber", invoice.InvoiceNumber },
-                        { "InvoiceDate", invoice.InvoiceDate.ToString() }
+                        { "Id", $"{workitem.Id}" },
+                        { "Title", workitem.Title },
+                        { "StartTime", workitem.StartTime.ToString() }
                     },
                 });
 
@@ -67,19 +66,19 @@ namespace PriraTor.Connectors.IxmeVex.Service.Actions
             {
                 // Any unsuccessful API result is reported as ConnectionFailed, carrying the
                 // client's error message.
-                return (null, new SearchNodesResult(StatusCodes.ConnectionFailed, invoice_list.ErrorMessage));
+                return (null, new SearchNodesResult(StatusCodes.ConnectionFailed, workitem_list.ErrorMessage));
             }
 
 
         }
 
         /// <summary>
-        /// Keys and order here match the Properties dictionary built for each invoice node.
+        /// Keys and order here match the Properties dictionary built for each work item node.
         /// </summary>
         public NodeProperty[] NodeProperties { get; } = [
             new NodeProperty ("Id", "Id", NodePropertyTypes.String),
-                new NodeProperty ("InvoiceNumber", "Invoice Number", NodePropertyTypes.String),
-                new NodeProperty ("InvoiceDate", "Invoice Date", NodePropertyTypes.String)
+                new NodeProperty ("Title", "Title", NodePropertyTypes.String),
+                new NodeProperty ("StartTime", "Start Time", NodePropertyTypes.String)
         ];
     }
 }
