@@ -3,7 +3,8 @@
 // POST /api/v1/documents/data stores the multipart upload (its "data" part, the document's JSON, and its "file" part)
 // and answers the new document with its id ("newDocument"); GET /api/v1/matters answers the matters its owner added
 // (Add) whose number, title or client name contain the keywords (a blank keyword matches all), cut to pageSize
-// ("matters": totalCount and rows). Every answer is the API's wrapper {"success", ...}, with the member names 150's
+// ("matters": totalCount and rows); GET /api/v1/workitems answers the work items it holds whose employeeID and matterID
+// match the ones given ("workitems"). Every answer is the API's wrapper {"success", ...}, with the member names 150's
 // reply types read. A request without the registration's client, vendor and user keys gets 401.
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
@@ -19,8 +20,11 @@ public sealed class IxmeVexServer : IAsyncDisposable
 
     public record StoredDocument(Guid Id, string FileName, byte[] Content, JsonObject Data);
 
+    public record Workitem(Guid Id, Guid EmployeeId, Guid MatterId, string Title);
+
     private readonly List<Matter> _matters = new();
     private readonly List<StoredDocument> _documents = new();
+    private readonly List<Workitem> _workitems = new();
     private readonly (string Client, string Vendor, string User) _keys;
     private readonly WebApplication _app;
 
@@ -68,6 +72,19 @@ public sealed class IxmeVexServer : IAsyncDisposable
             }).ToArray());
             return Task.FromResult(Json(new JsonObject { ["success"] = true, ["matters"] = new JsonObject { ["totalCount"] = found.Count, ["rows"] = rows } }));
         })));
+        _app.MapGet("/api/v1/workitems", (Func<HttpContext, Task<IResult>>)(c => Answer(c, () =>
+        {
+            bool Matches(string key, Guid id) => c.Request.Query[key].ToString() is var value && (value.Length == 0 || Guid.Parse(value) == id);
+            List<Workitem> found;
+            lock (_workitems)
+                found = _workitems.Where(w => Matches("employeeID", w.EmployeeId) && Matches("matterID", w.MatterId)).ToList();
+
+            var rows = new JsonArray(found.Select(w => (JsonNode)new JsonObject
+            {
+                ["id"] = w.Id.ToString(), ["employeeID"] = w.EmployeeId.ToString(), ["matterID"] = w.MatterId.ToString(), ["title"] = w.Title
+            }).ToArray());
+            return Task.FromResult(Json(new JsonObject { ["success"] = true, ["workitems"] = new JsonObject { ["totalCount"] = found.Count, ["rows"] = rows } }));
+        })));
     }
 
     private static IResult Json(JsonObject body, int status_code = StatusCodes.Status200OK) => Results.Text(body.ToJsonString(), "application/json", statusCode: status_code);
@@ -75,6 +92,11 @@ public sealed class IxmeVexServer : IAsyncDisposable
     public void Add(Matter matter)
     {
         lock (_matters) _matters.Add(matter);
+    }
+
+    public void Add(Workitem workitem)
+    {
+        lock (_workitems) _workitems.Add(workitem);
     }
 
     private async Task<IResult> Answer(HttpContext context, Func<Task<IResult>> result)

@@ -100,6 +100,26 @@ public sealed class IxmeVexTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task Workitems_search_by_employee_answers_that_employees_work_items()
+    {
+        var employee = Guid.Parse("00000000-0000-0000-0000-0000000000e1");
+        var matter = Guid.Parse("00000000-0000-0000-0000-000000000001");
+        _server.Add(new IxmeVexServer.Workitem(Guid.NewGuid(), employee, matter, "Draft lease"));
+        _server.Add(new IxmeVexServer.Workitem(Guid.NewGuid(), Guid.NewGuid(), matter, "Review lease"));
+
+        using var service = new ServiceConnector(_connector.Instance.GetType(), "IxmeVex");
+        var search = service.Action<ISearch>("SearchWorkitems");
+        var query = new SearchQuery("Workitems", LogicalOperators.And, [new SearchFilter("EmployeeId", FilterOperators.Equals, employee.ToString())]);
+
+        var found = await search.SearchNodesAsync(service.Context, service.ConnectionSettings(("ServiceUrl", _server.BaseUrl + "/"), ("ClientKey", "client-1"), ("VendorKey", "vendor-1"), ("UserKey", "user-1")),
+            null!, service.ActionSettings(search, ("MaxResults", "10")), query, string.Empty, CancellationToken.None);
+
+        Assert.True(found.Status == StatusCodes.Success, string.Join("; ", found.Errors ?? []));
+        Assert.Equal(["Draft lease"], found.Nodes!.Select(node => ((SearchNode)node).Name));
+        Assert.Contains($"/api/v1/workitems?employeeID={employee}", _server.Requests);
+    }
+
+    [Fact]
     public async Task Service_url_that_is_no_uri_is_the_connectors_own_error()
     {
         var context = new ApplicationContext();
