@@ -169,9 +169,8 @@ namespace PriraTor.Connectors.VelviNix.Ecm.Client.Actions
                         field_value = new_value;
                         hidden_field_value = new_hidden_value;
                         break;
-                    // Cancel clears the display value only and keeps the existing hidden value.
+                    // Cancel keeps the existing display and hidden values.
                     case OPTION_CANCEL:
-                        field_value = "";
                         break; 
                 }
             }
