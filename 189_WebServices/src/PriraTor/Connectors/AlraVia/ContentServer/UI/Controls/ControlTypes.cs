@@ -43,6 +43,7 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.UI.Controls
     {
         None,
         UseStandardVersioning,
+        UseAdvancedVersioning,
         AddMajorVersion,
         AddMinorVersion,
     }

@@ -52,7 +52,7 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.UI.Controls
                 }
                 else if (Advanced_Radio.Checked)
                 {
-                    option = VersioningOption_Enum.UseStandardVersioning;
+                    option = VersioningOption_Enum.UseAdvancedVersioning;
                 }
                 else if (Major_Radio.Checked)
                 {
