@@ -87,6 +87,7 @@ public class BrowseDialog : Form
 
         // Overwrites the title and button text set in InitializeComponent, so both follow the mode
         // given to the constructor.
+        Folder_TextBox.Text = _rootDirectory;
         return NavigateTo(_rootDirectory);
     }
 
@@ -94,10 +95,6 @@ public class BrowseDialog : Form
     {
         try
         {
-            // The folder box is updated before the listing is fetched. Refresh, navigate-up and
-            // create-folder all read their path from this box.
-            Folder_TextBox.Text = folder_path;
-
             _logger.LogInformation($"Navigating to: {folder_path}");
 
             var result = _client.GetFolderChildren(folder_path);
@@ -113,8 +110,10 @@ public class BrowseDialog : Form
                 return false;
             }
 
-            // The old items are cleared only after a successful fetch, so a failed fetch leaves
-            // the previous listing on screen.
+            // The folder box and the old items change only after a successful fetch, so a failed
+            // fetch leaves the previous folder and listing on screen. Refresh, navigate-up and
+            // create-folder all read their path from this box.
+            Folder_TextBox.Text = folder_path;
             FTP_ListView.Items.Clear();
 
             foreach (var item in result.Value)
