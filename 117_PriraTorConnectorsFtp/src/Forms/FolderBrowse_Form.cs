@@ -85,17 +85,15 @@ namespace PriraTor.Connectors.Ftp.Forms
       {
         folder_path = FtpPath.GetFullPath(folder_path);
 
-        // Folder_TextBox holds the current folder; up-navigation and folder-mode OK both read it
-        // back.
-        Folder_TextBox.Text = folder_path;
-
         _ftpSession.EnsureConnected();
 
         _context.Logger.LogInformation("Navigating to: " + folder_path);
         var children = _ftpSession.GetFolderChildren(folder_path);
 
-        // Cleared only after the listing has returned, so a failed fetch keeps the previous
-        // entries.
+        // Folder_TextBox holds the current folder; up-navigation and folder-mode OK both read it
+        // back. Both change only after the listing has returned, so a failed fetch keeps the
+        // previous folder and entries.
+        Folder_TextBox.Text = folder_path;
         FTP_ListView.Items.Clear();
 
         foreach (var child_node in children)
