@@ -154,7 +154,7 @@ namespace PriraTor.Connectors.FileSystem.Client.Actions
 
                 // The returned value is the saved file's path, which may differ from the source
                 // name when a sub-version is added; it is used for all three value fields.
-                document_references.Add("FILE", "File path", upload_result.Value, upload_result.Value, upload_result.Value, DocumentReferenceTypes.Md5);
+                document_references.Add("FILE", "File path", upload_result.Value, upload_result.Value, upload_result.Value, DocumentReferenceTypes.Link);
 
                 return ActionResult.Success;
             }
