@@ -154,7 +154,7 @@ namespace PriraTor.Connectors.FileSystem.Client.Actions
 
                 // The saved path can differ from document_path when the conflict option adds a
                 // sub-version, so the uploader's returned value is recorded.
-                document_references.Add("FILE", "File path", upload_result.Value, upload_result.Value, upload_result.Value, DocumentReferenceTypes.Md5);
+                document_references.Add("FILE", "File path", upload_result.Value, upload_result.Value, upload_result.Value, DocumentReferenceTypes.Link);
 
                 return ActionResult.Success;
             }

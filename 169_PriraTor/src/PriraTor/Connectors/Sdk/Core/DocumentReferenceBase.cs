@@ -77,7 +77,7 @@ namespace PriraTor.Connectors.Sdk.Core
         None = 3,
         System = 4,
         User = 5,
-        // Names the connectors (185 192 193) add references with: aliases, and one new type.
+        // Names the connectors (185 192 193) add references with, all aliases; Md5 is a new type that none of them adds.
         Key = DocumentId,
         Master = DocumentId,
         Link = DocumentUri,
