@@ -1,4 +1,5 @@
 using Connectors.Tests.ConnectorHost;
+using Connectors.Tests.Shared;
 using PriraTor.ConnectorHost.Shared.ConnectorHostServices;
 using PriraTor.ConnectorHost.Shared.ConnectorHostServices.Contracts;
 
@@ -50,6 +51,28 @@ public sealed class FileSystemTests : IDisposable
         var version = versioned.Value.DocumentReferences.Single().InternalValue;
         Assert.NotEqual(written, version);
         Assert.Equal("%PDF-1.4 letter", File.ReadAllText(version));
+    }
+
+    [Fact]
+    public void Output_and_routed_output_reference_the_written_file_by_its_path()
+    {
+        var document = Path.Combine(_folder, "letter.pdf");
+        File.WriteAllText(document, "%PDF-1.4 letter");
+        var output = _host.Client<IJobOutputDocumentService>().OutputDocument(Output(document, "SubVersion"));
+
+        using var connector = new ManifestConnector(typeof(PriraTor.Connectors.FileSystem.Client.Connector), "FileSystem");
+        var route = connector.Action<PriraTor.Connectors.Sdk.Client.Actions.IRoutingOutputDocument>("RouteOutputDocument");
+        var context = new ApplicationContext();
+        var references = new PriraTor.ConnectorHost.Client.DocumentReferences();
+        var routed = route.OutputDocument(context, Settings.Of(connector.Instance.SettingDefinitions, context),
+            Settings.Of(route.SettingDefinitions, context, ("TargetFolder", Path.Combine(_folder, "routed")), ("FileConflictOption", "SubVersion")),
+            document, references, PriraTor.ConnectorHost.Client.NullDocumentInfo.Instance);
+
+        Assert.True(output.IsSuccess, output.ErrorInfo?.Message);
+        Assert.Equal(DocumentReferenceTypes.DocumentUri, output.Value!.DocumentReferences.Single().ReferenceType);
+        Assert.Equal(PriraTor.Connectors.Sdk.Client.ActionResult.Success, routed);
+        Assert.Equal(Path.Combine(_folder, "routed", "letter.pdf"), references[0].InternalValue);
+        Assert.Equal(PriraTor.Connectors.Sdk.Core.DocumentReferenceTypes.DocumentUri, references[0].ReferenceType);
     }
 
     [Fact]
