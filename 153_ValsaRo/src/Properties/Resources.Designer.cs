@@ -121,7 +121,7 @@ namespace ValsaRo.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to This purchase order is completed.
+        ///   Looks up a localized string similar to This purchase order is cancelled.
         /// </summary>
         internal static string PO_Cancelled {
             get {
@@ -130,7 +130,7 @@ namespace ValsaRo.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to This purchase order is cancelled.
+        ///   Looks up a localized string similar to This purchase order is completed.
         /// </summary>
         internal static string PO_Completed {
             get {

@@ -77,11 +77,10 @@ namespace PriraTor.Connectors.Sdk.Core
         None = 3,
         System = 4,
         User = 5,
-        // Names the connectors (185 192 193) add references with, all aliases; Md5 is a new type that none of them adds.
+        // Names the connectors (185 192 193) add references with: aliases.
         Key = DocumentId,
         Master = DocumentId,
         Link = DocumentUri,
-        Md5 = 6,
         DocumentPath = DocumentUri,
         // Names the WebDAV connector (196) gives the server's document id.
         Internal = DocumentId,
