@@ -360,17 +360,21 @@ internal partial class KFI_Form
                         {
                             if (MessageBox.Show(@"Delete group members as well?", string.Empty, MessageBoxButtons.YesNo) == DialogResult.Yes)
                             {
-                                int memberCount = field.Members?.Count ?? 0;
-
-                                for (int i = memberCount - 1; i >= 0; i--)
+                                // Members are 1-based field numbers, deleted from the highest down.
+                                foreach (int member_index in (field.Members ?? []).Select(member => member - 1).OrderByDescending(i => i).ToList())
                                 {
-                                    _kfiCopy.DeleteField(i, _logger);
+                                    _kfiCopy.DeleteField(member_index, _logger);
                                 }
                             }
 
                             // The group is removed after its members, and only when the user chose
-                            // not to keep it.
-                            _kfiCopy.DeleteGroup(index, _logger);
+                            // not to keep it; it is found again by reference, since deleting all its
+                            // members removes it already.
+                            int group_index = _kfiCopy.OmrGroups.IndexOf(field);
+                            if (group_index > -1)
+                            {
+                                _kfiCopy.DeleteGroup(group_index, _logger);
+                            }
                         }
                     }
                 }
