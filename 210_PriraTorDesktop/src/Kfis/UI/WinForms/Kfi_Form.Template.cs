@@ -90,19 +90,23 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                                 // deleted before the group itself.
                                 if (MessageBox.Show("Delete group members as well?", string.Empty, MessageBoxButtons.YesNo) == DialogResult.Yes)
                                 {
-                                    // Members?.Count ?? 0 treats a null member list as empty, so
-                                    // the loop does not run. The index j passed to DeleteField is
-                                    // a position in the member list's count range, not a member's
-                                    // own field index.
-                                    for (var j = (group.Members?.Count ?? 0) - 1; j >= 0; j--)
+                                    // A null member list counts as empty. Members are 1-based field
+                                    // numbers, deleted from the highest down so the others keep their
+                                    // indexes.
+                                    foreach (var j in (group.Members ?? []).Select(member => member - 1).OrderByDescending(member_index => member_index).ToList())
                                     {
                                         _kfiCopy.DeleteField(j, _logger);
                                     }
                                 }
 
                                 // The group is deleted only after the member question, so a group
-                                // is removed whether or not its members are.
-                                _kfiCopy.DeleteGroup(i, _logger);
+                                // is removed whether or not its members are. It is found again by
+                                // reference, since deleting all its members removes it already.
+                                var group_index = _kfiCopy.OmrGroups.IndexOf(group);
+                                if (group_index > -1)
+                                {
+                                    _kfiCopy.DeleteGroup(group_index, _logger);
+                                }
                             }
                         }
                     }
