@@ -62,7 +62,10 @@ namespace PriraTor.Desktop.IO.UI
 
                 FolderTreeNode node = new(subdir.FullName, Count(subdir), parent_id);
                 callback(node);
-                Walk(subdir, node.NodeID, callback, token);
+                if(_includeSubfolders)
+                {
+                    Walk(subdir, node.NodeID, callback, token);
+                }
             }
             
             // Only the top-level call has an empty parent id, so the end marker is sent exactly
