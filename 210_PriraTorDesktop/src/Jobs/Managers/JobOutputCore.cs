@@ -196,10 +196,11 @@ namespace PriraTor.Desktop.Jobs.Managers
 
 				string file_name = Path.GetFileName(document_naming_result.FileName);
 
-				if (file_name.Contains("{{MD5}}", StringComparison.InvariantCultureIgnoreCase))
+				if (original_file_exists && file_name.Contains("{{MD5}}", StringComparison.InvariantCultureIgnoreCase))
 				{
-					// {{MD5}} is taken from the original file here. This line is reached with a
-					// null original_file only if the placeholder appears.
+					// {{MD5}} is taken from the original file here only when that file is output
+					// as it is; a rendered document keeps the placeholder, resolved from the
+					// rendered file after the render.
 					file_name = file_name.Replace("{{MD5}}", ChecksumUtil.GetMD5String(original_file.CurrentLocation), StringComparison.InvariantCultureIgnoreCase);
 				}
 

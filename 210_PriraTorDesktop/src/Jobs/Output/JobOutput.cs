@@ -159,9 +159,9 @@ namespace PriraTor.Desktop.Jobs.Output
             }
 
             var output_file_name = Path.GetFileName(name_result.FileName);
-            // The MD5 of the original file is substituted now only when an original exists.
-            // Otherwise the token stays in the name and is resolved later from the rendered file.
-            if (original_file != null && output_file_name.Contains("{{MD5}}", StringComparison.InvariantCultureIgnoreCase))
+            // The MD5 of the original file is substituted now only when the original is output as
+            // it is. Otherwise the token stays in the name and is resolved later from the rendered file.
+            if (output_as_original_imported_file && output_file_name.Contains("{{MD5}}", StringComparison.InvariantCultureIgnoreCase))
             {
                 output_file_name = output_file_name.Replace("{{MD5}}", ChecksumUtil.GetMD5String(original_file.CurrentLocation), StringComparison.InvariantCultureIgnoreCase);
             }
