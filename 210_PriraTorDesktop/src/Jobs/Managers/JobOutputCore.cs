@@ -512,7 +512,7 @@ namespace PriraTor.Desktop.Jobs.Managers
 								render_result_index++;
 
 								string md5 = ChecksumUtil.GetMD5String(render_result.DocumentBuildResult.OutputPath);
-								string resolved_filename = output_filenames[render_result_index].Replace("{{MD5}}", md5);
+								string resolved_filename = output_filenames[render_result_index].Replace("{{MD5}}", md5, StringComparison.InvariantCultureIgnoreCase);
 
 								// Deleting first clears any earlier file of the same name.
 								// File.Move fails if the target exists, so the move below depends

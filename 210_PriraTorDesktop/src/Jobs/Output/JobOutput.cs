@@ -443,7 +443,7 @@ namespace PriraTor.Desktop.Jobs.Output
                         var temp_file_md5 = ChecksumUtil.GetMD5String(output_result.DocumentBuildResult.OutputPath);
 
                         // Put the final document path back onto the RenderResult
-                        var final_file = final_output_files[file_index].Replace("{{MD5}}", temp_file_md5);
+                        var final_file = final_output_files[file_index].Replace("{{MD5}}", temp_file_md5, StringComparison.InvariantCultureIgnoreCase);
                         if (include_name_md5)
                         {
                             // Move/copy modes place the temp file later, under the resolved name.
