@@ -369,7 +369,7 @@ internal partial class KFI_Form
 
                             // The group is removed after its members, and only when the user chose
                             // not to keep it; it is found again by reference, since deleting all its
-                            // members removes it already.
+                            // members may have removed it.
                             int group_index = _kfiCopy.OmrGroups.IndexOf(field);
                             if (group_index > -1)
                             {

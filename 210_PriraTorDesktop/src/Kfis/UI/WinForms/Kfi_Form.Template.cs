@@ -101,7 +101,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
 
                                 // The group is deleted only after the member question, so a group
                                 // is removed whether or not its members are. It is found again by
-                                // reference, since deleting all its members removes it already.
+                                // reference, since deleting all its members may have removed it.
                                 var group_index = _kfiCopy.OmrGroups.IndexOf(group);
                                 if (group_index > -1)
                                 {
